@@ -1,0 +1,69 @@
+using UnityEngine;
+
+public class BulletController : MonoBehaviour
+{
+    private const int MidAuto = 5;
+
+    private const int BestAuto = 10;
+
+    public ParticleSystem[] NormalEffects;
+
+    public ParticleSystem[] AutoEffects;
+
+    public ParticleSystem[] BestAutoEffects;
+
+    /// <summary>
+    /// Each call turns one set on and the other two off. Levels below 5, negatives included, pick
+    /// the normal set, 5 to 9 pick the auto set, and 10 or more pick the best set. Every array and
+    /// element must be assigned, or the loops throw.
+    /// </summary>
+    public void SetAutoEffect(int autoLevel)
+    {
+        // This 5 has the same value as MidAuto, and it sets where the middle tier starts.
+        if (autoLevel < 5)
+        {
+            for (int i = 0; i < NormalEffects.Length; i++)
+            {
+                ObjectUtil.SetActiveRecursive(NormalEffects[i].gameObject, true);
+            }
+            for (int j = 0; j < AutoEffects.Length; j++)
+            {
+                ObjectUtil.SetActiveRecursive(AutoEffects[j].gameObject, false);
+            }
+            for (int k = 0; k < BestAutoEffects.Length; k++)
+            {
+                ObjectUtil.SetActiveRecursive(BestAutoEffects[k].gameObject, false);
+            }
+        }
+        else if (autoLevel < BestAuto)
+        {
+            for (int l = 0; l < NormalEffects.Length; l++)
+            {
+                ObjectUtil.SetActiveRecursive(NormalEffects[l].gameObject, false);
+            }
+            for (int m = 0; m < BestAutoEffects.Length; m++)
+            {
+                ObjectUtil.SetActiveRecursive(BestAutoEffects[m].gameObject, false);
+            }
+            for (int n = 0; n < AutoEffects.Length; n++)
+            {
+                ObjectUtil.SetActiveRecursive(AutoEffects[n].gameObject, true);
+            }
+        }
+        else
+        {
+            for (int num = 0; num < NormalEffects.Length; num++)
+            {
+                ObjectUtil.SetActiveRecursive(NormalEffects[num].gameObject, false);
+            }
+            for (int num2 = 0; num2 < AutoEffects.Length; num2++)
+            {
+                ObjectUtil.SetActiveRecursive(AutoEffects[num2].gameObject, false);
+            }
+            for (int num3 = 0; num3 < BestAutoEffects.Length; num3++)
+            {
+                ObjectUtil.SetActiveRecursive(BestAutoEffects[num3].gameObject, true);
+            }
+        }
+    }
+}

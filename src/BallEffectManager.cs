@@ -393,14 +393,14 @@ public class BallEffectManager : Singleton<BallEffectManager>
     public void PlayBigShootEffectAlt(Transform target)
     {
         // This checks IsQualityEnabledRaw rather than IsQualityEnabled, unlike PlayBigShootEffect.
-        if (!QualityManager.IsQualityEnabledRaw())
+        if (!QualityManager.IsQualityEnabled)
         {
             return;
         }
 
         SoundManager.NIHHHICDFMA.PlayBigShootSound();
         // Reward levels use the short variant. Only one of the two effects is started per call.
-        if (Singleton<LevelPatternManager>.NIHHHICDFMA.IsRewardLevelAt(-1))
+        if (Singleton<LevelPatternManager>.NIHHHICDFMA.GetCurrentRewardLevel(-1))
         {
             ShortBigShootEffect.Clear();
             ShortBigShootEffect.transform.position = target.position - Vector3.forward * 1313f;
@@ -488,7 +488,7 @@ public class BallEffectManager : Singleton<BallEffectManager>
     
     public void ResetBigShootEffects()
     {
-        if (!QualityManager.IsQualityEnabledRaw())
+        if (!QualityManager.IsQualityEnabled)
         {
             return;
         }
@@ -596,7 +596,7 @@ public class BallEffectManager : Singleton<BallEffectManager>
     public void ShowTrailing()
     {
         // This only shows and clears the trail. It does not call Play or set a position.
-        if (!QualityManager.IsQualityEnabledRaw())
+        if (!QualityManager.IsQualityEnabled)
         {
             return;
         }

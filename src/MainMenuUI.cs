@@ -458,7 +458,7 @@ public class MainMenuUI : MonoBehaviour {
     public void ShowCharacterUI()
     {
         UIManager.CurrentUIType = UIManager.UIType.CharacterUI;
-        if (QualityManager.IsQualityEnabledRaw())
+        if (QualityManager.IsQualityEnabled)
         {
             ObjectUtil.SetActiveNonRecursive(StarsEffect, false);
         }

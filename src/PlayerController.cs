@@ -272,7 +272,7 @@ public class PlayerController : Singleton<PlayerController>
     public void ShowTankWithoutFireLine()
     {
         CurrentTank.TankShow();
-        CurrentTank.SetFireLineEffectUnlocked(false);
+        CurrentTank.SetFireLineEffect(false);
     }
 
     public void PlayerReset()

@@ -269,7 +269,7 @@ public class ShipPreviewView : MonoBehaviour
     {
         if (curFakeObjRoot != null)
         {
-            curFakeObjRoot.HideAndReleaseModel();
+            curFakeObjRoot.DisableFakeObjRoot();
         }
 
         if (CurPlayer != null)

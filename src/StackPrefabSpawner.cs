@@ -31,7 +31,7 @@ public class StackPrefabSpawner : MonoBehaviour
         string text = this.path + ((StackTower.TowerStackType)stackType).ToString();
         // This uses IsQualityEnabledRaw(), while Init and SpawnStackRateState check the
         // IsQualityEnabled property instead.
-        if (!QualityManager.IsQualityEnabledRaw())
+        if (!QualityManager.IsQualityEnabled)
         {
             text = this.path + "2D UI";
         }
@@ -65,7 +65,7 @@ public class StackPrefabSpawner : MonoBehaviour
             UnityEngine.Object.Destroy(this.CurObj.gameObject);
         }
         string text = this.path + ((StackTower.TowerStackType)stackType).ToString();
-        if (!QualityManager.IsQualityEnabledRaw())
+        if (!QualityManager.IsQualityEnabled)
         {
             text = this.path + "<Choose>";
         }
@@ -120,7 +120,7 @@ public class StackPrefabSpawner : MonoBehaviour
             UnityEngine.Object.Destroy(this.CurObj.gameObject);
         }
         string text = this.path + ((StackTower.TowerStackType)stackType).ToString();
-        if (!QualityManager.IsQualityEnabledRaw())
+        if (!QualityManager.IsQualityEnabled)
         {
             text = this.path + "Magenta";
         }
@@ -146,7 +146,7 @@ public class StackPrefabSpawner : MonoBehaviour
             UnityEngine.Object.Destroy(this.CurObj.gameObject);
         }
         string text = this.path + ((StackTower.TowerStackType)stackType).ToString();
-        if (!QualityManager.IsQualityEnabledRaw())
+        if (!QualityManager.IsQualityEnabled)
         {
             text = this.path + "_NormalDiffThreshold";
         }

@@ -349,7 +349,7 @@ public class StackTowerManager : Singleton<StackTowerManager>
                 #region
                 {
                     //定高
-                    if (CurrentTower.TowerSizeType == StackTower.TowerSizeMode.FixedType)
+                    if (CurrentTower.TowerSizeType == StackTower.TowerSizeMode.OneSameType)
                     {
                         size = 1;
                         obj.transform.localScale = new Vector3(size, size, size);
@@ -632,7 +632,7 @@ public class StackTowerManager : Singleton<StackTowerManager>
     void OnTowerEnterFinished()
     {
         DOTween.Kill("Stack_2");
-        StackEngineSp.HideTowerShowEffect();
+        StackEngineSp.HideTowerInEffect();
         transform.localEulerAngles = Vector3.zero;
 
         // On lower quality settings the per-piece patterns are skipped and the whole tower spins

@@ -1,0 +1,88 @@
+// The host's part: the player's touches and keys, and the few things the Unity player itself delivers (focus, screen size).
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+namespace Host;
+
+static class Player
+{
+    static GameObject Shown(string name)
+    {
+        var go = EngineHost.Find(name);
+        if (go == null) { Console.WriteLine("error: no object " + name); return null; }
+        if (!go.activeInHierarchy) { Console.WriteLine("error: " + name + " is not shown"); return null; }
+        return go;
+    }
+
+    /// <summary>A button's click: SendMessage to the handler the button is wired to.</summary>
+    public static void Tap(string obj, string method, string arg)
+    {
+        var go = Shown(obj);
+        if (go == null) return;
+        if (arg == null) { go.SendMessage(method); return; }
+        var p = go.GetComponents<MonoBehaviour>()
+            .Select(b => b.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+            .FirstOrDefault(m => m != null && m.GetParameters().Length == 1);
+        go.SendMessage(method, p == null ? arg : Convert(arg, p.GetParameters()[0].ParameterType));
+    }
+
+    public static object Convert(string s, Type t)
+    {
+        if (t == typeof(string)) return s;
+        if (t.IsEnum) return Enum.Parse(t, s, true);
+        return System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
+    }
+
+    public static KeyCode Key(string name) => name.ToLowerInvariant() switch
+    {
+        "left" => KeyCode.LeftArrow, "right" => KeyCode.RightArrow, "up" => KeyCode.UpArrow, "down" => KeyCode.DownArrow,
+        _ => (KeyCode)Enum.Parse(typeof(KeyCode), name, true),
+    };
+
+    /// <summary>Touches a slider's bar, drags to the point at fraction f of its length and lets go.</summary>
+    public static void Drag(string obj, float f)
+    {
+        var go = Shown(obj);
+        var bar = go == null ? null : go.GetComponent<ProgressSource>();
+        if (bar == null) { if (go != null) Console.WriteLine("error: " + obj + " is no slider"); return; }
+        var w = W.Get<TintedWidget>(bar, "mFG") ?? W.Get<TintedWidget>(bar, "mBG");
+        var cam = ScreenResizeNotifier.currentCamera;
+        Vector3 a = w.transform.TransformPoint(new Vector3(-0.5f * w.width, -0.5f * w.height, 0f));
+        Vector3 b = w.transform.TransformPoint(new Vector3(0.5f * w.width, 0.5f * w.height, 0f));
+        if (cam != null) { a = cam.WorldToScreenPoint(a); b = cam.WorldToScreenPoint(b); }
+        if (bar.MABIAOMOPEK) f = 1f - f;
+        Vector3 p = a + (b - a) * f;
+        var listener = go.GetComponent<EventListener>();
+        if (listener == null) { Console.WriteLine("error: " + obj + " takes no touches"); return; }
+        ScreenResizeNotifier.lastTouchPosition = new Vector2(p.x, p.y);
+        listener.onPress?.Invoke(go, true);
+        listener.onDrag?.Invoke(go, Vector2.zero);
+        listener.onPress?.Invoke(go, false);
+    }
+
+    /// <summary>An inspector edit: sets FIELD on the first behaviour of OBJ that has it.</summary>
+    public static void SetField(string obj, string field, string value)
+    {
+        var go = EngineHost.Find(obj);
+        if (go == null) { Console.WriteLine("error: no object " + obj); return; }
+        foreach (var b in go.GetComponents<MonoBehaviour>())
+        {
+            Type t;
+            try { t = W.MemberType(b, field); } catch (MissingMemberException) { continue; }
+            W.Set(b, field, Convert(value, t));
+            return;
+        }
+        Console.WriteLine("error: no field " + field + " on " + obj);
+    }
+
+    /// <summary>Platform.TakeScreenshot as a share button would start it, sharing the file it writes.</summary>
+    public static void Screenshot()
+    {
+        var p = Platform.Instance;
+        p.StartCoroutine(p.TakeScreenshot(null, path => Platform.ShareImage(path, "My space ring score", 0)));
+        EngineHost.Step();
+    }
+}

@@ -1,0 +1,183 @@
+// The host's part: the console program that does what the Unity player does — builds the scenes, runs frames, and
+// turns typed commands into the player's touches and keys, printing the screen as text after each.
+//
+// Usage: Host [--data DIR] [--low-memory] [--seed N] [--video ready|unready|skip]
+//   --data DIR     where PlayerPrefs live (a plain JSON file under DIR); default $GAME_DATA, else <temp>/game-save
+//   --low-memory   a weak device (EngineHost.LowMemoryDevice): no effects, low-detail prefabs, no bonus stages, sound off
+//   --seed N       Random.seed at start-up
+//   --video ...    rewarded videos ready (default), unready, or skipped by the player
+//   Assets/ is found by walking up from the program to the folder holding Assets/Resources (or $GAME_ASSETS).
+//
+// Commands, one a line (blank lines and lines starting with # are ignored):
+//   wait S               run frames for S seconds (60 frames a second)
+//   hold S [X Y]         hold the touch down for S seconds at the fire point (mid-screen, below the HUD) or at
+//                        screen point X Y, then release
+//   tap OBJ METHOD [ARG] what a wired button does: SendMessage(METHOD, ARG) to the GameObject named OBJ
+//                        (e.g. tap MainMenuUI PlayBtn; tap Player03 OnClickItem; tap SoundSlider OnArrowKeyNavigation RightArrow).
+//                        ARG is converted to the handler's parameter type. Refused when OBJ is not shown.
+//   key NAME             press a key for one frame (escape, or any KeyCode name)
+//   drag OBJ F           touch the slider OBJ, drag to F (0..1) along its bar and let go
+//   video ready|unready|skip     rewarded videos: ready, not ready, or ready but skipped by the player
+//   interstitial ready|unready   interstitial ads ready or not
+//   focus off|on         the app is left / returned to (OnApplicationFocus and OnApplicationPause to every behaviour)
+//   resize W H           the screen changes size
+//   scene N|pattern      Application.LoadLevelAsync(N); pattern = 2, the ring pattern test scene
+//   set OBJ FIELD VALUE  an inspector edit: a field of a behaviour on OBJ (e.g. set PatternTestSpawner CurSelectIndex 3)
+//   screenshot           Platform.TakeScreenshot, then Platform.ShareImage of the file (no game button calls it)
+//   show                 print the screen only
+//   quit                 EngineHost.Shutdown (PlayerPrefs saved, OnApplicationQuit) and exit; end of input does the same
+//
+// After each command: "> COMMAND", then one fact a line: scene, time, ui (UIManager.CurrentUIType), each shown panel
+// with its labels, sprites, sliders and shown objects ("label: PATH = TEXT", "sprite: PATH = NAME [alpha=A] [fill=F]",
+// "texture: PATH = NAME", "slider: PATH = V", "object: PATH"), game facts (coins, level, score, best, stage, tower,
+// rings, shots, tank, bullet, music, ...), then "event: ..." for each platform event since the last command and
+// "error: ..." for each exception. A blank line ends the block.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+namespace Host;
+
+static class Program
+{
+    static int Main(string[] args)
+    {
+        CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+        string data = Environment.GetEnvironmentVariable("GAME_DATA");
+        bool lowMemory = Environment.GetEnvironmentVariable("GAME_LOW_MEMORY") == "1";
+        int? seed = null;
+        for (int i = 0; i < args.Length; i++)
+        {
+            switch (args[i])
+            {
+                case "--data": data = args[++i]; break;
+                case "--low-memory": lowMemory = true; break;
+                case "--seed": seed = int.Parse(args[++i]); break;
+                case "--video": Video(args[++i]); break;
+                default: Console.Error.WriteLine("unknown option " + args[i]); return 2;
+            }
+        }
+        data = System.IO.Path.GetFullPath(data ?? System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-save"));
+        Directory.CreateDirectory(data);
+        EngineHost.DataPath = FindAssets();
+        EngineHost.PersistentDataPath = data;
+        EngineHost.LowMemoryDevice = lowMemory;
+        if (seed.HasValue) UnityEngine.Random.seed = seed.Value;
+        EngineHost.SceneLoader = Scenes.Build;
+        Errors.Hook();
+        Guard(() => EngineHost.BuildScene(() => Scenes.Build(Scenes.Loading)));
+
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            line = line.Trim();
+            if (line.Length == 0 || line.StartsWith("#")) continue;
+            Console.WriteLine("> " + line);
+            bool quit = false;
+            Guard(() => quit = Run(line.Split(' ', StringSplitOptions.RemoveEmptyEntries)));
+            quit |= EngineHost.QuitRequested;
+            if (quit) break;
+            ScreenText.Print();
+        }
+        Guard(EngineHost.Shutdown);
+        Console.WriteLine("quit");
+        ScreenText.PrintEvents();
+        return 0;
+    }
+
+    static void Guard(Action a)
+    {
+        try { a(); }
+        catch (Exception e) { Errors.Report(e); }
+    }
+
+    static string FindAssets()
+    {
+        string env = Environment.GetEnvironmentVariable("GAME_ASSETS");
+        if (!string.IsNullOrEmpty(env)) return System.IO.Path.GetFullPath(env);
+        for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+            if (Directory.Exists(System.IO.Path.Combine(dir.FullName, "Assets", "Resources")))
+                return System.IO.Path.Combine(dir.FullName, "Assets");
+        throw new DirectoryNotFoundException("no Assets/Resources above " + AppContext.BaseDirectory + " (set GAME_ASSETS)");
+    }
+
+    /// <summary>Runs one command; true to quit.</summary>
+    static bool Run(string[] a)
+    {
+        string cmd = a[0].ToLowerInvariant();
+        switch (cmd)
+        {
+            case "wait":
+                Frames(F(a[1]));
+                break;
+            case "hold":
+                EngineHost.MousePosition = a.Length >= 4 ? new Vector3(F(a[2]), F(a[3]), 0f) : FirePoint();
+                EngineHost.MouseHeld = true;
+                try { Frames(F(a[1])); }
+                finally { EngineHost.MouseHeld = false; }
+                break;
+            case "tap":
+                Player.Tap(a[1], a[2], a.Length > 3 ? string.Join(" ", a.Skip(3)) : null);
+                break;
+            case "key":
+                EngineHost.PressKey(Player.Key(a[1]));
+                EngineHost.Step();
+                break;
+            case "drag":
+                Player.Drag(a[1], F(a[2]));
+                break;
+            case "video":
+                Video(a[1]);
+                break;
+            case "interstitial":
+                AndroidActivity.InterstitialReady = a[1] == "ready";
+                break;
+            case "focus":
+                EngineHost.SetFocus(a[1] == "on");
+                break;
+            case "resize":
+                EngineHost.SetScreenSize(int.Parse(a[1]), int.Parse(a[2]));
+                EngineHost.Step();
+                break;
+            case "scene":
+                Application.LoadLevelAsync(a[1] == "pattern" ? Scenes.Pattern : int.Parse(a[1]));
+                EngineHost.Step();
+                break;
+            case "set":
+                Player.SetField(a[1], a[2], string.Join(" ", a.Skip(3)));
+                break;
+            case "screenshot":
+                Player.Screenshot();
+                break;
+            case "show":
+                break;
+            case "quit":
+                return true;
+            default:
+                Console.WriteLine("error: unknown command " + a[0]);
+                break;
+        }
+        return false;
+    }
+
+    static void Video(string state)
+    {
+        AndroidActivity.VideoReady = state != "unready";
+        AndroidActivity.VideoSkipped = state == "skip";
+    }
+
+    /// <summary>Runs frames one by one, stopping early when the game asks to quit.</summary>
+    static void Frames(float seconds)
+    {
+        int n = Mathf.RoundToInt(seconds * 60f);
+        for (int i = 0; i < n && !EngineHost.QuitRequested; i++) EngineHost.Step();
+    }
+
+    /// <summary>Where the player holds to fire: the middle of the screen, a third up (clear of the HUD).</summary>
+    static Vector3 FirePoint() => new Vector3(Screen.width * 0.5f, Screen.height * 0.35f, 0f);
+
+    static float F(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+}

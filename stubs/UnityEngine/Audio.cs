@@ -1,0 +1,72 @@
+// Stand-in for the Unity engine (headless, deterministic): AudioClip and AudioSource (playback state on the engine clock, no sound).
+using System;
+
+namespace UnityEngine
+{
+    public sealed class AudioClip : Object
+    {
+        /// <summary>Seconds; blank clips last one second.</summary>
+        public float length = 1f;
+        internal AudioClip() { }
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
+            => new AudioClip { name = name, length = frequency > 0 ? (float)lengthSamples / frequency : 0f };
+    }
+
+    /// <summary>isPlaying is true from Play until Stop, or until the clip's length has passed (a looping source keeps playing).</summary>
+    public sealed class AudioSource : Behaviour
+    {
+        public AudioClip clip;
+        public float volume = 1f;
+        public float pitch = 1f;
+        public bool loop;
+        public bool mute;
+        public bool playOnAwake = true;
+        [NonSerialized] bool m_playing, m_paused;
+        [NonSerialized] double m_startedAt, m_pausedAt;
+
+        public bool isPlaying
+        {
+            get
+            {
+                if (!m_playing || m_paused || clip == null) return false;
+                if (loop) return true;
+                if (Engine.s_unscaledTime - m_startedAt >= clip.length / Math.Max(0.01f, Math.Abs(pitch)) - 1e-6) m_playing = false;
+                return m_playing;
+            }
+        }
+        public float time
+        {
+            get
+            {
+                if (!m_playing || clip == null || clip.length <= 0) return 0f;
+                double t = ((m_paused ? m_pausedAt : Engine.s_unscaledTime) - m_startedAt) * Math.Abs(pitch);
+                return (float)(loop ? t % clip.length : Math.Min(t, clip.length));
+            }
+            set => m_startedAt = Engine.s_unscaledTime - value / Math.Max(0.01f, Math.Abs(pitch));
+        }
+
+        public void Play()
+        {
+            if (!m_onEnabled) return;
+            m_playing = clip != null;
+            m_paused = false;
+            m_startedAt = Engine.s_unscaledTime;
+        }
+        public void Play(ulong delay) => Play();
+        public void Stop() { m_playing = false; m_paused = false; }
+        public void Pause()
+        {
+            if (m_playing && !m_paused) { m_paused = true; m_pausedAt = Engine.s_unscaledTime; }
+        }
+        public void UnPause()
+        {
+            if (m_paused) { m_paused = false; m_startedAt += Engine.s_unscaledTime - m_pausedAt; }
+        }
+        /// <summary>Fire and forget: does not change isPlaying.</summary>
+        public void PlayOneShot(AudioClip clip) { }
+        public void PlayOneShot(AudioClip clip, float volumeScale) { }
+
+        internal override void EngineEnable() { if (playOnAwake && clip != null) Play(); }
+        internal override void EngineDisable() => Stop();
+    }
+}

@@ -1,0 +1,360 @@
+// Stand-in for the Unity engine (headless, deterministic): Material, Shader, Mesh, textures (PNG encoding), renderers, particle systems and Camera (plain state and projection maths).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+
+namespace UnityEngine
+{
+    public sealed class Shader : Object
+    {
+        static readonly Dictionary<string, Shader> s_shaders = new Dictionary<string, Shader>();
+        static readonly Dictionary<string, object> s_globals = new Dictionary<string, object>();
+        public static int globalMaximumLOD { get; set; } = int.MaxValue;
+        public int maximumLOD { get; set; } = int.MaxValue;
+
+        public static Shader Find(string name)
+        {
+            if (!s_shaders.TryGetValue(name, out var s)) s_shaders[name] = s = new Shader { name = name };
+            return s;
+        }
+        public static void SetGlobalVector(string name, Vector4 value) => s_globals[name] = value;
+        public static void SetGlobalFloat(string name, float value) => s_globals[name] = value;
+        public static void SetGlobalColor(string name, Color value) => s_globals[name] = value;
+        public static void SetGlobalTexture(string name, Texture value) => s_globals[name] = value;
+        public static Vector4 GetGlobalVector(string name) => s_globals.TryGetValue(name, out var v) && v is Vector4 x ? x : default;
+        public static float GetGlobalFloat(string name) => s_globals.TryGetValue(name, out var v) && v is float x ? x : 0f;
+    }
+
+    /// <summary>Named shader properties as plain values.</summary>
+    public class Material : Object
+    {
+        Dictionary<string, object> m_props = new Dictionary<string, object>();
+        public Shader shader;
+        public int renderQueue = 2000;
+
+        public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : ""; }
+        public Material(Material source)
+        {
+            shader = source.shader;
+            renderQueue = source.renderQueue;
+            name = source.name;
+            m_props = new Dictionary<string, object>(source.m_props);
+        }
+        internal Material() { }
+        internal override Object CloneAsset() => new Material(this);
+
+        T Get<T>(string key, T def) => m_props.TryGetValue(key, out var v) && v is T t ? t : def;
+        public bool HasProperty(string name) => m_props.ContainsKey(name) || name == "_Color" || name == "_MainTex";
+        public void SetFloat(string name, float value) => m_props[name] = value;
+        public float GetFloat(string name) => Get(name, 0f);
+        public void SetInt(string name, int value) => m_props[name] = (float)value;
+        public int GetInt(string name) => (int)Get(name, 0f);
+        public void SetColor(string name, Color value) => m_props[name] = value;
+        public Color GetColor(string name) => Get(name, Color.white);
+        public void SetVector(string name, Vector4 value) => m_props[name] = value;
+        public Vector4 GetVector(string name) => Get(name, Vector4.zero);
+        public void SetTexture(string name, Texture value) => m_props[name] = value;
+        public Texture GetTexture(string name) => Get<Texture>(name, null);
+        public void SetTextureScale(string name, Vector2 value) => m_props[name + "_ST.scale"] = value;
+        public Vector2 GetTextureScale(string name) => Get(name + "_ST.scale", Vector2.one);
+        public void SetTextureOffset(string name, Vector2 value) => m_props[name + "_ST.offset"] = value;
+        public Vector2 GetTextureOffset(string name) => Get(name + "_ST.offset", Vector2.zero);
+
+        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
+        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
+        public Vector2 mainTextureScale { get => GetTextureScale("_MainTex"); set => SetTextureScale("_MainTex", value); }
+        public Vector2 mainTextureOffset { get => GetTextureOffset("_MainTex"); set => SetTextureOffset("_MainTex", value); }
+    }
+
+    public sealed class Mesh : Object
+    {
+        public Vector3[] vertices = new Vector3[0];
+        public int[] triangles = new int[0];
+        public Bounds bounds;
+    }
+
+    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+    public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, Default = 7 }
+    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
+    public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
+
+    public class Texture : Object
+    {
+        internal int m_width, m_height;
+        public virtual int width { get => m_width; set => m_width = value; }
+        public virtual int height { get => m_height; set => m_height = value; }
+        public FilterMode filterMode = FilterMode.Bilinear;
+        public TextureWrapMode wrapMode;
+    }
+
+    /// <summary>Pixels in memory (bottom row first, as Unity); ReadPixels reads a blank black screen.</summary>
+    public sealed class Texture2D : Texture
+    {
+        readonly TextureFormat m_format;
+        byte[] m_rgba;
+
+        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
+        public Texture2D(int width, int height, TextureFormat format, bool mipChain)
+        {
+            m_width = width; m_height = height; m_format = format;
+        }
+        public TextureFormat format => m_format;
+        byte[] Pixels => m_rgba ??= new byte[m_width * m_height * 4];
+
+        public void SetPixel(int x, int y, Color c)
+        {
+            if (x < 0 || y < 0 || x >= m_width || y >= m_height) return;
+            int i = (y * m_width + x) * 4;
+            Pixels[i] = To8(c.r); Pixels[i + 1] = To8(c.g); Pixels[i + 2] = To8(c.b); Pixels[i + 3] = To8(c.a);
+        }
+        public Color GetPixel(int x, int y)
+        {
+            x = Math.Max(0, Math.Min(m_width - 1, x)); y = Math.Max(0, Math.Min(m_height - 1, y));
+            int i = (y * m_width + x) * 4;
+            return new Color(Pixels[i] / 255f, Pixels[i + 1] / 255f, Pixels[i + 2] / 255f, Pixels[i + 3] / 255f);
+        }
+        static byte To8(float f) => (byte)Math.Round(Mathf.Clamp01(f) * 255);
+
+        public void ReadPixels(Rect source, int destX, int destY) => ReadPixels(source, destX, destY, true);
+        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
+        {
+            for (int y = 0; y < (int)source.height; y++)
+                for (int x = 0; x < (int)source.width; x++)
+                    SetPixel(destX + x, destY + y, Color.black);
+        }
+        public void Apply() { }
+        public void Apply(bool updateMipmaps) { }
+
+        /// <summary>A real PNG: RGB for RGB24 textures, RGBA otherwise.</summary>
+        public byte[] EncodeToPNG()
+        {
+            bool alpha = m_format != TextureFormat.RGB24;
+            int bpp = alpha ? 4 : 3;
+            var raw = new byte[(m_width * bpp + 1) * m_height];
+            int o = 0;
+            for (int y = m_height - 1; y >= 0; y--)
+            {
+                raw[o++] = 0;
+                for (int x = 0; x < m_width; x++)
+                {
+                    int i = (y * m_width + x) * 4;
+                    for (int k = 0; k < bpp; k++) raw[o++] = Pixels[i + k];
+                }
+            }
+            byte[] compressed;
+            using (var ms = new MemoryStream())
+            {
+                using (var z = new ZLibStream(ms, CompressionLevel.Fastest, true)) z.Write(raw, 0, raw.Length);
+                compressed = ms.ToArray();
+            }
+            using var png = new MemoryStream();
+            png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
+            var ihdr = new byte[13];
+            WriteBE(ihdr, 0, (uint)m_width); WriteBE(ihdr, 4, (uint)m_height);
+            ihdr[8] = 8; ihdr[9] = (byte)(alpha ? 6 : 2);
+            Chunk(png, "IHDR", ihdr);
+            Chunk(png, "IDAT", compressed);
+            Chunk(png, "IEND", new byte[0]);
+            return png.ToArray();
+        }
+
+        static void WriteBE(byte[] b, int at, uint v) { b[at] = (byte)(v >> 24); b[at + 1] = (byte)(v >> 16); b[at + 2] = (byte)(v >> 8); b[at + 3] = (byte)v; }
+        static void Chunk(Stream s, string type, byte[] data)
+        {
+            var head = new byte[8];
+            WriteBE(head, 0, (uint)data.Length);
+            for (int i = 0; i < 4; i++) head[4 + i] = (byte)type[i];
+            s.Write(head, 0, 8);
+            s.Write(data, 0, data.Length);
+            uint crc = Crc(head, 4, 4, 0xFFFFFFFF);
+            crc = Crc(data, 0, data.Length, crc) ^ 0xFFFFFFFF;
+            var tail = new byte[4];
+            WriteBE(tail, 0, crc);
+            s.Write(tail, 0, 4);
+        }
+        static uint[] s_crcTable;
+        static uint Crc(byte[] b, int off, int len, uint crc)
+        {
+            if (s_crcTable == null)
+            {
+                s_crcTable = new uint[256];
+                for (uint n = 0; n < 256; n++)
+                {
+                    uint c = n;
+                    for (int k = 0; k < 8; k++) c = (c & 1) != 0 ? 0xEDB88320 ^ (c >> 1) : c >> 1;
+                    s_crcTable[n] = c;
+                }
+            }
+            for (int i = off; i < off + len; i++) crc = s_crcTable[(crc ^ b[i]) & 0xFF] ^ (crc >> 8);
+            return crc;
+        }
+    }
+
+    public sealed class RenderTexture : Texture
+    {
+        public int depth;
+        public RenderTextureFormat format;
+        public static RenderTexture active { get; set; }
+        public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
+        public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
+        {
+            m_width = width; m_height = height; this.depth = depth; this.format = format;
+        }
+        [NonSerialized] bool m_created;
+        public bool isPowerOfTwo;
+        public bool useMipMap;
+        public bool Create() => m_created = true;
+        public bool IsCreated() => m_created;
+        public void Release() => m_created = false;
+    }
+
+    /// <summary>Renderers hand out a blank Material on first use when none is set; .material makes a per-renderer copy as Unity does.</summary>
+    public class Renderer : Component
+    {
+        public bool enabled = true;
+        Material m_shared;
+        [NonSerialized] bool m_instanced;
+        public int sortingOrder;
+
+        public Material sharedMaterial
+        {
+            get => m_shared ??= new Material { name = "Default-Material" };
+            set { m_shared = value; m_instanced = false; }
+        }
+        public Material material
+        {
+            get
+            {
+                if (!m_instanced)
+                {
+                    var src = sharedMaterial;
+                    m_shared = new Material(src) { name = src.name + " (Instance)" };
+                    m_instanced = true;
+                }
+                return m_shared;
+            }
+            set { m_shared = value; m_instanced = true; }
+        }
+        public Material[] materials { get => new[] { material }; set { if (value != null && value.Length > 0) material = value[0]; } }
+        public Material[] sharedMaterials { get => new[] { sharedMaterial }; set { if (value != null && value.Length > 0) sharedMaterial = value[0]; } }
+        public bool isVisible => enabled && gameObject.activeInHierarchy;
+        public Bounds bounds => new Bounds(transform.position, transform.lossyScale);
+    }
+
+    public class MeshRenderer : Renderer { }
+
+    public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh; }
+
+    public sealed class MeshFilter : Component
+    {
+        public Mesh sharedMesh;
+        public Mesh mesh { get => sharedMesh ??= new Mesh(); set => sharedMesh = value; }
+    }
+
+    public class LineRenderer : Renderer
+    {
+        Vector3[] m_positions = new Vector3[2];
+        public float startWidth = 1f, endWidth = 1f;
+        public bool useWorldSpace = true;
+        public int positionCount { get => m_positions.Length; set => Array.Resize(ref m_positions, Math.Max(0, value)); }
+        public void SetPosition(int index, Vector3 position) { if (index >= 0 && index < m_positions.Length) m_positions[index] = position; }
+        public Vector3 GetPosition(int index) => m_positions[index];
+        [Obsolete] public void SetVertexCount(int count) => positionCount = count;
+        [Obsolete] public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
+    }
+
+    public enum ParticleSystemRenderMode { Billboard = 0, Stretch = 1, HorizontalBillboard = 2, VerticalBillboard = 3, Mesh = 4 }
+
+    public class ParticleSystemRenderer : Renderer
+    {
+        public Mesh mesh;
+        public ParticleSystemRenderMode renderMode;
+    }
+
+    /// <summary>Plain state: playing or not (children follow when withChildren).</summary>
+    public sealed class ParticleSystem : Component
+    {
+        [NonSerialized] bool m_playing, m_paused;
+        public bool playOnAwake = true;
+        public float duration = 5f;
+        public bool loop = true;
+        public bool isPlaying => m_playing && !m_paused;
+        public bool isPaused => m_paused;
+        public bool isStopped => !m_playing;
+        public int particleCount => 0;
+        public float startDelay, startLifetime = 5f, startSize = 1f, startRotation;
+
+        IEnumerable<ParticleSystem> Targets(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
+        public void Play() => Play(true);
+        public void Play(bool withChildren) { foreach (var p in Targets(withChildren)) { p.m_playing = true; p.m_paused = false; } }
+        public void Stop() => Stop(true);
+        public void Stop(bool withChildren) { foreach (var p in Targets(withChildren)) { p.m_playing = false; p.m_paused = false; } }
+        public void Pause() => Pause(true);
+        public void Pause(bool withChildren) { foreach (var p in Targets(withChildren)) p.m_paused = true; }
+        public void Clear() => Clear(true);
+        public void Clear(bool withChildren) { }
+        public void Simulate(float t) { }
+    }
+
+    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+
+    /// <summary>Camera maths: perspective (fieldOfView) or orthographic (orthographicSize), over the screen or its target texture.</summary>
+    public sealed class Camera : Behaviour
+    {
+        public float fieldOfView = 60f;
+        public float nearClipPlane = 0.3f, farClipPlane = 1000f;
+        public bool orthographic;
+        public float orthographicSize = 5f;
+        public float depth;
+        public int cullingMask = -1;
+        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
+        public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
+        public RenderTexture targetTexture;
+
+        public static Camera main
+        {
+            get
+            {
+                foreach (var c in Engine.Live<Camera>())
+                    if (c.m_onEnabled && c.gameObject.CompareTag("MainCamera")) return c;
+                return null;
+            }
+        }
+        public static Camera current => main;
+        public static Camera[] allCameras { get { var l = new List<Camera>(); foreach (var c in Engine.Live<Camera>()) if (c.m_onEnabled) l.Add(c); return l.ToArray(); } }
+
+        public int pixelWidth => targetTexture != null ? targetTexture.width : Screen.width;
+        public int pixelHeight => targetTexture != null ? targetTexture.height : Screen.height;
+        public float aspect => pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f;
+        public void Render() { }
+        public void ResetAspect() { }
+
+        // Half the view's height at distance 1 (perspective) or at any distance (orthographic).
+        float HalfHeight(float z) => orthographic ? orthographicSize : z * (float)Math.Tan(fieldOfView * Math.PI / 360);
+
+        public Vector3 WorldToViewportPoint(Vector3 p)
+        {
+            Vector3 d = Quaternion.Inverse(transform.rotation) * (p - transform.position);
+            float h = HalfHeight(d.z);
+            if (Math.Abs(h) < 1e-9f) return new Vector3(0.5f, 0.5f, d.z);
+            return new Vector3(0.5f + d.x / (2 * h * aspect), 0.5f + d.y / (2 * h), d.z);
+        }
+        public Vector3 ViewportToWorldPoint(Vector3 v)
+        {
+            float h = HalfHeight(v.z);
+            var d = new Vector3((v.x - 0.5f) * 2 * h * aspect, (v.y - 0.5f) * 2 * h, v.z);
+            return transform.position + transform.rotation * d;
+        }
+        public Vector3 WorldToScreenPoint(Vector3 p) => ViewportToScreenPoint(WorldToViewportPoint(p));
+        public Vector3 ScreenToWorldPoint(Vector3 s) => ViewportToWorldPoint(ScreenToViewportPoint(s));
+        public Vector3 ViewportToScreenPoint(Vector3 v) => new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
+        public Vector3 ScreenToViewportPoint(Vector3 s) => new Vector3(s.x / pixelWidth, s.y / pixelHeight, s.z);
+        public Ray ViewportPointToRay(Vector3 v)
+        {
+            Vector3 near = ViewportToWorldPoint(new Vector3(v.x, v.y, nearClipPlane));
+            return new Ray(near, orthographic ? transform.forward : near - transform.position);
+        }
+        public Ray ScreenPointToRay(Vector3 s) => ViewportPointToRay(ScreenToViewportPoint(s));
+    }
+}

@@ -1,0 +1,150 @@
+// Stand-in for the Unity engine (headless, deterministic): Transform (hierarchy, local/world position, rotation and scale).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public enum Space { World = 0, Self = 1 }
+
+    public class Transform : Component, IEnumerable
+    {
+        internal Vector3 m_localPosition;
+        internal Quaternion m_localRotation = Quaternion.identity;
+        internal Vector3 m_localScale = Vector3.one;
+        internal Transform m_parent;
+        internal readonly List<Transform> m_children = new List<Transform>();
+
+        // ---- hierarchy ----
+        public Transform parent { get => m_parent; set => SetParent(value, true); }
+        public void SetParent(Transform p) => SetParent(p, true);
+        public void SetParent(Transform p, bool worldPositionStays)
+        {
+            if (p == m_parent) return;
+            for (var t = p; t != null; t = t.m_parent)
+                if (t == this) { Debug.LogError("Cannot parent a transform to itself or its child"); return; }
+            Vector3 pos = position; Quaternion rot = rotation; Vector3 scale = lossyScale;
+            bool wasActive = gameObject.activeInHierarchy;
+            SetParentRaw(p);
+            if (worldPositionStays)
+            {
+                position = pos;
+                rotation = rot;
+                Vector3 ps = p != null ? p.lossyScale : Vector3.one;
+                m_localScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
+            }
+            if (wasActive != gameObject.activeInHierarchy && !gameObject.m_isTemplate) Engine.RefreshHierarchy(gameObject);
+        }
+        static float Div(float a, float b) => Math.Abs(b) < 1e-12f ? a : a / b;
+
+        /// <summary>Re-links the hierarchy without touching local values or lifecycle.</summary>
+        internal void SetParentRaw(Transform p)
+        {
+            m_parent?.m_children.Remove(this);
+            m_parent = p;
+            p?.m_children.Add(this);
+        }
+
+        public Transform root { get { var t = this; while (t.m_parent != null) t = t.m_parent; return t; } }
+        public int childCount => m_children.Count;
+        public Transform GetChild(int index) => m_children[index];
+        public int GetSiblingIndex() => m_parent != null ? m_parent.m_children.IndexOf(this) : 0;
+        public void SetSiblingIndex(int index)
+        {
+            if (m_parent == null) return;
+            var list = m_parent.m_children;
+            list.Remove(this);
+            list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
+        }
+        public void SetAsFirstSibling() => SetSiblingIndex(0);
+        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
+        public void DetachChildren() { foreach (var c in m_children.ToArray()) c.SetParent(null, true); }
+        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.m_parent) if (t == p) return true; return false; }
+
+        /// <summary>A descendant by path of names ("a/b/c"), or null.</summary>
+        public Transform Find(string path)
+        {
+            Transform cur = this;
+            foreach (var part in path.Split('/'))
+            {
+                if (part.Length == 0) continue;
+                Transform next = null;
+                foreach (var c in cur.m_children) if (c.gameObject.name == part) { next = c; break; }
+                if (next == null) return null;
+                cur = next;
+            }
+            return cur;
+        }
+        [Obsolete("Use Find")] public Transform FindChild(string path) => Find(path);
+
+        public IEnumerator GetEnumerator() => m_children.ToArray().GetEnumerator();
+
+        // ---- local values ----
+        public Vector3 localPosition { get => m_localPosition; set => m_localPosition = value; }
+        public Quaternion localRotation { get => m_localRotation; set => m_localRotation = value.Normalized(); }
+        public Vector3 localScale { get => m_localScale; set => m_localScale = value; }
+        public Vector3 localEulerAngles { get => m_localRotation.eulerAngles; set => m_localRotation = Quaternion.Euler(value); }
+
+        // ---- world values ----
+        public Vector3 position
+        {
+            get => m_parent == null ? m_localPosition : m_parent.TransformPoint(m_localPosition);
+            set => m_localPosition = m_parent == null ? value : m_parent.InverseTransformPoint(value);
+        }
+        public Quaternion rotation
+        {
+            get => m_parent == null ? m_localRotation : m_parent.rotation * m_localRotation;
+            set => m_localRotation = (m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value).Normalized();
+        }
+        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
+        public Vector3 lossyScale => m_parent == null ? m_localScale : Vector3.Scale(m_parent.lossyScale, m_localScale);
+
+        public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
+        public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
+        public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
+
+        public Vector3 TransformPoint(Vector3 p)
+        {
+            Vector3 v = m_localPosition + m_localRotation * Vector3.Scale(m_localScale, p);
+            return m_parent == null ? v : m_parent.TransformPoint(v);
+        }
+        public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
+        public Vector3 InverseTransformPoint(Vector3 p)
+        {
+            Vector3 v = m_parent == null ? p : m_parent.InverseTransformPoint(p);
+            v = Quaternion.Inverse(m_localRotation) * (v - m_localPosition);
+            return new Vector3(Div(v.x, m_localScale.x), Div(v.y, m_localScale.y), Div(v.z, m_localScale.z));
+        }
+        public Vector3 TransformDirection(Vector3 d) => rotation * d;
+        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
+        public Vector3 TransformVector(Vector3 v) => TransformPoint(v) - TransformPoint(Vector3.zero);
+
+        // ---- movement ----
+        public void Translate(Vector3 t, Space relativeTo = Space.Self) => position += relativeTo == Space.Self ? TransformDirection(t) : t;
+        public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
+        {
+            Quaternion q = Quaternion.Euler(eulers);
+            if (relativeTo == Space.Self) localRotation = m_localRotation * q;
+            else rotation = q * rotation;
+        }
+        public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) => Rotate(new Vector3(x, y, z), relativeTo);
+        public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
+        {
+            if (relativeTo == Space.Self) localRotation = m_localRotation * Quaternion.AngleAxis(angle, axis);
+            else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
+        }
+        public void RotateAround(Vector3 point, Vector3 axis, float angle)
+        {
+            Quaternion q = Quaternion.AngleAxis(angle, axis);
+            position = point + q * (position - point);
+            rotation = q * rotation;
+        }
+        public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
+        public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
+        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
+        {
+            Vector3 d = worldPosition - position;
+            if (d.sqrMagnitude > 1e-12f) rotation = Quaternion.LookRotation(d, worldUp);
+        }
+    }
+}

@@ -1,0 +1,42 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+// Runs the host (example/) in a fresh process: typed commands in, printed screen out.
+public sealed class HostRun : IDisposable
+{
+    public readonly string DataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+
+    public HostRun() => Directory.CreateDirectory(DataDir);
+
+    public string Play(string commands, params string[] options)
+    {
+        var start = new ProcessStartInfo("dotnet")
+        {
+            RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true,
+            WorkingDirectory = AppContext.BaseDirectory,
+        };
+        start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Host.dll"));
+        start.ArgumentList.Add("--data");
+        start.ArgumentList.Add(DataDir);
+        foreach (var option in options) start.ArgumentList.Add(option);
+        using var process = Process.Start(start);
+        var error = process.StandardError.ReadToEndAsync();
+        process.StandardInput.Write(commands.Replace("; ", "\n") + "\nquit\n");
+        process.StandardInput.Close();
+        string output = process.StandardOutput.ReadToEnd();
+        if (!process.WaitForExit(120000)) { process.Kill(); throw new TimeoutException(output); }
+        return output;
+    }
+
+    public string Prefs
+    {
+        get => File.ReadAllText(Directory.GetFiles(DataDir, "*prefs*")[0]);
+        set => File.WriteAllText(Directory.GetFiles(DataDir, "*prefs*")[0], value);
+    }
+
+    public void Dispose()
+    {
+        try { Directory.Delete(DataDir, true); } catch (IOException) { }
+    }
+}

@@ -83,7 +83,11 @@ namespace DG.Tweening
         {
             float dt = Time.deltaTime;
             foreach (Tween t in tweens.ToArray())
-                if (!t.killed) t.Advance(dt);
+            {
+                if (t.killed) continue;
+                try { t.Advance(dt); }
+                catch (Exception e) { t.killed = true; Debug.LogException(e); }
+            }
             tweens.RemoveAll(t => t.killed);
         }
 

@@ -114,7 +114,7 @@ namespace UnityEngine
                     bool skipped = VideoSkipped;
                     EngineHost.NextFrame(() => UnitySendMessage("Platform", skipped ? "VideoAdsSkipCallBack" : "VideoAdsClosedCallBack", "reward"));
                     return null;
-                case "internalGetTimeLeft": return Math.Max(0L, SplashMilliseconds - (long)Math.Round(Engine.s_unscaledTime * 1000));
+                case "internalGetTimeLeft": return Math.Max(0L, SplashMilliseconds - (long)Math.Round(Engine.s_time * 1000));
                 case "internalHideFakeLoading": return null;
                 case "internalRating": Events.Add("rating"); return null;
                 case "flurryLogEvent": Events.Add("analytics " + S(args, 0)); return null;

@@ -22,7 +22,7 @@ namespace UnityEngine
         public bool mute;
         public bool playOnAwake = true;
         [NonSerialized] bool m_playing, m_paused;
-        [NonSerialized] double m_startedAt, m_pausedAt;
+        [NonSerialized] double m_startedAt;
 
         public bool isPlaying
         {
@@ -30,40 +30,21 @@ namespace UnityEngine
             {
                 if (!m_playing || m_paused || clip == null) return false;
                 if (loop) return true;
-                if (Engine.s_unscaledTime - m_startedAt >= clip.length / Math.Max(0.01f, Math.Abs(pitch)) - 1e-6) m_playing = false;
+                if (Engine.s_time - m_startedAt >= clip.length / Math.Max(0.01f, Math.Abs(pitch)) - 1e-6) m_playing = false;
                 return m_playing;
             }
-        }
-        public float time
-        {
-            get
-            {
-                if (!m_playing || clip == null || clip.length <= 0) return 0f;
-                double t = ((m_paused ? m_pausedAt : Engine.s_unscaledTime) - m_startedAt) * Math.Abs(pitch);
-                return (float)(loop ? t % clip.length : Math.Min(t, clip.length));
-            }
-            set => m_startedAt = Engine.s_unscaledTime - value / Math.Max(0.01f, Math.Abs(pitch));
         }
 
         public void Play()
         {
-            if (!m_onEnabled) return;
+            if (!m_enabled || !gameObject.activeInHierarchy) return;
             m_playing = clip != null;
             m_paused = false;
-            m_startedAt = Engine.s_unscaledTime;
+            m_startedAt = Engine.s_time;
         }
-        public void Play(ulong delay) => Play();
         public void Stop() { m_playing = false; m_paused = false; }
-        public void Pause()
-        {
-            if (m_playing && !m_paused) { m_paused = true; m_pausedAt = Engine.s_unscaledTime; }
-        }
-        public void UnPause()
-        {
-            if (m_paused) { m_paused = false; m_startedAt += Engine.s_unscaledTime - m_pausedAt; }
-        }
+        public void Pause() { if (m_playing) m_paused = true; }
         /// <summary>Fire and forget: does not change isPlaying.</summary>
-        public void PlayOneShot(AudioClip clip) { }
         public void PlayOneShot(AudioClip clip, float volumeScale) { }
 
         internal override void EngineEnable() { if (playOnAwake && clip != null) Play(); }

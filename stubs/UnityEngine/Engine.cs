@@ -21,9 +21,7 @@ namespace UnityEngine
         static readonly List<Behaviour> s_deferred = new List<Behaviour>();
 
         internal static int s_frameCount;
-        internal static double s_time, s_unscaledTime;
-        internal static float s_timeScale = 1f;
-        internal static bool s_inFixedUpdate;
+        internal static double s_time;
 
         // ---- registry ----
         internal static void Register(GameObject go) => s_objects.Add(go);
@@ -100,32 +98,29 @@ namespace UnityEngine
             catch (Exception e) { Debug.LogException(e); return null; }
         }
 
-        internal static void Broadcast(Func<Messages, MethodInfo> pick, object arg)
+        /// <summary>A message to every awoken behaviour (only those on active objects unless toAll).</summary>
+        internal static void Broadcast(Func<Messages, MethodInfo> pick, object arg, bool toAll = false)
         {
             foreach (var mb in Live<MonoBehaviour>().ToArray())
-                if (mb.m_awoken && !mb.m_destroyed) Call(mb, pick(mb.Msgs), arg);
+                if (mb.m_awoken && !mb.m_destroyed && (toAll || mb.gameObject.activeInHierarchy)) Call(mb, pick(mb.Msgs), arg);
         }
 
         // ---- Invoke ----
-        sealed class InvokeEntry { public MonoBehaviour owner; public string name; public double due; public float repeat; public long seq; }
+        sealed class InvokeEntry { public MonoBehaviour owner; public string name; public double due; public long seq; }
         static readonly List<InvokeEntry> s_invokes = new List<InvokeEntry>();
         static long s_invokeSeq;
 
-        internal static void AddInvoke(MonoBehaviour owner, string name, float time, float repeat)
-            => s_invokes.Add(new InvokeEntry { owner = owner, name = name, due = s_time + time, repeat = repeat, seq = s_invokeSeq++ });
+        internal static void AddInvoke(MonoBehaviour owner, string name, float time)
+            => s_invokes.Add(new InvokeEntry { owner = owner, name = name, due = s_time + time, seq = s_invokeSeq++ });
         internal static void CancelInvoke(MonoBehaviour owner, string name)
             => s_invokes.RemoveAll(e => e.owner == (object)owner && (name == null || e.name == name));
-        internal static bool IsInvoking(MonoBehaviour owner, string name)
-            => s_invokes.Any(e => e.owner == (object)owner && (name == null || e.name == name));
 
         static void RunInvokes()
         {
             var due = s_invokes.Where(e => e.due <= s_time + 1e-6).OrderBy(e => e.due).ThenBy(e => e.seq).ToList();
             foreach (var e in due)
             {
-                if (!s_invokes.Contains(e)) continue;
-                if (e.owner.m_destroyed) { s_invokes.Remove(e); continue; }
-                if (e.repeat >= 0) e.due += Math.Max(e.repeat, 1e-4f); else s_invokes.Remove(e);
+                if (!s_invokes.Remove(e) || e.owner.m_destroyed) continue;
                 var m = Messages.Find(e.owner.GetType(), e.name);
                 if (m == null) Debug.LogError($"Trying to Invoke method: {e.owner.GetType().Name}.{e.name} couldn't be called.");
                 else Call(e.owner, m);
@@ -189,9 +184,10 @@ namespace UnityEngine
 
         internal static void StopCoroutines(MonoBehaviour owner, Func<Coroutine, bool> match)
         {
-            if (s_coroutines.Count == 0) return;
-            foreach (var c in s_coroutines.ToArray())
-                if (c.owner == (object)owner && !c.done && match(c)) End(c, true);
+            List<Coroutine> hit = null;
+            foreach (var c in s_coroutines)
+                if (c.owner == (object)owner && !c.done && match(c)) (hit ??= new List<Coroutine>()).Add(c);
+            if (hit != null) foreach (var c in hit) End(c, true);
         }
 
         static void RunCoroutines(bool endOfFrame)
@@ -274,7 +270,6 @@ namespace UnityEngine
 
         // ---- scenes ----
         static readonly List<(int index, AsyncOperation op)> s_sceneRequests = new List<(int, AsyncOperation)>();
-        internal static int s_loadedLevel;
 
         internal static AsyncOperation RequestScene(int index)
         {
@@ -291,7 +286,6 @@ namespace UnityEngine
                 s_sceneRequests.RemoveAt(0);
                 foreach (var go in LiveObjects().ToList())
                     if (!go.m_destroyed && go.transform.parent == null && !go.m_dontDestroyOnLoad) DestroyNow(go);
-                s_loadedLevel = index;
                 BuildScene(() => EngineHost.SceneLoader?.Invoke(index));
                 op.m_progress = 1f;
                 op.m_isDone = true;
@@ -305,8 +299,7 @@ namespace UnityEngine
         internal static void Step()
         {
             s_frameCount++;
-            s_unscaledTime += FrameTime;
-            s_time += FrameTime * s_timeScale;
+            s_time += FrameTime;
             Input.BeginFrame();
             LoadRequestedScenes();
             if (s_nextFrame.Count > 0)
@@ -335,9 +328,7 @@ namespace UnityEngine
             if (s_frameTick != null)
                 foreach (Action tick in s_frameTick.GetInvocationList())
                     try { tick(); } catch (Exception e) { Debug.LogException(e); }
-            s_inFixedUpdate = true;
             RunPhase(m => m.FixedUpdate);
-            s_inFixedUpdate = false;
             Physics.Simulate();
             RunPhase(m => m.LateUpdate);
             RunCoroutines(true);

@@ -74,7 +74,7 @@ namespace UnityEngine
         {
             if (s_shutDown) return;
             s_shutDown = true;
-            Engine.Broadcast(m => m.OnApplicationQuit, null);
+            Engine.Broadcast(m => m.OnApplicationQuit, null, true);
             PlayerPrefs.Save();
         }
 

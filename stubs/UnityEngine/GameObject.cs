@@ -18,10 +18,6 @@ namespace UnityEngine
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(Engine.BuildingTemplate, name) { }
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (var t in components) AddComponent(t);
-        }
         internal GameObject(bool template, string name)
         {
             this.name = name;
@@ -85,18 +81,12 @@ namespace UnityEngine
             foreach (var c in m_components) if (!c.m_destroyed && type.IsInstanceOfType(c)) return c;
             return null;
         }
-        public Component GetComponent(string type)
-        {
-            foreach (var c in m_components) if (!c.m_destroyed && c.GetType().Name == type) return c;
-            return null;
-        }
         public T[] GetComponents<T>()
         {
             var list = new List<T>();
             foreach (var c in m_components) if (c is T t && !c.m_destroyed) list.Add(t);
             return list.ToArray();
         }
-        public Component[] GetComponents(Type type) => Collect(type, false, false).ToArray();
 
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive)
@@ -108,16 +98,6 @@ namespace UnityEngine
             }
             return default;
         }
-        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
-        public Component GetComponentInChildren(Type type, bool includeInactive)
-        {
-            foreach (var go in Descendants(includeInactive))
-            {
-                var c = go.GetComponent(type);
-                if (c != null) return c;
-            }
-            return null;
-        }
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
@@ -126,8 +106,6 @@ namespace UnityEngine
                 foreach (var c in go.m_components) if (c is T t && !c.m_destroyed) list.Add(t);
             return list.ToArray();
         }
-        public Component[] GetComponentsInChildren(Type type) => GetComponentsInChildren(type, false);
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive) => Collect(type, true, includeInactive).ToArray();
 
         public T GetComponentInParent<T>()
         {
@@ -138,31 +116,7 @@ namespace UnityEngine
             }
             return default;
         }
-        public Component GetComponentInParent(Type type)
-        {
-            for (var t = m_transform; t != null; t = t.m_parent)
-            {
-                var c = t.m_gameObject.GetComponent(type);
-                if (c != null) return c;
-            }
-            return null;
-        }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            for (var t = m_transform; t != null; t = t.m_parent)
-                if (includeInactive || t.m_gameObject.activeInHierarchy)
-                    list.AddRange(t.m_gameObject.GetComponents<T>());
-            return list.ToArray();
-        }
 
-        List<Component> Collect(Type type, bool children, bool includeInactive)
-        {
-            var list = new List<Component>();
-            foreach (var go in children ? Descendants(includeInactive) : new List<GameObject> { this })
-                foreach (var c in go.m_components) if (!c.m_destroyed && type.IsInstanceOfType(c)) list.Add(c);
-            return list;
-        }
 
         /// <summary>This object and its descendants, depth first; inactive subtrees are skipped unless asked for.</summary>
         internal List<GameObject> Descendants(bool includeInactive)
@@ -197,10 +151,6 @@ namespace UnityEngine
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError($"SendMessage {methodName} has no receiver! (on {name})");
         }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (var go in Descendants(false)) go.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-        }
 
         // ---- finding ----
         /// <summary>An active object by name, or by path from a root ("a/b").</summary>
@@ -222,20 +172,6 @@ namespace UnityEngine
             foreach (var go in Engine.LiveObjects())
                 if (go.name == name && go.activeInHierarchy) return go;
             return null;
-        }
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (var go in Engine.LiveObjects())
-                if (go.m_tag == tag && go.activeInHierarchy) return go;
-            return null;
-        }
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            var list = new List<GameObject>();
-            foreach (var go in Engine.LiveObjects())
-                if (go.m_tag == tag && go.activeInHierarchy) list.Add(go);
-            return list.ToArray();
         }
     }
 }

@@ -39,7 +39,6 @@ namespace UnityEngine
             Engine.ScheduleDestroy(obj, t);
         }
         public static void DestroyImmediate(Object obj) { if (Alive(obj)) Engine.DestroyNow(obj); }
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => DestroyImmediate(obj);
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -59,18 +58,6 @@ namespace UnityEngine
             return null;
         }
         public static T FindObjectOfType<T>() where T : Object => FindObjectOfType(typeof(T)) as T;
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            var list = new List<Object>();
-            foreach (var go in Engine.LiveObjects())
-            {
-                if (!go.activeInHierarchy) continue;
-                foreach (var c in go.m_components)
-                    if (!c.m_destroyed && type.IsInstanceOfType(c)) list.Add(c);
-            }
-            return list.ToArray();
-        }
-        public static T[] FindObjectsOfType<T>() where T : Object => Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o);
 
         // ---- instantiation ----
         public static Object Instantiate(Object original) => Clone(original, null, false, false, default, default);
@@ -150,11 +137,14 @@ namespace UnityEngine
                 CopyDeclaredFields(t, src, dst, map, 0);
         }
 
+        static readonly Dictionary<Type, FieldInfo[]> s_fields = new Dictionary<Type, FieldInfo[]>();
         static void CopyDeclaredFields(Type t, object src, object dst, Dictionary<object, object> map, int depth)
         {
-            foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            if (!s_fields.TryGetValue(t, out var fields))
+                s_fields[t] = fields = Array.FindAll(t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly),
+                    f => (f.Attributes & FieldAttributes.NotSerialized) == 0 && !f.IsInitOnly);
+            foreach (var f in fields)
             {
-                if ((f.Attributes & FieldAttributes.NotSerialized) != 0 || f.IsInitOnly) continue;
                 object v = f.GetValue(src);
                 if (!TryCopyValue(v, map, depth, out object nv)) continue;
                 f.SetValue(dst, nv);
@@ -188,7 +178,7 @@ namespace UnityEngine
                 return true;
             }
             if (v is IEnumerable) return false;
-            if ((t.Attributes & TypeAttributes.Serializable) != 0 && t.IsClass)
+            if ((t.Attributes & TypeAttributes.Serializable) != 0 && t.IsClass && t.Assembly != typeof(object).Assembly)
             {
                 object n = RuntimeHelpers.GetUninitializedObject(t);
                 for (Type bt = t; bt != null && bt != typeof(object); bt = bt.BaseType)

@@ -42,25 +42,19 @@ namespace UnityEngine
     {
         public bool isKinematic;
         public bool useGravity = true;
-        public Vector3 velocity;
-        public Vector3 angularVelocity;
-        public float mass = 1f;
     }
 
     public struct RaycastHit
     {
         public Vector3 point;
-        public Vector3 normal;
         public float distance;
         public Collider collider;
         public Transform transform => collider != null ? collider.transform : null;
-        public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
     }
 
     public static class Physics
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
-        public const int AllLayers = -1;
 
         /// <summary>A collider in world space: a sphere (c, r) or an oriented box (c, axes, half extents).</summary>
         internal struct Shape
@@ -126,22 +120,20 @@ namespace UnityEngine
         }
 
         /// <summary>Where a segment p0 + dir*t (t in [0, maxT]) first enters a shape grown by <c>grow</c>; entering from inside gives 0.</summary>
-        static bool SegmentHit(Vector3 p0, Vector3 dir, float maxT, in Shape s, float grow, out float t, out Vector3 normal)
+        static bool SegmentHit(Vector3 p0, Vector3 dir, float maxT, in Shape s, float grow, out float t)
         {
-            t = 0; normal = -dir;
+            t = 0;
             if (s.sphere)
             {
                 float r = s.r + grow;
                 Vector3 m = p0 - s.c;
                 float b = Vector3.Dot(m, dir), c = m.sqrMagnitude - r * r;
-                if (c <= 0) { normal = m.normalized; return true; }
+                if (c <= 0) return true;
                 if (b > 0) return false;
                 float disc = b * b - c;
                 if (disc < 0) return false;
                 t = -b - (float)Math.Sqrt(disc);
-                if (t > maxT) return false;
-                normal = (p0 + dir * t - s.c).normalized;
-                return true;
+                return t <= maxT;
             }
             float tmin = 0, tmax = maxT;
             Vector3[] axes = { s.ax, s.ay, s.az };
@@ -152,9 +144,8 @@ namespace UnityEngine
                 float o = Vector3.Dot(rel, axes[i]), d = Vector3.Dot(dir, axes[i]);
                 if (Math.Abs(d) < 1e-9f) { if (Math.Abs(o) > half[i]) return false; continue; }
                 float t1 = (-half[i] - o) / d, t2 = (half[i] - o) / d;
-                Vector3 n = -axes[i];
-                if (t1 > t2) { (t1, t2) = (t2, t1); n = axes[i]; }
-                if (t1 > tmin) { tmin = t1; normal = n; }
+                if (t1 > t2) (t1, t2) = (t2, t1);
+                tmin = Math.Max(tmin, t1);
                 tmax = Math.Min(tmax, t2);
                 if (tmin > tmax) return false;
             }
@@ -201,7 +192,7 @@ namespace UnityEngine
                     Shape sb = shapes[b];
                     float toi = 1f;
                     bool hit = Overlap(sa, sb);
-                    if (sweep && len > 1e-5f && SegmentHit(from, move / len, len, sb, sa.r, out float th, out _))
+                    if (sweep && len > 1e-5f && SegmentHit(from, move / len, len, sb, sa.r, out float th))
                     {
                         toi = th / len;
                         hit = true;
@@ -250,16 +241,12 @@ namespace UnityEngine
             {
                 if (!Usable(c) || (layerMask & (1 << c.gameObject.layer)) == 0) continue;
                 var s = ShapeOf(c);
-                if (!SegmentHit(origin, dir, maxDistance == Mathf.Infinity ? 1e9f : maxDistance, s, 0, out float t, out Vector3 n)) continue;
+                if (!SegmentHit(origin, dir, maxDistance == Mathf.Infinity ? 1e9f : maxDistance, s, 0, out float t)) continue;
                 if (t <= 0 && InsideOrOn(origin, s)) continue; // rays starting inside a collider do not hit it
-                if (t < best) { best = t; hitInfo = new RaycastHit { point = origin + dir * t, normal = n, distance = t, collider = c }; }
+                if (t < best) { best = t; hitInfo = new RaycastHit { point = origin + dir * t, distance = t, collider = c }; }
             }
             return best < float.MaxValue;
         }
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-            => Raycast(origin, direction, out _, maxDistance, layerMask);
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-            => Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask);
 
         static bool InsideOrOn(Vector3 p, in Shape s) => s.sphere ? (p - s.c).sqrMagnitude <= s.r * s.r : (ClosestOnBox(s, p) - p).sqrMagnitude < 1e-12f;
     }

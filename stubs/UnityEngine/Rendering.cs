@@ -19,11 +19,6 @@ namespace UnityEngine
             return s;
         }
         public static void SetGlobalVector(string name, Vector4 value) => s_globals[name] = value;
-        public static void SetGlobalFloat(string name, float value) => s_globals[name] = value;
-        public static void SetGlobalColor(string name, Color value) => s_globals[name] = value;
-        public static void SetGlobalTexture(string name, Texture value) => s_globals[name] = value;
-        public static Vector4 GetGlobalVector(string name) => s_globals.TryGetValue(name, out var v) && v is Vector4 x ? x : default;
-        public static float GetGlobalFloat(string name) => s_globals.TryGetValue(name, out var v) && v is float x ? x : 0f;
     }
 
     /// <summary>Named shader properties as plain values.</summary>
@@ -48,12 +43,8 @@ namespace UnityEngine
         public bool HasProperty(string name) => m_props.ContainsKey(name) || name == "_Color" || name == "_MainTex";
         public void SetFloat(string name, float value) => m_props[name] = value;
         public float GetFloat(string name) => Get(name, 0f);
-        public void SetInt(string name, int value) => m_props[name] = (float)value;
-        public int GetInt(string name) => (int)Get(name, 0f);
         public void SetColor(string name, Color value) => m_props[name] = value;
         public Color GetColor(string name) => Get(name, Color.white);
-        public void SetVector(string name, Vector4 value) => m_props[name] = value;
-        public Vector4 GetVector(string name) => Get(name, Vector4.zero);
         public void SetTexture(string name, Texture value) => m_props[name] = value;
         public Texture GetTexture(string name) => Get<Texture>(name, null);
         public void SetTextureScale(string name, Vector2 value) => m_props[name + "_ST.scale"] = value;
@@ -67,25 +58,16 @@ namespace UnityEngine
         public Vector2 mainTextureOffset { get => GetTextureOffset("_MainTex"); set => SetTextureOffset("_MainTex", value); }
     }
 
-    public sealed class Mesh : Object
-    {
-        public Vector3[] vertices = new Vector3[0];
-        public int[] triangles = new int[0];
-        public Bounds bounds;
-    }
+    public sealed class Mesh : Object { }
 
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
     public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, Default = 7 }
-    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-    public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
 
     public class Texture : Object
     {
         internal int m_width, m_height;
-        public virtual int width { get => m_width; set => m_width = value; }
-        public virtual int height { get => m_height; set => m_height = value; }
-        public FilterMode filterMode = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode;
+        public int width => m_width;
+        public int height => m_height;
     }
 
     /// <summary>Pixels in memory (bottom row first, as Unity); ReadPixels reads a blank black screen.</summary>
@@ -102,29 +84,21 @@ namespace UnityEngine
         public TextureFormat format => m_format;
         byte[] Pixels => m_rgba ??= new byte[m_width * m_height * 4];
 
-        public void SetPixel(int x, int y, Color c)
+        void SetPixel(int x, int y, Color c)
         {
             if (x < 0 || y < 0 || x >= m_width || y >= m_height) return;
             int i = (y * m_width + x) * 4;
             Pixels[i] = To8(c.r); Pixels[i + 1] = To8(c.g); Pixels[i + 2] = To8(c.b); Pixels[i + 3] = To8(c.a);
         }
-        public Color GetPixel(int x, int y)
-        {
-            x = Math.Max(0, Math.Min(m_width - 1, x)); y = Math.Max(0, Math.Min(m_height - 1, y));
-            int i = (y * m_width + x) * 4;
-            return new Color(Pixels[i] / 255f, Pixels[i + 1] / 255f, Pixels[i + 2] / 255f, Pixels[i + 3] / 255f);
-        }
         static byte To8(float f) => (byte)Math.Round(Mathf.Clamp01(f) * 255);
 
-        public void ReadPixels(Rect source, int destX, int destY) => ReadPixels(source, destX, destY, true);
-        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
+        public void ReadPixels(Rect source, int destX, int destY)
         {
             for (int y = 0; y < (int)source.height; y++)
                 for (int x = 0; x < (int)source.width; x++)
                     SetPixel(destX + x, destY + y, Color.black);
         }
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
 
         /// <summary>A real PNG: RGB for RGB24 textures, RGBA otherwise.</summary>
         public byte[] EncodeToPNG()
@@ -195,7 +169,6 @@ namespace UnityEngine
     {
         public int depth;
         public RenderTextureFormat format;
-        public static RenderTexture active { get; set; }
         public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
         {
@@ -204,7 +177,6 @@ namespace UnityEngine
         [NonSerialized] bool m_created;
         public bool isPowerOfTwo;
         public bool useMipMap;
-        public bool Create() => m_created = true;
         public bool IsCreated() => m_created;
         public void Release() => m_created = false;
     }
@@ -215,7 +187,6 @@ namespace UnityEngine
         public bool enabled = true;
         Material m_shared;
         [NonSerialized] bool m_instanced;
-        public int sortingOrder;
 
         public Material sharedMaterial
         {
@@ -237,67 +208,39 @@ namespace UnityEngine
             set { m_shared = value; m_instanced = true; }
         }
         public Material[] materials { get => new[] { material }; set { if (value != null && value.Length > 0) material = value[0]; } }
-        public Material[] sharedMaterials { get => new[] { sharedMaterial }; set { if (value != null && value.Length > 0) sharedMaterial = value[0]; } }
-        public bool isVisible => enabled && gameObject.activeInHierarchy;
-        public Bounds bounds => new Bounds(transform.position, transform.lossyScale);
     }
 
     public class MeshRenderer : Renderer { }
 
-    public class SkinnedMeshRenderer : Renderer { public Mesh sharedMesh; }
-
-    public sealed class MeshFilter : Component
-    {
-        public Mesh sharedMesh;
-        public Mesh mesh { get => sharedMesh ??= new Mesh(); set => sharedMesh = value; }
-    }
 
     public class LineRenderer : Renderer
     {
         Vector3[] m_positions = new Vector3[2];
         public float startWidth = 1f, endWidth = 1f;
-        public bool useWorldSpace = true;
-        public int positionCount { get => m_positions.Length; set => Array.Resize(ref m_positions, Math.Max(0, value)); }
-        public void SetPosition(int index, Vector3 position) { if (index >= 0 && index < m_positions.Length) m_positions[index] = position; }
-        public Vector3 GetPosition(int index) => m_positions[index];
-        [Obsolete] public void SetVertexCount(int count) => positionCount = count;
+        public void SetPosition(int index, Vector3 position)
+        {
+            if (index >= m_positions.Length) Array.Resize(ref m_positions, index + 1);
+            if (index >= 0) m_positions[index] = position;
+        }
         [Obsolete] public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
     }
 
-    public enum ParticleSystemRenderMode { Billboard = 0, Stretch = 1, HorizontalBillboard = 2, VerticalBillboard = 3, Mesh = 4 }
 
     public class ParticleSystemRenderer : Renderer
     {
         public Mesh mesh;
-        public ParticleSystemRenderMode renderMode;
     }
 
-    /// <summary>Plain state: playing or not (children follow when withChildren).</summary>
+    /// <summary>Plain state: playing or not (children follow, as Unity's default withChildren).</summary>
     public sealed class ParticleSystem : Component
     {
-        [NonSerialized] bool m_playing, m_paused;
-        public bool playOnAwake = true;
-        public float duration = 5f;
-        public bool loop = true;
-        public bool isPlaying => m_playing && !m_paused;
-        public bool isPaused => m_paused;
-        public bool isStopped => !m_playing;
-        public int particleCount => 0;
+        [NonSerialized] bool m_playing;
         public float startDelay, startLifetime = 5f, startSize = 1f, startRotation;
-
-        IEnumerable<ParticleSystem> Targets(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
-        public void Play() => Play(true);
-        public void Play(bool withChildren) { foreach (var p in Targets(withChildren)) { p.m_playing = true; p.m_paused = false; } }
-        public void Stop() => Stop(true);
-        public void Stop(bool withChildren) { foreach (var p in Targets(withChildren)) { p.m_playing = false; p.m_paused = false; } }
-        public void Pause() => Pause(true);
-        public void Pause(bool withChildren) { foreach (var p in Targets(withChildren)) p.m_paused = true; }
-        public void Clear() => Clear(true);
-        public void Clear(bool withChildren) { }
-        public void Simulate(float t) { }
+        public bool isPlaying => m_playing;
+        public void Play() { foreach (var p in GetComponentsInChildren<ParticleSystem>(true)) p.m_playing = true; }
+        public void Stop() { foreach (var p in GetComponentsInChildren<ParticleSystem>(true)) p.m_playing = false; }
+        public void Clear() { }
     }
-
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 
     /// <summary>Camera maths: perspective (fieldOfView) or orthographic (orthographicSize), over the screen or its target texture.</summary>
     public sealed class Camera : Behaviour
@@ -306,10 +249,7 @@ namespace UnityEngine
         public float nearClipPlane = 0.3f, farClipPlane = 1000f;
         public bool orthographic;
         public float orthographicSize = 5f;
-        public float depth;
         public int cullingMask = -1;
-        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-        public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
         public RenderTexture targetTexture;
 
         public static Camera main
@@ -317,17 +257,14 @@ namespace UnityEngine
             get
             {
                 foreach (var c in Engine.Live<Camera>())
-                    if (c.m_onEnabled && c.gameObject.CompareTag("MainCamera")) return c;
+                    if (c.m_enabled && c.gameObject.activeInHierarchy && c.gameObject.CompareTag("MainCamera")) return c;
                 return null;
             }
         }
-        public static Camera current => main;
-        public static Camera[] allCameras { get { var l = new List<Camera>(); foreach (var c in Engine.Live<Camera>()) if (c.m_onEnabled) l.Add(c); return l.ToArray(); } }
 
         public int pixelWidth => targetTexture != null ? targetTexture.width : Screen.width;
         public int pixelHeight => targetTexture != null ? targetTexture.height : Screen.height;
         public float aspect => pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f;
-        public void Render() { }
         public void ResetAspect() { }
 
         // Half the view's height at distance 1 (perspective) or at any distance (orthographic).
@@ -347,7 +284,6 @@ namespace UnityEngine
             return transform.position + transform.rotation * d;
         }
         public Vector3 WorldToScreenPoint(Vector3 p) => ViewportToScreenPoint(WorldToViewportPoint(p));
-        public Vector3 ScreenToWorldPoint(Vector3 s) => ViewportToWorldPoint(ScreenToViewportPoint(s));
         public Vector3 ViewportToScreenPoint(Vector3 v) => new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
         public Vector3 ScreenToViewportPoint(Vector3 s) => new Vector3(s.x / pixelWidth, s.y / pixelHeight, s.z);
         public Ray ViewportPointToRay(Vector3 v)

@@ -22,6 +22,9 @@
 //   {"new":"Material","name":"x"} -> a fresh blank Material / Mesh / AudioClip ("length" seconds) / Texture2D
 //                                    ("width"/"height") / RenderTexture;
 //   any other object -> a new instance of the field's class or struct with its fields set the same way.
+// As Unity's deserialization does, serialized fields (public or [SerializeField]) of the game's types left null
+// become empty arrays/lists, "" or new [Serializable] class instances.
+#pragma warning disable SYSLIB0050 // NotSerialized/Serializable flags are what Unity serialization follows
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -44,8 +47,6 @@ namespace UnityEngine
             if (o is GameObject go && typeof(Component).IsAssignableFrom(type)) return go.GetComponent(type);
             return null;
         }
-
-        public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { m_isDone = true, m_progress = 1f };
     }
 
     public class TextAsset : Object
@@ -54,7 +55,6 @@ namespace UnityEngine
         public TextAsset() : this("") { }
         public TextAsset(string text) { m_text = text ?? ""; }
         public string text => m_text;
-        public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(m_text);
         public override string ToString() => m_text;
     }
 
@@ -167,6 +167,7 @@ namespace UnityEngine
             var so = (ScriptableObject)Activator.CreateInstance(type, true);
             so.name = baseName;
             if (root.TryGetProperty("fields", out var fields)) SetFields(so, fields, null);
+            SerializationDefaults(so, 0);
             so.CallMessage("Awake");
             so.CallMessage("OnEnable");
             return so;
@@ -182,6 +183,7 @@ namespace UnityEngine
                 GameObject root = BuildNode(node, null, pending);
                 if (root.name == "") root.name = baseName;
                 foreach (var (c, fields) in pending) SetFields(c, fields, root.transform);
+                foreach (var c in root.GetComponentsInChildren<Component>(true)) SerializationDefaults(c, 0);
                 return root;
             }
             finally { Engine.s_templateDepth--; }
@@ -210,6 +212,31 @@ namespace UnityEngine
             if (node.TryGetProperty("children", out var children))
                 foreach (var ch in children.EnumerateArray()) BuildNode(ch, t, pending);
             return go;
+        }
+
+        static void SerializationDefaults(object target, int depth)
+        {
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+            for (Type t = target.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+                foreach (var f in t.GetFields(flags))
+                {
+                    if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
+                    Type ft = f.FieldType;
+                    object v = f.GetValue(target);
+                    if (v == null)
+                    {
+                        if (ft == typeof(string)) v = "";
+                        else if (ft.IsArray) v = Array.CreateInstance(ft.GetElementType(), 0);
+                        else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(ft);
+                        else if (depth < 7 && ft.IsClass && !ft.IsAbstract && ft.IsSerializable && ft.Assembly != typeof(object).Assembly && !typeof(Object).IsAssignableFrom(ft)
+                                 && !typeof(Delegate).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
+                        {
+                            v = Activator.CreateInstance(ft);
+                            SerializationDefaults(v, depth + 1);
+                        }
+                        if (v != null) f.SetValue(target, v);
+                    }
+                }
         }
 
         // ---- types ----

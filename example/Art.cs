@@ -27,7 +27,7 @@ static class Art
     public static AnimationCurve Curve() => AnimationCurve.Linear(0f, 0f, 1f, 1f);
 }
 
-/// <summary>Effect objects the game's pools and towers expect.</summary>
+/// <summary>Effect objects the game's pools expect.</summary>
 static class Effects
 {
     /// <summary>A pooled bullet effect: child i is the particle of bullet type i.</summary>
@@ -37,6 +37,4 @@ static class Effects
         int n = ConfigData.GetBulletDataList().Count;
         for (int i = 0; i < n; i++) W.Comp<ParticleSystem>(W.Node("Type" + (i + 1), go));
     }
-
-    public static AnimationTool Anim(GameObject go) => W.Comp<AnimationTool>(go);
 }

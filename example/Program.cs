@@ -1,17 +1,21 @@
 // The host's part: the console program that does what the Unity player does — builds the scenes, runs frames, and
 // turns typed commands into the player's touches and keys, printing the screen as text after each.
 //
-// Usage: Host [--data DIR] [--low-memory] [--seed N] [--video ready|unready|skip]
+// Usage: Host [--data DIR] [--low-memory] [--seed N] [--quality N] [--video ready|unready|skip]
 //   --data DIR     where PlayerPrefs live (a plain JSON file under DIR); default $GAME_DATA, else <temp>/game-save
 //   --low-memory   a weak device (EngineHost.LowMemoryDevice): no effects, low-detail prefabs, no bonus stages, sound off
 //   --seed N       Random.seed at start-up
+//   --quality N    the player's quality level (QualitySettings; default 2), which sets the shader LOD
 //   --video ...    rewarded videos ready (default), unready, or skipped by the player
-//   Assets/ is found by walking up from the program to the folder holding Assets/Resources (or $GAME_ASSETS).
+//   Assets/ is found by walking up from the program (then from the working directory) to the folder holding
+//   Assets/Resources, or taken from $GAME_ASSETS.
 //
 // Commands, one a line (blank lines and lines starting with # are ignored):
 //   wait S               run frames for S seconds (60 frames a second)
 //   hold S [X Y]         hold the touch down for S seconds at the fire point (mid-screen, below the HUD) or at
 //                        screen point X Y, then release
+//   hold S clear         the same, but as a player watching the rings: the touch is down only while no ring border
+//                        is on the fire line ahead (the laser sight's rays), up otherwise
 //   tap OBJ METHOD [ARG] what a wired button does: SendMessage(METHOD, ARG) to the GameObject named OBJ
 //                        (e.g. tap MainMenuUI PlayBtn; tap Player03 OnClickItem; tap SoundSlider OnArrowKeyNavigation RightArrow).
 //                        ARG is converted to the handler's parameter type. Refused when OBJ is not shown.
@@ -56,6 +60,7 @@ static class Program
                 case "--data": data = args[++i]; break;
                 case "--low-memory": lowMemory = true; break;
                 case "--seed": seed = int.Parse(args[++i]); break;
+                case "--quality": QualitySettings.SetQualityLevel(int.Parse(args[++i])); break;
                 case "--video": Video(args[++i]); break;
                 default: Console.Error.WriteLine("unknown option " + args[i]); return 2;
             }
@@ -98,9 +103,10 @@ static class Program
     {
         string env = Environment.GetEnvironmentVariable("GAME_ASSETS");
         if (!string.IsNullOrEmpty(env)) return System.IO.Path.GetFullPath(env);
-        for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
-            if (Directory.Exists(System.IO.Path.Combine(dir.FullName, "Assets", "Resources")))
-                return System.IO.Path.Combine(dir.FullName, "Assets");
+        foreach (var start in new[] { AppContext.BaseDirectory, Environment.CurrentDirectory })
+            for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
+                if (Directory.Exists(System.IO.Path.Combine(dir.FullName, "Assets", "Resources")))
+                    return System.IO.Path.Combine(dir.FullName, "Assets");
         throw new DirectoryNotFoundException("no Assets/Resources above " + AppContext.BaseDirectory + " (set GAME_ASSETS)");
     }
 
@@ -114,9 +120,10 @@ static class Program
                 Frames(F(a[1]));
                 break;
             case "hold":
+                bool aim = a.Length == 3 && a[2] == "clear";
                 EngineHost.MousePosition = a.Length >= 4 ? new Vector3(F(a[2]), F(a[3]), 0f) : FirePoint();
                 EngineHost.MouseHeld = true;
-                try { Frames(F(a[1])); }
+                try { Frames(F(a[1]), aim); }
                 finally { EngineHost.MouseHeld = false; }
                 break;
             case "tap":
@@ -169,11 +176,16 @@ static class Program
         AndroidActivity.VideoSkipped = state == "skip";
     }
 
-    /// <summary>Runs frames one by one, stopping early when the game asks to quit.</summary>
-    static void Frames(float seconds)
+    /// <summary>Runs frames one by one, stopping early when the game asks to quit; with aim, the touch is
+    /// down only on frames when the fire line is clear.</summary>
+    static void Frames(float seconds, bool aim = false)
     {
         int n = Mathf.RoundToInt(seconds * 60f);
-        for (int i = 0; i < n && !EngineHost.QuitRequested; i++) EngineHost.Step();
+        for (int i = 0; i < n && !EngineHost.QuitRequested; i++)
+        {
+            if (aim) EngineHost.MouseHeld = Aim.Clear();
+            EngineHost.Step();
+        }
     }
 
     /// <summary>Where the player holds to fire: the middle of the screen, a third up (clear of the HUD).</summary>

@@ -68,11 +68,14 @@ static class Scenes
         Comp<AnimationCurves>(Node("AnimationCurves"));
         Comp<LightPosSync>(Node("Directional Light")).transform.localEulerAngles = new Vector3(50f, -30f, 0f);
 
-        // Camera rig: the main camera the game moves, and the camera the fail effect switches on.
+        // The main camera (CameraManager moves it) and the camera the fail effect switches on.
         var mainCam = Node("Main Camera");
         mainCam.tag = "MainCamera";
         Comp<Camera>(mainCam);
-        BuildCameraManager(mainCam);
+        Comp<CameraManager>(mainCam);
+        var failCam = Node("FailCamera");
+        Comp<Camera>(failCam).enabled = false;
+        Comp<CameraController>(failCam);
 
         var player = Node("Player");
         Make<PlayerController>(player, "LookTra");
@@ -98,14 +101,6 @@ static class Scenes
         cele.UnlockEffect.gameObject.SetActive(false);
 
         BuildUI();
-    }
-
-    static void BuildCameraManager(GameObject mainCam)
-    {
-        Comp<CameraManager>(mainCam);
-        var failCam = Node("FailCamera");
-        Comp<Camera>(failCam).enabled = false;
-        Comp<CameraController>(failCam);
     }
 
     static void BuildSound()
@@ -181,17 +176,17 @@ static class Scenes
         var stm = Comp<StackTowerManager>(go);
         stm.StackPrefab = Node("StackPiece", templates);
         Comp<StackPrefabSpawner>(stm.StackPrefab);
-        stm.ParentAnimation = Effects.Anim(Node("TowerParent", go));
+        stm.ParentAnimation = Comp<AnimationTool>(Node("TowerParent", go));
 
         // Engine and slot machine stand beside the tower (their local positions are world positions).
         var engine = Node("EngineSpawner");
         stm.StackEngineSp = Make<EngineSpawner>(engine, "TowerShowEffect");
-        stm.StackEngineSp.TowerInAnima = Effects.Anim(stm.StackEngineSp.TowerShowEffect);
+        stm.StackEngineSp.TowerInAnima = Comp<AnimationTool>(stm.StackEngineSp.TowerShowEffect);
         stm.StackEngineSp.TowerShowEffect.SetActive(false);
         engine.SetActive(false);
 
         var slot = Node("SlotMachine");
-        var sm = Make<SlotMachine>(slot, "LeftEffectTra RightEffectTra BonusTra");
+        var sm = stm.SlotObj = Make<SlotMachine>(slot, "LeftEffectTra RightEffectTra BonusTra");
         sm.SlotLines = Enumerable.Range(1, 3).Select(i => Node("Line" + i, slot).transform).ToArray();
         slot.SetActive(false);
 

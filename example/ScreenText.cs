@@ -30,7 +30,15 @@ static class ScreenText
 
     public static void PrintEvents()
     {
-        foreach (var e in AndroidActivity.TakeEvents()) Console.WriteLine("event: " + e);
+        // Runs of the same event print once, with a count (e.g. "event: vibrate x12").
+        var events = AndroidActivity.TakeEvents();
+        for (int i = 0; i < events.Count;)
+        {
+            int n = 1;
+            while (i + n < events.Count && events[i + n] == events[i]) n++;
+            Console.WriteLine("event: " + events[i] + (n > 1 ? " x" + n : ""));
+            i += n;
+        }
         Errors.Flush();
     }
 
@@ -77,8 +85,10 @@ static class ScreenText
             else if (c is SpriteWidget s && s.enabled)
                 Say("sprite", path + " = " + s.spriteName + (s.alpha < 1f ? " alpha=" + N(s.alpha) : "")
                               + (s.AANONMLJBHO < 1f ? " fill=" + N(s.AANONMLJBHO) : ""));
-            else if (c is BlackOverlayHolder h && h.enabled && h.EHJBMODKIPD != null) Say("texture", path + " = " + h.EHJBMODKIPD.name);
+            else if (c is BlackOverlayHolder h && h.enabled && h.EHJBMODKIPD != null) Say("texture", path + " = " + (h.EHJBMODKIPD.name.Length > 0 ? h.EHJBMODKIPD.name : h.EHJBMODKIPD.GetType().Name));
             else if (c is ProgressSource p) Say("slider", path + " = " + N(p.value));
+            else if (c is DurationTween d && t.parent != null && t.parent.GetComponent<ChildDurationAnimator>() != null)
+                Say("duration", path + " = " + N(d.duration));
         }
         for (int i = 0; i < t.childCount; i++)
         {
@@ -90,14 +100,16 @@ static class ScreenText
     /// <summary>What the player sees of the world: stage, tower, rings, balls, ship, music.</summary>
     static void World()
     {
+        var ui = UIManager.CurrentUIType;
+        bool playing = ui == UIManager.UIType.GameUI || ui == UIManager.UIType.FailureUI;
         var lpm = Singleton<LevelPatternManager>.Instance;
-        if (lpm.SelectedPatterns != null && lpm.SelectedPatterns.Length > 0 && lpm.subLevelCount > 0)
+        if (playing && lpm.SelectedPatterns != null && lpm.SelectedPatterns.Length > 0 && lpm.subLevelCount > 0)
             Say("stage", (lpm.currentPatternNo + 1) + "/" + lpm.subLevelCount + (lpm.GetCurrentRewardLevel() ? " bonus" : ""));
         var stm = Singleton<StackTowerManager>.Instance;
         if (stm.stackList.Count > 0) Say("tower", stm.stackList.Count);
         if (stm.SlotObj != null && stm.SlotObj.gameObject.activeInHierarchy) Say("slot", "shown");
         var rm = Singleton<RingManager>.Instance;
-        int rings = 0, borders = 0, near = 0, tnt = 0, coin = 0;
+        int rings = 0, borders = 0, near = 0, tnt = 0, coin = 0, taken = 0;
         foreach (var ring in rm.GetComponentsInChildren<RingRotator>())
         {
             rings++;
@@ -106,21 +118,30 @@ static class ScreenText
                 {
                     if (piece.name.StartsWith("TNTPrefab")) tnt++;
                     else if (piece.name.StartsWith("NearPrefab")) near++;
-                    else if (ring.name == "RewardBorderRing") coin++;
+                    else if (ring.name == "RewardBorderRing")
+                    {
+                        coin++;
+                        var toggle = piece.GetComponentInChildren<CoinBonusToggle>(true);
+                        if (toggle != null && toggle.DisableObj != null && toggle.DisableObj.activeSelf) taken++;
+                    }
                     else if (piece.name.StartsWith("Border_")) borders++;
                 }
         }
-        if (rings > 0) Say("rings", rings + " borders=" + borders + " near=" + near + " tnt=" + tnt + " coin=" + coin);
+        if (playing && rings > 0) Say("lane", Aim.Sight() ? "clear" : "blocked");
+        if (rings > 0) Say("rings", rings + " borders=" + borders + " near=" + near + " tnt=" + tnt + " coin=" + coin + " taken=" + taken);
         var bfc = Singleton<BallFireController>.Instance;
-        if (bfc.ballMaxCounter > 0 && UIManager.CurrentUIType == UIManager.UIType.GameUI)
+        if (bfc.ballMaxCounter > 0 && ui == UIManager.UIType.GameUI)
             Say("shots", bfc.counter + "/" + (bfc.ballMaxCounter == int.MaxValue ? "-" : bfc.ballMaxCounter.ToString()));
         var tank = Singleton<PlayerController>.Instance.CurrentTank;
-        if (tank != null) Say("tank", tank.name + (tank.TankTra != null && !tank.TankTra.gameObject.activeInHierarchy ? " hidden" : ""));
+        if (tank != null) Say("tank", tank.name.Replace("(Clone)", "") + (tank.TankTra != null && !tank.TankTra.gameObject.activeInHierarchy ? " hidden" : ""));
         Say("bullet", SaveData.GetCurBullet());
         var bg = Singleton<SoundManager>.Instance.BgSource;
         Say("music", bg.isPlaying && bg.clip != null ? bg.clip.name : "off");
         Say("quality", QualityManager.Quality);
         Say("lod", Shader.globalMaximumLOD);
+        // The light direction LightPosSync hands the shaders (Shader.GetGlobalVector, when the engine has it).
+        if (typeof(Shader).GetMethod("GetGlobalVector") is System.Reflection.MethodInfo get && get.Invoke(null, new object[] { "_LightPos" }) is Vector4 light)
+            Say("light", N(light.x) + " " + N(light.y) + " " + N(light.z));
         var scaler = UnityEngine.Object.FindObjectOfType(typeof(ScreenRatioScaler)) as ScreenRatioScaler;
         if (scaler != null) Say("uiscale", N(scaler.transform.localScale.x));
     }

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using System.IO;
 
 public class Platform : MonoBehaviour  {
-    public static string[] coinSkus = { };
+    public static string[] coinSkus = { "double_coins", "remove_ads" };
     public static bool[] adsFree = { false, true };
     public static bool IsHaveshowFakeLoadingover = false;
 

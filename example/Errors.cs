@@ -38,6 +38,9 @@ static class Errors
         return lines[0].Trim() + (at != null ? " (" + at.Trim() + ")" : "");
     }
 
+    /// <summary>A command the host could not carry out (no such object, not shown, ...).</summary>
+    public static void Say(string message) => Pending.Add(message);
+
     public static void Report(Exception e)
     {
         if (e is System.Reflection.TargetInvocationException && e.InnerException != null) e = e.InnerException;

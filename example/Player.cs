@@ -9,24 +9,40 @@ namespace Host;
 
 static class Player
 {
-    static GameObject Shown(string name)
+    /// <summary>The object named by "NAME" or "NAME/child/path", if it is shown.</summary>
+    static GameObject Shown(string path)
     {
-        var go = EngineHost.Find(name);
-        if (go == null) { Console.WriteLine("error: no object " + name); return null; }
-        if (!go.activeInHierarchy) { Console.WriteLine("error: " + name + " is not shown"); return null; }
+        var parts = path.Split('/');
+        var go = EngineHost.Find(parts[0]);
+        for (int i = 1; go != null && i < parts.Length; i++)
+        {
+            Transform child = null;
+            foreach (Transform c in go.transform) if (c.name == parts[i]) { child = c; break; }
+            go = child != null ? child.gameObject : null;
+        }
+        if (go == null) { Errors.Say("no object " + path); return null; }
+        if (!go.activeInHierarchy) { Errors.Say(path + " is not shown"); return null; }
         return go;
     }
 
-    /// <summary>A button's click: SendMessage to the handler the button is wired to.</summary>
+    static MethodInfo Handler(GameObject go, string method) => go.GetComponents<MonoBehaviour>()
+        .Select(b => b.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+        .FirstOrDefault(m => m != null);
+
+    /// <summary>
+    /// A button's click: SendMessage to the handler it is wired to — on the object itself or, for a button given by
+    /// its path, on the nearest object up the path that has the handler (the panel).
+    /// </summary>
     public static void Tap(string obj, string method, string arg)
     {
         var go = Shown(obj);
         if (go == null) return;
+        if (obj.Contains('/'))
+            while (Handler(go, method) == null && go.transform.parent != null) go = go.transform.parent.gameObject;
         if (arg == null) { go.SendMessage(method); return; }
-        var p = go.GetComponents<MonoBehaviour>()
-            .Select(b => b.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-            .FirstOrDefault(m => m != null && m.GetParameters().Length == 1);
-        go.SendMessage(method, p == null ? arg : Convert(arg, p.GetParameters()[0].ParameterType));
+        var m = Handler(go, method);
+        var p = m != null && m.GetParameters().Length == 1 ? m.GetParameters()[0].ParameterType : null;
+        go.SendMessage(method, p == null ? arg : Convert(arg, p));
     }
 
     public static object Convert(string s, Type t)
@@ -47,7 +63,7 @@ static class Player
     {
         var go = Shown(obj);
         var bar = go == null ? null : go.GetComponent<ProgressSource>();
-        if (bar == null) { if (go != null) Console.WriteLine("error: " + obj + " is no slider"); return; }
+        if (bar == null) { if (go != null) Errors.Say(obj + " is no slider"); return; }
         var w = W.Get<TintedWidget>(bar, "mFG") ?? W.Get<TintedWidget>(bar, "mBG");
         var cam = ScreenResizeNotifier.currentCamera;
         Vector3 a = w.transform.TransformPoint(new Vector3(-0.5f * w.width, -0.5f * w.height, 0f));
@@ -56,7 +72,7 @@ static class Player
         if (bar.MABIAOMOPEK) f = 1f - f;
         Vector3 p = a + (b - a) * f;
         var listener = go.GetComponent<EventListener>();
-        if (listener == null) { Console.WriteLine("error: " + obj + " takes no touches"); return; }
+        if (listener == null) { Errors.Say(obj + " takes no touches"); return; }
         ScreenResizeNotifier.lastTouchPosition = new Vector2(p.x, p.y);
         listener.onPress?.Invoke(go, true);
         listener.onDrag?.Invoke(go, Vector2.zero);
@@ -67,7 +83,7 @@ static class Player
     public static void SetField(string obj, string field, string value)
     {
         var go = EngineHost.Find(obj);
-        if (go == null) { Console.WriteLine("error: no object " + obj); return; }
+        if (go == null) { Errors.Say("no object " + obj); return; }
         foreach (var b in go.GetComponents<MonoBehaviour>())
         {
             Type t;
@@ -75,7 +91,7 @@ static class Player
             W.Set(b, field, Convert(value, t));
             return;
         }
-        Console.WriteLine("error: no field " + field + " on " + obj);
+        Errors.Say("no field " + field + " on " + obj);
     }
 
     /// <summary>Platform.TakeScreenshot as a share button would start it, sharing the file it writes.</summary>

@@ -2,40 +2,52 @@
 // turns typed commands into the player's touches and keys, printing the screen as text after each.
 //
 // Usage: Host [--data DIR] [--low-memory] [--seed N] [--quality N] [--video ready|unready|skip]
-//   --data DIR     where PlayerPrefs live (a plain JSON file under DIR); default $GAME_DATA, else <temp>/game-save
-//   --low-memory   a weak device (EngineHost.LowMemoryDevice): no effects, low-detail prefabs, no bonus stages, sound off
-//   --seed N       Random.seed at start-up
-//   --quality N    the player's quality level (QualitySettings; default 2), which sets the shader LOD
+//   --data DIR     where PlayerPrefs live (DIR/PlayerPrefs.json, plain JSON: edit it between runs, e.g. to move
+//                  the saved days or level); default $GAME_DATA, else <temp>/game-save
+//   --low-memory   a weak device (EngineHost.LowMemoryDevice; or $GAME_LOW_MEMORY=1): no effects, low-detail prefabs,
+//                  5-11 hits a stage, no bonus stages, sound, music and vibration off
+//   --seed N       Random.seed at start-up (the game reseeds each level from the level and the clock's second)
+//   --quality N    the device's quality level (QualitySettings, default 2), which sets the shader LOD
 //   --video ...    rewarded videos ready (default), unready, or skipped by the player
 //   Assets/ is found by walking up from the program (then from the working directory) to the folder holding
 //   Assets/Resources, or taken from $GAME_ASSETS.
 //
 // Commands, one a line (blank lines and lines starting with # are ignored):
 //   wait S               run frames for S seconds (60 frames a second)
-//   hold S [X Y]         hold the touch down for S seconds at the fire point (mid-screen, below the HUD) or at
-//                        screen point X Y, then release
-//   hold S clear         the same, but as a player watching the rings: the touch is down only while no ring border
-//                        is on the fire line ahead (the laser sight's rays), up otherwise
-//   tap OBJ METHOD [ARG] what a wired button does: SendMessage(METHOD, ARG) to the GameObject named OBJ
-//                        (e.g. tap MainMenuUI PlayBtn; tap Player03 OnClickItem; tap SoundSlider OnArrowKeyNavigation RightArrow).
+//   hold S [X Y]         hold the touch down for S seconds at the fire point (mid-screen, a third up) or at screen
+//                        point X Y, then release
+//   hold S clear         the same as a player watching the rings: the touch is down only on frames when no ring border
+//                        will be on the fire line by the time a ball gets there (near-miss and TNT pieces may be hit)
+//   tap OBJ METHOD [ARG] what a wired button does: SendMessage(METHOD, ARG) to the GameObject named OBJ, e.g.
+//                        tap MainMenuUI PlayBtn / tap Player03 OnClickItem / tap SoundSlider OnArrowKeyNavigation RightArrow.
+//                        OBJ may be a button's path as printed (GameOverUI/ContinueObj): then the button must be shown
+//                        and the message goes to the nearest object up the path with that handler (the panel).
 //                        ARG is converted to the handler's parameter type. Refused when OBJ is not shown.
-//   key NAME             press a key for one frame (escape, or any KeyCode name)
-//   drag OBJ F           touch the slider OBJ, drag to F (0..1) along its bar and let go
+//   key NAME             press a key for one frame (escape, left, right, up, down, or a KeyCode name)
+//   drag OBJ F           touch the slider OBJ, drag to F (0..1) along its bar and let go (NGUI press/drag events)
 //   video ready|unready|skip     rewarded videos: ready, not ready, or ready but skipped by the player
 //   interstitial ready|unready   interstitial ads ready or not
 //   focus off|on         the app is left / returned to (OnApplicationFocus and OnApplicationPause to every behaviour)
-//   resize W H           the screen changes size
-//   scene N|pattern      Application.LoadLevelAsync(N); pattern = 2, the ring pattern test scene
+//   resize W H           the screen changes size (then one frame)
+//   scene N|pattern      Application.LoadLevelAsync(N), then one frame; pattern = 2, the ring pattern test scene
 //   set OBJ FIELD VALUE  an inspector edit: a field of a behaviour on OBJ (e.g. set PatternTestSpawner CurSelectIndex 3)
-//   screenshot           Platform.TakeScreenshot, then Platform.ShareImage of the file (no game button calls it)
+//   screenshot           what a share button would do: Platform.TakeScreenshot, then Platform.ShareImage of its file
 //   show                 print the screen only
-//   quit                 EngineHost.Shutdown (PlayerPrefs saved, OnApplicationQuit) and exit; end of input does the same
+//   quit                 EngineHost.Shutdown (OnApplicationQuit, PlayerPrefs saved) and exit; end of input does the same
 //
-// After each command: "> COMMAND", then one fact a line: scene, time, ui (UIManager.CurrentUIType), each shown panel
-// with its labels, sprites, sliders and shown objects ("label: PATH = TEXT", "sprite: PATH = NAME [alpha=A] [fill=F]",
-// "texture: PATH = NAME", "slider: PATH = V", "object: PATH"), game facts (coins, level, score, best, stage, tower,
-// rings, shots, tank, bullet, music, ...), then "event: ..." for each platform event since the last command and
-// "error: ..." for each exception. A blank line ends the block.
+// After each command: "> COMMAND", then the screen, one fact a line, a blank line ending the block:
+//   scene: N / time: SECONDS / ui: UIManager.CurrentUIType
+//   panel: NAME for each shown panel (UIManager's, in a fixed order), followed by what is shown under it, in hierarchy
+//   order, PATH being panel/child/...: "label: PATH = TEXT" (enabled, non-empty; newlines as \n), "sprite: PATH = NAME
+//   [alpha=A] [fill=F]" (enabled), "texture: PATH = NAME", "slider: PATH = VALUE", "duration: PATH = SECONDS" and
+//   "object: PATH" (a panel's shown/hidden objects and buttons, while shown)
+//   coins, level, best (saved), score (GameManager.Score); while playing: stage: I/N [bonus], tower: PIECES,
+//   lane: clear|blocked (the fire line now), rings: N borders= near= tnt= coin= taken=, shots: FIRED/MAX (- = no limit);
+//   slot: shown, tank: MODEL [hidden], bullet, music: CLIP|off, quality, lod, light, uiscale
+//   In the pattern scene: pattern: INDEX of COUNT NAME, ring: NAME segments= pieces= angle=
+//   event: ... for each platform event since the last block (repeats as "event: vibrate x12"), then error: ... for
+//   each exception the game threw and each command the host could not carry out.
+//   At the end: "quit" and the events of the shutdown.
 using System;
 using System.Globalization;
 using System.IO;
@@ -67,7 +79,13 @@ static class Program
         }
         data = System.IO.Path.GetFullPath(data ?? System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-save"));
         Directory.CreateDirectory(data);
-        EngineHost.DataPath = FindAssets();
+        string assets = FindAssets();
+        if (assets == null)
+        {
+            Console.Error.WriteLine("no Assets/Resources above " + AppContext.BaseDirectory + " or the working directory (set GAME_ASSETS)");
+            return 2;
+        }
+        EngineHost.DataPath = assets;
         EngineHost.PersistentDataPath = data;
         EngineHost.LowMemoryDevice = lowMemory;
         if (seed.HasValue) UnityEngine.Random.seed = seed.Value;
@@ -107,7 +125,7 @@ static class Program
             for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
                 if (Directory.Exists(System.IO.Path.Combine(dir.FullName, "Assets", "Resources")))
                     return System.IO.Path.Combine(dir.FullName, "Assets");
-        throw new DirectoryNotFoundException("no Assets/Resources above " + AppContext.BaseDirectory + " (set GAME_ASSETS)");
+        return null;
     }
 
     /// <summary>Runs one command; true to quit.</summary>
@@ -164,7 +182,7 @@ static class Program
             case "quit":
                 return true;
             default:
-                Console.WriteLine("error: unknown command " + a[0]);
+                Errors.Say("unknown command " + a[0]);
                 break;
         }
         return false;

@@ -139,9 +139,9 @@ static class ScreenText
         Say("music", bg.isPlaying && bg.clip != null ? bg.clip.name : "off");
         Say("quality", QualityManager.Quality);
         Say("lod", Shader.globalMaximumLOD);
-        // The light direction LightPosSync hands the shaders (Shader.GetGlobalVector, when the engine has it).
-        if (typeof(Shader).GetMethod("GetGlobalVector") is System.Reflection.MethodInfo get && get.Invoke(null, new object[] { "_LightPos" }) is Vector4 light)
-            Say("light", N(light.x) + " " + N(light.y) + " " + N(light.z));
+        // The light direction LightPosSync hands the shaders.
+        Vector4 light = Shader.GetGlobalVector("_LightPos");
+        if (light != Vector4.zero) Say("light", N(light.x) + " " + N(light.y) + " " + N(light.z));
         var scaler = UnityEngine.Object.FindObjectOfType(typeof(ScreenRatioScaler)) as ScreenRatioScaler;
         if (scaler != null) Say("uiscale", N(scaler.transform.localScale.x));
     }

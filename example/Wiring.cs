@@ -1,6 +1,5 @@
 // The host's part: what Unity's scene loader does for a scene file — create objects, add components, fill fields.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -138,7 +137,7 @@ static class W
     }
 
     static bool Serialized(FieldInfo f) =>
-        !f.IsStatic && !f.IsInitOnly && !f.IsNotSerialized && !typeof(Delegate).IsAssignableFrom(f.FieldType)
+        !f.IsStatic && !f.IsInitOnly && f.GetCustomAttribute<NonSerializedAttribute>() == null && !typeof(Delegate).IsAssignableFrom(f.FieldType)
         && (f.IsPublic || f.GetCustomAttribute<SerializeField>() != null);
 
     /// <summary>

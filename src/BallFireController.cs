@@ -278,7 +278,7 @@ public class BallFireController : Singleton<BallFireController> {
 
 	public void StopAllBalls()
 	{
-		for (int i = 0; i < this.DisableBallLists.Count; i++)
+		for (int i = this.DisableBallLists.Count - 1; i >= 0; i--)
 		{
 			if (this.DisableBallLists[i] != null)
 			{

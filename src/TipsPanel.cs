@@ -27,6 +27,7 @@ public class TipsPanel : MonoBehaviour
     private void HideBounsTime()
     {
         ObjectUtil2.SetActive(BounsTimeObj, false);
+        HideIfEmpty();
     }
 
     public void ShowCollider()
@@ -38,5 +39,17 @@ public class TipsPanel : MonoBehaviour
     public void HideCollider()
     {
         ObjectUtil2.SetActive(ColliderObj, false);
+        HideIfEmpty();
+    }
+
+    /// <summary>
+    /// The layer itself is shown only while the banner or the blocker is.
+    /// </summary>
+    private void HideIfEmpty()
+    {
+        if (!BounsTimeObj.activeSelf && !ColliderObj.activeSelf)
+        {
+            ObjectUtil2.SetActive(base.gameObject, false);
+        }
     }
 }

@@ -29,6 +29,10 @@ public sealed class HostRun : IDisposable
         return output;
     }
 
+    // The screen printed after each command, in command order.
+    public string[] Screens(string commands, params string[] options) =>
+        System.Text.RegularExpressions.Regex.Split(Play(commands, options), "^> ", System.Text.RegularExpressions.RegexOptions.Multiline)[1..];
+
     public string Prefs
     {
         get => File.ReadAllText(Directory.GetFiles(DataDir, "*prefs*")[0]);

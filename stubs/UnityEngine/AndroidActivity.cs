@@ -50,7 +50,7 @@ namespace UnityEngine
         public static bool VideoSkipped = false;
         public static bool InterstitialReady = true;
         /// <summary>Milliseconds the splash lasts on the engine clock (internalGetTimeLeft counts it down to 0).</summary>
-        public static long SplashMilliseconds = 1500;
+        public static long SplashMilliseconds = 500;
         public static readonly List<string> Events = new List<string>();
 
         // The Java side keeps these across runs (as its shared preferences would), in <persistentDataPath>/activity.txt.

@@ -19,6 +19,7 @@ namespace UnityEngine
             return s;
         }
         public static void SetGlobalVector(string name, Vector4 value) => s_globals[name] = value;
+        public static Vector4 GetGlobalVector(string name) => s_globals.TryGetValue(name, out var v) ? (Vector4)v : Vector4.zero;
     }
 
     /// <summary>Named shader properties as plain values.</summary>

@@ -392,7 +392,6 @@ public class BallEffectManager : Singleton<BallEffectManager>
     
     public void PlayBigShootEffectAlt(Transform target)
     {
-        // This checks IsQualityEnabledRaw rather than IsQualityEnabled, unlike PlayBigShootEffect.
         if (!QualityManager.IsQualityEnabled)
         {
             return;

@@ -38,16 +38,7 @@ public static class ResourceFileUtility
     /// </summary>
     public static Dictionary<string, GameObject> GetFileNameGameObjDic(Dictionary<string, string> namePaths)
     {
-        Dictionary<string, GameObject> dic = new Dictionary<string, GameObject>();
-        foreach (KeyValuePair<string, string> item in namePaths)
-        {
-            GameObject obj = EngineHost.LoadFile(item.Value) as GameObject;
-            if (obj != null)
-            {
-                dic.Add(item.Key, obj);
-            }
-        }
-        return dic;
+        return LoadAll<GameObject>(namePaths);
     }
 
     /// <summary>
@@ -55,13 +46,18 @@ public static class ResourceFileUtility
     /// </summary>
     public static Dictionary<string, ScriptableObject> GetFileNameGameScriptableObjectDic(Dictionary<string, string> namePaths)
     {
-        Dictionary<string, ScriptableObject> dic = new Dictionary<string, ScriptableObject>();
+        return LoadAll<ScriptableObject>(namePaths);
+    }
+
+    private static Dictionary<string, T> LoadAll<T>(Dictionary<string, string> namePaths) where T : UnityEngine.Object
+    {
+        Dictionary<string, T> dic = new Dictionary<string, T>();
         foreach (KeyValuePair<string, string> item in namePaths)
         {
-            ScriptableObject asset = EngineHost.LoadFile(item.Value) as ScriptableObject;
-            if (asset != null)
+            T loaded = EngineHost.LoadFile(item.Value) as T;
+            if (loaded != null)
             {
-                dic.Add(item.Key, asset);
+                dic.Add(item.Key, loaded);
             }
         }
         return dic;

@@ -29,8 +29,6 @@ public class StackPrefabSpawner : MonoBehaviour
         // the name of the enum's first member. An int with no matching member formats as digits,
         // such as "Prefabs/Stacks/7".
         string text = this.path + ((StackTower.TowerStackType)stackType).ToString();
-        // This uses IsQualityEnabledRaw(), while Init and SpawnStackRateState check the
-        // IsQualityEnabled property instead.
         if (!QualityManager.IsQualityEnabled)
         {
             text = this.path + "2D UI";

@@ -24,23 +24,18 @@ namespace DG.Tweening
         }
 
         public static Tweener DOLocalMoveX(this Transform t, float endValue, float duration, bool snapping = false)
-        {
-            float from = 0f;
-            return DOTween.Add(t, duration, () => from = t.localPosition.x, p =>
-            {
-                Vector3 v = t.localPosition;
-                v.x = Lerp(from, endValue, p);
-                t.localPosition = v;
-            }, () => Mathf.Abs(endValue - from));
-        }
+            => DOLocalMoveAxis(t, 0, endValue, duration);
 
         public static Tweener DOLocalMoveY(this Transform t, float endValue, float duration, bool snapping = false)
+            => DOLocalMoveAxis(t, 1, endValue, duration);
+
+        static Tweener DOLocalMoveAxis(Transform t, int axis, float endValue, float duration)
         {
             float from = 0f;
-            return DOTween.Add(t, duration, () => from = t.localPosition.y, p =>
+            return DOTween.Add(t, duration, () => from = t.localPosition[axis], p =>
             {
                 Vector3 v = t.localPosition;
-                v.y = Lerp(from, endValue, p);
+                v[axis] = Lerp(from, endValue, p);
                 t.localPosition = v;
             }, () => Mathf.Abs(endValue - from));
         }

@@ -35,8 +35,8 @@ public sealed class HostRun : IDisposable
 
     public string Prefs
     {
-        get => File.ReadAllText(Directory.GetFiles(DataDir, "*prefs*")[0]);
-        set => File.WriteAllText(Directory.GetFiles(DataDir, "*prefs*")[0], value);
+        get => File.ReadAllText(Path.Combine(DataDir, "PlayerPrefs.json"));
+        set => File.WriteAllText(Path.Combine(DataDir, "PlayerPrefs.json"), value);
     }
 
     public void Dispose()

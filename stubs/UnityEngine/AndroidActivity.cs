@@ -100,10 +100,10 @@ namespace UnityEngine
                 case "internalBilling": Events.Add("billing " + S(args, 0)); return null;
                 case "setAdsFree": AdsFree = args.Length > 0 && args[0] is bool af && af; Events.Add("billing ads-free " + OnOff(args)); return null;
                 case "internalIsAdsFree": return AdsFree;
-                case "internalShowAdsBanner": Events.Add("banner show"); return null;
+                case "internalShowAdsBanner": if (!AdsFree) Events.Add("banner show"); return null;
                 case "internalHideAdsBanner": Events.Add("banner hide"); return null;
                 case "setCanShowBanner": return null;
-                case "internalShowInterstitialAdsReady": return InterstitialReady;
+                case "internalShowInterstitialAdsReady": return InterstitialReady && !AdsFree; // an ads-free buyer sees no ads
                 case "internalShowAdsInterstitial":
                     Events.Add("interstitial");
                     EngineHost.NextFrame(() => UnitySendMessage("Platform", "InterstitialAdCallBack", "interstitial"));

@@ -163,6 +163,8 @@ public class GameHud : MonoBehaviour
     public void OnClickFireBtn () {
         if (powerNum >= PowerItemLists.Count) {
             Singleton<BallFireController>.NIHHHICDFMA.FireBtnClick ();
+            // A started big shot empties the meter; a refused click leaves it full and counts nothing.
+            if (powerNum >= PowerItemLists.Count) return;
             SaveData.SetBurstTimes (1);
             Singleton<GameManager>.NIHHHICDFMA.CheckShipState (ShipData.ShipCheckType.BurstTimes);
             FlurryEvents.BigShoot ();

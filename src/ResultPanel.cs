@@ -147,7 +147,6 @@ public class ResultPanel : MonoBehaviour
     private void ReturnToMenu()
     {
         CloseUI();
-        SaveData.GetTodayBestScore();
         SaveData.SetBestScore(Singleton<GameManager>.Instance.Score);
         Singleton<GameManager>.Instance.CheckShipState(ShipData.ShipCheckType.Score);
         Singleton<UIManager>.Instance.uimenu.SetShowLevel(true);

@@ -375,9 +375,7 @@ public class SaveData
     /// </summary>
     public static void SetBestScore(long value)
     {
-        // Compares against the cached daily value, so call GetTodayBestScore first; otherwise the
-        // -1 sentinel lets any score through.
-        if(TodayBestScore < value)
+        if(GetTodayBestScore() < value)
         {
             SetTodayBestScore(value);
         }

@@ -16,14 +16,9 @@ public class Jobs11to21Tests
 
     internal static int Number(string block, string key) => int.Parse(Value(block, key));
 
-    internal static HostRun WithPrefs(string json)
-    {
-        var host = new HostRun();
-        File.WriteAllText(Path.Combine(host.DataDir, "PlayerPrefs.json"), json);
-        return host;
-    }
+    internal static HostRun WithPrefs(string json) => new HostRun { Prefs = json };
 
-    internal static string SavedPrefs(HostRun host) => File.ReadAllText(Path.Combine(host.DataDir, "PlayerPrefs.json"));
+    internal static string SavedPrefs(HostRun host) => host.Prefs;
 
     [Fact]
     public void Job11_SettingsToggleMusicSoundVibrationNotificationsShowCreditsAndAreSaved()

@@ -18,8 +18,6 @@ public class Jobs11to21Tests
 
     internal static HostRun WithPrefs(string json) => new HostRun { Prefs = json };
 
-    internal static string SavedPrefs(HostRun host) => host.Prefs;
-
     [Fact]
     public void Job11_SettingsToggleMusicSoundVibrationNotificationsShowCreditsAndAreSaved()
     {
@@ -71,8 +69,7 @@ public class Jobs11to21Tests
         Assert.DoesNotContain("panel: RateDialog", b[10]);
 
         // Level 1 again (saved level put back): the result screen comes without the prompt.
-        File.WriteAllText(Path.Combine(host.DataDir, "PlayerPrefs.json"),
-            Regex.Replace(SavedPrefs(host), "\"CurrentLevel\": *\\d+", "\"CurrentLevel\": 1"));
+        host.Prefs = Regex.Replace(host.Prefs, "\"CurrentLevel\": *\\d+", "\"CurrentLevel\": 1");
         string[] again = host.Screens(ClearLevel1);
         Assert.Contains("ui: ResultUI", again[6]);
         Assert.DoesNotContain("panel: RateDialog", again[6]);
@@ -158,7 +155,7 @@ public class Jobs11to21Tests
         Assert.InRange(Number(b[2], "tower"), 47, 61);
         Assert.InRange(Number(b[4], "tower"), 47, 61);
         Assert.Contains("tank: Ship01", b[2]);            // ship 1000's model in the ship table
-        Assert.Matches("\"CurStackTower\": *2", SavedPrefs(host));   // one tower style per stage, in turn
+        Assert.Matches("\"CurStackTower\": *2", host.Prefs);   // one tower style per stage, in turn
     }
 
     [Fact]
@@ -176,7 +173,7 @@ public class Jobs11to21Tests
         Assert.Contains("uiscale: 0.82", b[7]);
         Assert.Contains("lod: 100", b[7]);
         Assert.Matches(@"light: -?[\d.]+ -?[\d.]+ -?[\d.]+", b[7]);
-        Assert.Matches("\"Sound\": *0.375", SavedPrefs(host));
+        Assert.Matches("\"Sound\": *0.375", host.Prefs);
     }
 
     [Fact]

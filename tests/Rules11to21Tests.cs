@@ -114,7 +114,7 @@ public class Rules11to21Tests
         {
             using var host = WithPrefs("{\"strings\":{\"TodayString\":\"" + day + "\",\"BestScore\":\"40\",\"TodayBestScore\":\"20\"}}");
             string all = host.Play(commands);
-            prefs = SavedPrefs(host);
+            prefs = host.Prefs;
             return all;
         }
         string sameDay = Play(today, out _);
@@ -136,7 +136,7 @@ public class Rules11to21Tests
             using var host = WithPrefs("{\"ints\":{\"FreeUsePlayer\":1001,\"CurrentPlayer\":1001},\"strings\":{\"FreeUseStartTime\":\"" +
                 DateTime.Now.AddHours(-hoursAgo).Ticks + "\"}}");
             string screen = host.Screens("wait 3")[0];
-            prefs = SavedPrefs(host);
+            prefs = host.Prefs;
             return screen;
         }
         Assert.Contains("tank: Ship01", Start(25, out string expired));

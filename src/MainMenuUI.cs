@@ -95,6 +95,7 @@ public class MainMenuUI : MonoBehaviour {
     public void PlayBtn()
     {
         ObjectUtil2.SetActive(this.gameObject, false);
+        UIManager.CurrentUIType = UIManager.UIType.GameUI;
         Singleton<GameManager>.Instance.PlayStartFromMenu();
     }
     public void SetLevelShownFlag(bool value)

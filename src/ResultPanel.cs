@@ -112,6 +112,7 @@ public class ResultPanel : MonoBehaviour
             FlurryEvents.ResultShip_ClickNext();
         }
         CloseUI();
+        UIManager.CurrentUIType = UIManager.UIType.GameUI;
         Singleton<GameManager>.Instance.PlayStartFromWormhold();
     }
 
@@ -216,11 +217,14 @@ public class ResultPanel : MonoBehaviour
     }
 
     /// <summary>
-    /// The shop opened with a ship id returns to the menu with the level shown when it closes.
+    /// The best score is saved now, as Back does; the shop opened with a ship id returns to the
+    /// menu with the level shown when it closes.
     /// </summary>
     private void OpenShipShop()
     {
         CloseUI();
+        SaveData.SetBestScore(Singleton<GameManager>.Instance.Score);
+        Singleton<GameManager>.Instance.CheckShipState(ShipData.ShipCheckType.Score);
         Singleton<UIManager>.Instance.uicharacter.ShowUI(OfferShip.ID);
     }
 }

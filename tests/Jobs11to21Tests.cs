@@ -54,6 +54,12 @@ public class Jobs11to21Tests
         Assert.Equal(6, b.Length);                       // OK quit the game: nothing after it ran
         Assert.StartsWith("tap ExitPanel OnClickOk\nquit\n", b[5]);
         Assert.Contains("event: analytics Tool exit_page ExitUI", b[5]);
+
+        using var player = new HostRun();                // Escape right after Play changes nothing
+        b = player.Screens("wait 3; tap MainMenuUI PlayBtn; key escape; wait 4");
+        Assert.DoesNotContain("panel: ExitPanel", b[3]);
+        Assert.Contains("ui: GameUI", b[3]);
+        Assert.Contains("panel: GameHud", b[3]);
     }
 
     [Fact]

@@ -135,15 +135,24 @@ public class Jobs2to10Tests
     {
         using var host = Kit2to10.Fresh("{'ints':{'DiamondMoney':100,'RateState':1}}");   // rate prompt already answered
         var s = host.Screens(Kit2to10.ToGame + "; " + Kit2to10.Times(30, "hold 1 clear")
-            + "; wait 6; tap ResultPanel/CoinVideoBtn OnClickCoinVideoBtn; wait 0.1; tap ResultPanel/NextBtn OnClickNextBtn; wait 5");
+            + "; wait 6; tap ResultPanel/CoinVideoBtn OnClickCoinVideoBtn; wait 0.1; tap ResultPanel/NextBtn OnClickNextBtn; key escape; wait 5");
         string result = s[33];
         Assert.Contains("label: ResultPanel/LevelLabel = SPACE 1", result);
         Assert.Contains("label: ResultPanel/ScoreLabel = " + Kit2to10.Num(result, "score: "), result);
         Assert.Contains("coins: " + (Kit2to10.Num(result, "coins: ") + 100), s[35]);
         Assert.DoesNotContain("CoinVideoBtn", s[35]);
-        Assert.Contains("ui: GameUI", s[37]);
-        Assert.Contains("label: GameHud/levelnamelabel = SPACE 2", s[37]);
-        Assert.Contains("stage: 1/3", s[37]);
+        Assert.Contains("ui: GameUI", s[38]);                       // Escape right after Next changed nothing
+        Assert.DoesNotContain("panel: MainMenuUI", s[38]);
+        Assert.Contains("label: GameHud/levelnamelabel = SPACE 2", s[38]);
+        Assert.Contains("stage: 1/3", s[38]);
+
+        using var buyer = Kit2to10.Fresh("{'ints':{'RateState':1}}");   // Buy → Close saves the best as Back does
+        s = buyer.Screens(Kit2to10.ToGame + "; hold 20 clear; wait 6; tap ResultPanel/ShipOfferObj/ShipBuyBtn OnClickBuyShipBtn; wait 2; "
+            + "tap ShipSelectPanel/CloseBtn OnclickCloseBtn; wait 2");
+        long score = Kit2to10.Num(s[4], "score: ");
+        Assert.True(score >= 300, s[4]);   // past the score ship's 300
+        Assert.Contains($"best: {score}\n", s[8]);
+        Assert.Contains("event: analytics Store ship_unlock 1003", string.Concat(s[5..]));
     }
 
     [Fact]

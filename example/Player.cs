@@ -74,9 +74,9 @@ static class Player
         var listener = go.GetComponent<EventListener>();
         if (listener == null) { Errors.Say(obj + " takes no touches"); return; }
         ScreenResizeNotifier.lastTouchPosition = new Vector2(p.x, p.y);
-        listener.onPress?.Invoke(go, true);
+        ScreenResizeNotifier.Press(go, true);
         listener.onDrag?.Invoke(go, Vector2.zero);
-        listener.onPress?.Invoke(go, false);
+        ScreenResizeNotifier.Press(go, false);
     }
 
     /// <summary>An inspector edit: sets FIELD on the first behaviour of OBJ that has it.</summary>

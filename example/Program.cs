@@ -19,11 +19,12 @@
 //   hold S clear         the same as a player watching the rings: the touch is down only on frames when no ring border
 //                        will be on the fire line by the time a ball gets there (near-miss and TNT pieces may be hit)
 //   tap OBJ METHOD [ARG] what a wired button does: SendMessage(METHOD, ARG) to the GameObject named OBJ, e.g.
-//                        tap MainMenuUI PlayBtn / tap Player03 OnClickItem / tap SoundSlider OnArrowKeyNavigation RightArrow.
+//                        tap MainMenuUI PlayBtn / tap Player03 OnClickItem.
 //                        OBJ may be a button's path as printed (GameOverUI/ContinueObj): then the button must be shown
 //                        and the message goes to the nearest object up the path with that handler (the panel).
 //                        ARG is converted to the handler's parameter type. Refused when OBJ is not shown.
-//   key NAME             press a key for one frame (escape, left, right, up, down, or a KeyCode name)
+//   key NAME             press a key for one frame (escape, left, right, up, down, or a KeyCode name); the UI camera
+//                        sends an arrow to the last object pressed (drag SoundSlider 0.5, then key right)
 //   drag OBJ F           touch the slider OBJ, drag to F (0..1) along its bar and let go (NGUI press/drag events)
 //   video ready|unready|skip     rewarded videos: ready, not ready, or ready but skipped by the player
 //   interstitial ready|unready   interstitial ads ready or not

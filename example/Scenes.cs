@@ -116,6 +116,7 @@ static class Scenes
                      "Success", "bomb", "unlock", "hitBorder", "Gather", "BigShoot", "CoinRain" })
         {
             var src = Comp<AudioSource>(Node(name, go));
+            src.playOnAwake = false;   // as in the scene: SoundManager alone plays them
             if (name != "BgSource") src.clip = Art.Clip(name, name == "slot" || name == "Gather" || name == "CoinRain" ? 3f : 0.5f);
             else src.loop = true;
             Set(sm, name, src);

@@ -20,9 +20,13 @@ static class ScreenText
         Lines.Clear();
         Say("scene", Scenes.Current);
         Say("time", N(Time.time));
-        if (Scenes.Current == Scenes.Loading) Loading();
-        else if (Scenes.Current == Scenes.Game) Game();
-        else Pattern();
+        try
+        {
+            if (Scenes.Current == Scenes.Loading) Loading();
+            else if (Scenes.Current == Scenes.Game) Game();
+            else Pattern();
+        }
+        catch (Exception e) { Errors.Report(e); }
         foreach (var l in Lines) Console.WriteLine(l);
         PrintEvents();
         Console.WriteLine();
@@ -151,7 +155,7 @@ static class ScreenText
         var sp = UnityEngine.Object.FindObjectOfType(typeof(PatternTestSpawner)) as PatternTestSpawner;
         if (sp == null) return;
         Say("pattern", sp.CurSelectIndex + " of " + sp.SelectedPatterns.Length
-                       + (sp.CurSelectIndex < sp.SelectedPatterns.Length ? " " + sp.SelectedPatterns[sp.CurSelectIndex].name : ""));
+                       + (sp.CurSelectIndex >= 0 && sp.CurSelectIndex < sp.SelectedPatterns.Length ? " " + sp.SelectedPatterns[sp.CurSelectIndex].name : ""));
         foreach (var ring in sp.GetComponentsInChildren<RingRotator>())
         {
             int pieces = 0;

@@ -139,7 +139,7 @@ public class Jobs11to21Tests
     {
         using var host = new HostRun();
         string[] b = host.Screens("scene pattern; wait 1; set PatternTestSpawner CurSelectIndex 13; " +
-            "tap PatternTestSpawner RebuildCurrentPattern; wait 0.5; tap PatternTestSpawner ClearRings; wait 0.1");
+            "tap PatternTestSpawner RebuildCurrentPattern; wait 0.5; tap PatternTestSpawner ClearRings; wait 0.1; set PatternTestSpawner CurSelectIndex -1; show");
         Assert.Contains("pattern: 0 of 25 Easy_00", b[0]);
         Assert.Contains("ring: Easy_00(Clone) segments=3 pieces=21", b[0]);
         float Angle(string block) => float.Parse(Regex.Match(block, @"angle=([\d.]+)").Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture);
@@ -148,6 +148,7 @@ public class Jobs11to21Tests
         Assert.Contains("ring: Medium_01(Clone) segments=4 pieces=32", b[4]);
         Assert.DoesNotContain("Easy_00(Clone)", b[4]);
         Assert.DoesNotContain("ring:", b[6]);
+        Assert.Contains("pattern: -1 of 25", b[8]);     // a wrong index leaves the host going
     }
 
     [Fact]
@@ -169,7 +170,7 @@ public class Jobs11to21Tests
     {
         using var host = new HostRun();
         string[] b = host.Screens("wait 0.7; wait 0.6; wait 2; tap MainMenuUI OnClickSetting; wait 0.5; drag SoundSlider 0.25; " +
-            "tap SoundSlider OnArrowKeyNavigation RightArrow; resize 1080 2340", "--quality", "0");
+            "key right; resize 1080 2340", "--quality", "0");
         var inv = System.Globalization.CultureInfo.InvariantCulture;
         float bar = float.Parse(Regex.Match(b[1], @"slider: LoadingPanel/slider = ([\d.]+)").Groups[1].Value, inv);
         float pulse = float.Parse(Regex.Match(b[1], @"duration: LoadingPanel/slider/Glow/Pulse = ([\d.]+)").Groups[1].Value, inv);

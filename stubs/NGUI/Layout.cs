@@ -2,7 +2,7 @@
 using System;
 using UnityEngine;
 
-/// <summary>The UI camera: input state for the widgets, and a screen-size watcher.</summary>
+/// <summary>The UI camera: input state for the widgets, the selected object that arrow keys go to, and a screen-size watcher.</summary>
 public class ScreenResizeNotifier : MonoBehaviour
 {
     public enum InputScheme { Mouse, Touch, Controller }
@@ -11,6 +11,8 @@ public class ScreenResizeNotifier : MonoBehaviour
     /// <summary>Screen position of the last touch (set by the host when it simulates one).</summary>
     public static Vector2 lastTouchPosition;
     public static Camera currentCamera;
+    /// <summary>The last object pressed; an arrow key goes to it as OnArrowKeyNavigation(KeyCode).</summary>
+    public static GameObject selectedObject;
 
     /// <summary>Raised when Screen.width or Screen.height has changed since the last frame.</summary>
     public static event Action onScreenResize;
@@ -25,8 +27,18 @@ public class ScreenResizeNotifier : MonoBehaviour
         mHeight = Screen.height;
     }
 
+    /// <summary>A touch on go (the host's): it becomes the selected object, then its listener hears the press.</summary>
+    public static void Press(GameObject go, bool pressed)
+    {
+        selectedObject = go;
+        EventListener.Get(go).onPress?.Invoke(go, pressed);
+    }
+
     protected void Update()
     {
+        if (selectedObject != null)
+            foreach (KeyCode key in new[] { KeyCode.LeftArrow, KeyCode.RightArrow, KeyCode.UpArrow, KeyCode.DownArrow })
+                if (Input.GetKeyDown(key)) selectedObject.SendMessage("OnArrowKeyNavigation", key, SendMessageOptions.DontRequireReceiver);
         if (Screen.width == mWidth && Screen.height == mHeight) return;
         mWidth = Screen.width;
         mHeight = Screen.height;

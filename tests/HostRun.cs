@@ -22,11 +22,11 @@ public sealed class HostRun : IDisposable
         foreach (var option in options) start.ArgumentList.Add(option);
         using var process = Process.Start(start);
         var error = process.StandardError.ReadToEndAsync();
+        var output = process.StandardOutput.ReadToEndAsync();
         process.StandardInput.Write(commands.Replace("; ", "\n") + "\nquit\n");
         process.StandardInput.Close();
-        string output = process.StandardOutput.ReadToEnd();
-        if (!process.WaitForExit(120000)) { process.Kill(); throw new TimeoutException(output); }
-        return output;
+        if (!process.WaitForExit(120000)) { process.Kill(true); throw new TimeoutException(output.Result); }
+        return output.Result;
     }
 
     // The screen printed after each command, in command order.

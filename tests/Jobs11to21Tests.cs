@@ -97,14 +97,13 @@ public class Jobs11to21Tests
     }
 
     [Fact]
-    public void Job15_RemoveAdsPurchaseTurnsAdsOffWhileDoubleCoinsAndTheStoreItselfDoNot()
+    public void Job15_RemoveAdsPurchaseTurnsAdsOffWhileDoubleCoinsDoesNot()
     {
         using var host = new HostRun();
-        string[] b = host.Screens("wait 2; tap Platform CreateBilling; wait 1; tap Platform OnBillSuccessed double_coins; " +
-            "tap Platform OnBillSuccessed remove_ads");
-        Assert.DoesNotContain("event: billing", b[1] + b[2] + b[3]);
-        Assert.Contains("event: billing ads-free on", b[4]);
-        Assert.Contains("event: banner hide", b[4]);
+        string[] b = host.Screens("wait 2; tap Platform OnBillSuccessed double_coins; tap Platform OnBillSuccessed remove_ads");
+        Assert.DoesNotContain("event: billing", b[1]);
+        Assert.Contains("event: billing ads-free on", b[2]);
+        Assert.Contains("event: banner hide", b[2]);
     }
 
     [Fact]

@@ -71,7 +71,7 @@ public class Jobs2to10Tests
     [Fact]
     public void Job05_NearMissesPayTenTimesLevelAndFillEightPips_BigShotFires30BallsAtTwiceTheLevel()
     {
-        using var host = Kit2to10.Fresh("{'ints':{'CurrentLevel':2}}");   // level 2's first stage stands still
+        using var host = Kit2to10.Fresh("{'ints':{'CurrentLevel':2,'burstTimes':9}}");   // level 2's first stage stands still
         var s = host.Screens(Kit2to10.ToGame + "; hold 0.3 clear; hold 0.3 clear; hold 0.3 clear; wait 0.5; tap GameHud OnClickFireBtn; wait 4");
         long pips = Kit2to10.Num(s[3], "label: GameHud/PowerBtn/PowerLabel = "), hits = Kit2to10.Num(s[2], "tower: ") - Kit2to10.Num(s[3], "tower: ");
         Assert.InRange(pips, 1, 7);
@@ -80,9 +80,10 @@ public class Jobs2to10Tests
         Assert.Contains("label: GameHud/PowerBtn/PowerLabel = 8", s[5]);
         Assert.Contains("label: GameHud/PowerBtn/PowerLabel = 0", s[7]);
         Assert.Contains("event: analytics Tool BigShoot times", s[7]);
+        Assert.Contains("event: analytics Store ship_unlock 1005", s[7]);   // the tenth burst unlocks the burst ship
         Assert.Equal(Kit2to10.Num(s[7], "tower: ") - 30, Kit2to10.Num(s[8], "tower: "));
         Assert.Equal(Kit2to10.Num(s[7], "score: ") + 30 * 4, Kit2to10.Num(s[8], "score: "));
-        Assert.Equal(1, Kit2to10.PrefInt(host, "burstTimes"));
+        Assert.Equal(10, Kit2to10.PrefInt(host, "burstTimes"));
     }
 
     [Fact]
@@ -190,6 +191,16 @@ static class Kit2to10
     public const string ToGame = "wait 3; tap MainMenuUI PlayBtn; wait 4";
 
     public static long Today => new TimeSpan(DateTime.Now.Ticks).Days;
+
+    // Runs a case that needs the host's day to be the one it was given, again when midnight passed during it.
+    public static T OnOneDay<T>(Func<long, T> run)
+    {
+        for (long day = Today; ; day = Today)
+        {
+            T result = run(day);
+            if (Today == day) return result;
+        }
+    }
 
     public static HostRun Fresh(string prefs) => new HostRun { Prefs = prefs.Replace('\'', '"') };   // ' for "
 

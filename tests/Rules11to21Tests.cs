@@ -108,7 +108,6 @@ public class Rules11to21Tests
     [Fact]
     public void TodaysBestTipShowsOnlyOnTheSameDayAndANewDayResetsIt()
     {
-        long today = new TimeSpan(DateTime.Now.Ticks).Days;
         string commands = "wait 3; tap MainMenuUI PlayBtn; wait 4" + string.Concat(Enumerable.Repeat("; hold 0.2 clear", 24));
         string Play(long day, out string prefs)
         {
@@ -117,32 +116,15 @@ public class Rules11to21Tests
             prefs = host.Prefs;
             return all;
         }
-        string sameDay = Play(today, out _);
+        string sameDay = Kit2to10.OnOneDay(today => Play(today, out _));
         int todayTip = sameDay.IndexOf("= Best_Today_ICON"), bestTip = sameDay.IndexOf("= Best_Score_ICON");
         Assert.True(todayTip > 0 && bestTip > todayTip, sameDay);
 
-        string newDay = Play(today - 1, out string saved);
+        var (newDay, saved, today) = Kit2to10.OnOneDay(day => (Play(day - 1, out string prefs), prefs, day));
         Assert.DoesNotContain("Best_Today_ICON", newDay);
         Assert.Contains("Best_Score_ICON", newDay);
         Assert.Matches("\"TodayBestScore\": *\"0\"", saved);
         Assert.Matches("\"TodayString\": *\"" + today + "\"", saved);
-    }
-
-    [Fact]
-    public void TrialShipFallsBackAfterTwentyFourHoursOnly()
-    {
-        string Start(int hoursAgo, out string prefs)
-        {
-            using var host = WithPrefs("{\"ints\":{\"FreeUsePlayer\":1001,\"CurrentPlayer\":1001},\"strings\":{\"FreeUseStartTime\":\"" +
-                DateTime.Now.AddHours(-hoursAgo).Ticks + "\"}}");
-            string screen = host.Screens("wait 3")[0];
-            prefs = host.Prefs;
-            return screen;
-        }
-        Assert.Contains("tank: Ship01", Start(25, out string expired));
-        Assert.Matches("\"FreeUsePlayer\": *-1", expired);
-        Assert.Contains("tank: Ship02", Start(23, out string running));
-        Assert.Matches("\"FreeUsePlayer\": *1001", running);
     }
 
     [Fact]

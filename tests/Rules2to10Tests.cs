@@ -9,7 +9,7 @@ public class Rules2to10Tests
     [Fact]
     public void Gift_SecondGiftPays1000_GetNowByVideoPaysAtOnce_SevenGiftsHideTheButton()
     {
-        string yesterday = (Kit2to10.Today - 1).ToString(), today = Kit2to10.Today.ToString();
+        string yesterday = (Kit2to10.Today - 1).ToString();
         using (var host = Kit2to10.Fresh("{'ints':{'MenuTimes':1,'BounsState':1,'BounsTimes':1,'DiamondMoney':100},"
             + $"'strings':{{'BounsDayString':'{yesterday}','BounsReserveDayString':'{yesterday}'}}}}"))
         {
@@ -18,16 +18,18 @@ public class Rules2to10Tests
             Assert.Contains("coins: 1100", s[1]);
             Assert.Equal(2, Kit2to10.PrefInt(host, "BounsTimes"));
         }
-        using (var host = Kit2to10.Fresh("{'ints':{'MenuTimes':1,'BounsState':1,'DiamondMoney':100},"
-            + $"'strings':{{'BounsDayString':'{today}','BounsReserveDayString':'{today}'}}}}"))
+        var (screens, state) = Kit2to10.OnOneDay(today =>
         {
-            var s = host.Screens("wait 4; tap MainMenuUI OnClickBounsPopBtn; tap MainMenuUI/PopBounsObj/GetNowBtn OnClickGetNowBtn; wait 0.1");
-            Assert.DoesNotContain("PopBounsObj", s[0]);   // reserved today: no pop and no red dot
-            Assert.DoesNotContain("BounsTips", s[0]);
-            Assert.Contains("event: video", s[2]);
-            Assert.Contains("coins: 600", s[3]);
-            Assert.Equal(3, Kit2to10.PrefInt(host, "BounsState"));
-        }
+            using var host = Kit2to10.Fresh("{'ints':{'MenuTimes':1,'BounsState':1,'DiamondMoney':100},"
+                + $"'strings':{{'BounsDayString':'{today}','BounsReserveDayString':'{today}'}}}}");
+            return (host.Screens("wait 4; tap MainMenuUI OnClickBounsPopBtn; tap MainMenuUI/PopBounsObj/GetNowBtn OnClickGetNowBtn; wait 0.1"),
+                Kit2to10.PrefInt(host, "BounsState"));
+        });
+        Assert.DoesNotContain("PopBounsObj", screens[0]);   // reserved today: no pop and no red dot
+        Assert.DoesNotContain("BounsTips", screens[0]);
+        Assert.Contains("event: video", screens[2]);
+        Assert.Contains("coins: 600", screens[3]);
+        Assert.Equal(3, state);
         using (var host = Kit2to10.Fresh("{'ints':{'MenuTimes':1,'BounsTimes':7}}"))
         {
             string menu = host.Play("wait 4");
@@ -95,11 +97,15 @@ public class Rules2to10Tests
         // so try levels far apart (about 4 in 10 do it), at most 14
         for (int level = 3; level < 200; level += 14)
         {
-            using var host = Kit2to10.Fresh("{'ints':{'CurrentLevel':" + level + "},'strings':{'TodayString':'" + Kit2to10.Today + "','TodayBestScore':'800','BestScore':'1000'}}");
-            var s = host.Screens(Kit2to10.ToGame + "; hold 0.3; wait 3; tap GameOverUI/BackBtn OnClickBackBtn; wait 2", "--video", "unready");
+            var (s, todayBest) = Kit2to10.OnOneDay(today =>
+            {
+                using var host = Kit2to10.Fresh("{'ints':{'CurrentLevel':" + level + "},'strings':{'TodayString':'" + today + "','TodayBestScore':'800','BestScore':'1000'}}");
+                return (host.Screens(Kit2to10.ToGame + "; hold 0.3; wait 3; tap GameOverUI/BackBtn OnClickBackBtn; wait 2", "--video", "unready"),
+                    Kit2to10.PrefString(host, "TodayBestScore"));
+            });
             if (!s[5].Contains("label: GameOverUI/ScoreLabel = 0\n") || s[5].Contains("error:")) continue;
             Assert.Contains("best: 1000\n", s[6]);
-            Assert.Equal("800", Kit2to10.PrefString(host, "TodayBestScore"));
+            Assert.Equal("800", todayBest);
             return;
         }
         Assert.Fail("no run failed before scoring");
@@ -149,15 +155,10 @@ public class Rules2to10Tests
     }
 
     [Fact]
-    public void ShipUnlocksByType_OnEntryAtTheThresholds_BurstsAfterABigShot_CoinShipsNever()
+    public void ShipUnlocksByType_OnEntryAtTheThresholds_CoinShipsNever()
     {
-        using (var host = Kit2to10.Fresh("{'ints':{'CurrentLevel':2,'reviveTimes':4,'burstTimes':9,'DiamondMoney':100000},'strings':{'BestScore':'299'}}"))
-        {
-            var s = host.Screens(Kit2to10.ToGame + "; hold 0.3 clear; hold 0.3 clear; hold 0.3 clear; wait 0.5; tap GameHud OnClickFireBtn");
-            Assert.DoesNotContain("ship_unlock", s[0]);
-            Assert.Contains("event: analytics Store ship_unlock 1005", s[7]);
-            Assert.Single(Regex.Matches(string.Concat(s), "ship_unlock"));
-        }
+        using (var host = Kit2to10.Fresh("{'ints':{'CurrentLevel':4,'reviveTimes':4,'burstTimes':9,'DiamondMoney':100000},'strings':{'BestScore':'299'}}"))
+            Assert.DoesNotContain("ship_unlock", host.Play("wait 3"));   // one short of each threshold
         using (var host = Kit2to10.Fresh("{'ints':{'CurrentLevel':5,'reviveTimes':5,'DiamondMoney':100000},'strings':{'BestScore':'1600'}}"))
         {
             string menu = host.Play("wait 3");   // a best of 1600 is past both coin ships' prices
@@ -174,13 +175,13 @@ public class Rules2to10Tests
             + "wait 0.1; tap ResultPanel/ShipOfferObj/ShipBuyBtn OnClickBuyShipBtn; wait 1; wait 1; tap ShipSelectPanel/CloseBtn OnclickCloseBtn; wait 1");
         Assert.Contains("tank: Ship02", s[35]);
         Assert.Contains("NameLabel = Arrow", s[37]);
-        Assert.Contains("FreeUseLabel = FREE TO PLAY IN 24:00", s[37]);
+        Assert.Matches("FreeUseLabel = FREE TO PLAY IN (24:00|23:59)", s[37]);   // by the wall clock's second
         Assert.DoesNotContain("BuyBtn", s[37]);
         Assert.Contains("FreeUseLabel = FREE TO PLAY IN 23:59", s[38]);
         Assert.Contains("NextlevelLabel = SPACE 2", s[40]);
         Assert.Contains("tank: Ship02", s[40]);
 
-        var started = TimeSpan.FromHours(24) - TimeSpan.FromSeconds(630);   // 10½ minutes left
+        var started = TimeSpan.FromHours(24) - TimeSpan.FromSeconds(659);   // 10 min 59 s left
         Kit2to10.SetPrefString(host, "FreeUseStartTime", (DateTime.Now - started).Ticks.ToString());
         s = host.Screens("wait 3; tap MainMenuUI OnClickPlayerBtn; wait 1");
         Assert.Contains("tank: Ship02", s[0]);

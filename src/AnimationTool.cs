@@ -38,8 +38,8 @@ public class AnimationTool : MonoBehaviour
     private readonly List<ClipPlay> playing = new List<ClipPlay>();
 
     /// <summary>
-    /// Plays the clip once, forward when play is true and back to its first pose otherwise;
-    /// callback runs when it ends.
+    /// Plays the clip once, forward, whatever play is (TankFireController passes false when the
+    /// ship stops flying); callback runs when it ends.
     /// </summary>
     public void PlayAnima(string name, bool play, SkyManager.SkyCallback callback = null)
     {

@@ -491,7 +491,6 @@ public class BallEffectManager : Singleton<BallEffectManager>
         {
             return;
         }
-        // Uses the Raw quality check, matching PlayBigShootEffectAlt.
         BigShootEffect.Clear();
         ObjectUtil.SetActiveRecursive(BigShootEffect.gameObject, false);
 

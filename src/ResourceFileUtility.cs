@@ -10,8 +10,8 @@ using UnityEngine;
 public static class ResourceFileUtility
 {
     /// <summary>
-    /// File name without extension → full path, for the files with one of the extensions, in
-    /// order of file name. An absent folder gives an empty dictionary.
+    /// File name without extension → path relative to the project ("Assets/..."), for the files
+    /// with one of the extensions, in order of file name. An absent folder gives an empty dictionary.
     /// </summary>
     public static Dictionary<string, string> GetFilePathNamePathsDic(string folder, string[] extensions)
     {
@@ -27,7 +27,7 @@ public static class ResourceFileUtility
             string extension = Path.GetExtension(file).TrimStart('.');
             if (Array.Exists(extensions, e => e.TrimStart('.').Equals(extension, StringComparison.OrdinalIgnoreCase)))
             {
-                dic[Path.GetFileNameWithoutExtension(file)] = file.Replace('\\', '/');
+                dic[Path.GetFileNameWithoutExtension(file)] = Path.GetRelativePath(Path.Combine(Application.dataPath, ".."), file).Replace('\\', '/');
             }
         }
         return dic;
@@ -54,7 +54,7 @@ public static class ResourceFileUtility
         Dictionary<string, T> dic = new Dictionary<string, T>();
         foreach (KeyValuePair<string, string> item in namePaths)
         {
-            T loaded = EngineHost.LoadFile(item.Value) as T;
+            T loaded = UnityEditor.AssetDatabase.LoadAssetAtPath(item.Value, typeof(T)) as T;
             if (loaded != null)
             {
                 dic.Add(item.Key, loaded);

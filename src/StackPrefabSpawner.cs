@@ -90,7 +90,7 @@ public class StackPrefabSpawner : MonoBehaviour
             UnityEngine.Object.Destroy(this.CurObj.gameObject);
         }
         string text = this.path + ((StackTower.TowerStackType)stackType).ToString();
-        // Init falls back to "StackLow" on the IsQualityEnabled check, not the Raw variant.
+        // Worst and Low quality get the low-detail "StackLow" instead.
         if (!QualityManager.IsQualityEnabled)
         {
             text = this.path + "StackLow";

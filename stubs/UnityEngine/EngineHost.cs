@@ -65,8 +65,6 @@ namespace UnityEngine
         /// <summary>The first live object with that name, active or not.</summary>
         public static GameObject Find(string name) => Engine.LiveObjects().FirstOrDefault(go => go.name == name);
         public static void SendMessage(GameObject go, string method, object arg = null) => go.SendMessage(method, arg);
-        /// <summary>Loads a resource file by absolute path, as Resources.Load does (cached per path).</summary>
-        public static Object LoadFile(string absolutePath) => ResourceLoader.LoadFile(absolutePath);
 
         static bool s_shutDown;
         /// <summary>The host is ending: OnApplicationQuit to every behaviour, pending destroys done, PlayerPrefs saved.</summary>

@@ -1,8 +1,9 @@
 // Stand-in for the Unity engine (headless, deterministic): Resources.Load and the JSON resource loader, ScriptableObject, TextAsset.
 //
 // Resource files: Resources.Load(path) reads Assets/Resources/<path>.<any ext> (first match in ordinal order;
-// a case-insensitive match is tried when there is no exact one). EngineHost.LoadFile(absolutePath) reads a
-// file the same way. Loaded objects are cached per path. A file is JSON with a "kind":
+// a case-insensitive match is tried when there is no exact one). UnityEditor.AssetDatabase.LoadAssetAtPath reads
+// the file at a path relative to the project folder ("Assets/...") the same way. Loaded objects are cached per path.
+// A file is JSON with a "kind":
 //   {"kind":"prefab","root":NODE}                        -> a template GameObject (not in the scene, no lifecycle;
 //                                                           Instantiate copies it into the scene)
 //   {"kind":"asset","type":"StackTower","fields":{...}}  -> a ScriptableObject of that type with fields set
@@ -41,7 +42,7 @@ namespace UnityEngine
         public static Object Load(string path, Type systemTypeInstance) => As(Load(path), systemTypeInstance);
         public static T Load<T>(string path) where T : Object => As(Load(path), typeof(T)) as T;
 
-        static Object As(Object o, Type type)
+        internal static Object As(Object o, Type type)
         {
             if (o == null || type.IsInstanceOfType(o)) return o;
             if (o is GameObject go && typeof(Component).IsAssignableFrom(type)) return go.GetComponent(type);

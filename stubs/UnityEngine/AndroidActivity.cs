@@ -13,9 +13,6 @@ namespace UnityEngine
         public void Call(string methodName, params object[] args) => AndroidActivity.Handle(this, methodName, args);
         public ReturnType Call<ReturnType>(string methodName, params object[] args)
             => ConvertTo<ReturnType>(AndroidActivity.Handle(this, methodName, args));
-        public void CallStatic(string methodName, params object[] args) => AndroidActivity.Handle(this, methodName, args);
-        public ReturnType CallStatic<ReturnType>(string methodName, params object[] args)
-            => ConvertTo<ReturnType>(AndroidActivity.Handle(this, methodName, args));
         public FieldType GetStatic<FieldType>(string fieldName)
         {
             if (m_className == "com.unity3d.player.UnityPlayer" && fieldName == "currentActivity" && typeof(FieldType) == typeof(AndroidJavaObject))

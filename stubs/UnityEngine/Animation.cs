@@ -1,18 +1,14 @@
 // Stand-in for the Unity engine (headless, deterministic): Animator (plain state) and AnimationCurve/Keyframe (Hermite evaluation).
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    /// <summary>Plain state: the state last played, trigger and bool parameters, speed.</summary>
+    /// <summary>Plain state: the state last played, speed.</summary>
     public sealed class Animator : Behaviour
     {
         [NonSerialized] string m_state = "";
-        [NonSerialized] Dictionary<string, bool> m_params = new Dictionary<string, bool>();
         public float speed = 1f;
         public void Play(string stateName) => m_state = stateName;
-        public void SetTrigger(string name) => m_params[name] = true;
-        public void SetBool(string name, bool value) => m_params[name] = value;
     }
 
     [Serializable]

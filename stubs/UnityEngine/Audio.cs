@@ -19,16 +19,15 @@ namespace UnityEngine
         public float volume = 1f;
         public float pitch = 1f;
         public bool loop;
-        public bool mute;
         public bool playOnAwake = true;
-        [NonSerialized] bool m_playing, m_paused;
+        [NonSerialized] bool m_playing;
         [NonSerialized] double m_startedAt;
 
         public bool isPlaying
         {
             get
             {
-                if (!m_playing || m_paused || clip == null) return false;
+                if (!m_playing || clip == null) return false;
                 if (loop) return true;
                 if (Engine.s_time - m_startedAt >= clip.length / Math.Max(0.01f, Math.Abs(pitch)) - 1e-6) m_playing = false;
                 return m_playing;
@@ -39,11 +38,9 @@ namespace UnityEngine
         {
             if (!m_enabled || !gameObject.activeInHierarchy) return;
             m_playing = clip != null;
-            m_paused = false;
             m_startedAt = Engine.s_time;
         }
-        public void Stop() { m_playing = false; m_paused = false; }
-        public void Pause() { if (m_playing) m_paused = true; }
+        public void Stop() { m_playing = false; }
         /// <summary>Fire and forget: does not change isPlaying.</summary>
         public void PlayOneShot(AudioClip clip, float volumeScale) { }
 

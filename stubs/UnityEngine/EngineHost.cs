@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (headless, deterministic): EngineHost, the host-facing control of the engine (paths, device, scenes, frames, input, quit).
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 
@@ -24,13 +23,6 @@ namespace UnityEngine
 
         /// <summary>One frame of 1/60 s.</summary>
         public static void Step() => Engine.Step();
-
-        /// <summary>Steps for that long (stops early when the game quits).</summary>
-        public static void Run(float seconds)
-        {
-            int frames = (int)Math.Round(seconds / Engine.FrameTime);
-            for (int i = 0; i < frames && !QuitRequested; i++) Engine.Step();
-        }
 
         /// <summary>Called once a frame after Update and the coroutines (DOTween advances here).</summary>
         public static event Action FrameTick { add => Engine.s_frameTick += value; remove => Engine.s_frameTick -= value; }
@@ -60,11 +52,8 @@ namespace UnityEngine
         }
 
         // ---- objects ----
-        /// <summary>Every live scene GameObject (not prefab templates), in creation order.</summary>
-        public static IEnumerable<GameObject> AllObjects => Engine.LiveObjects().ToList();
         /// <summary>The first live object with that name, active or not.</summary>
         public static GameObject Find(string name) => Engine.LiveObjects().FirstOrDefault(go => go.name == name);
-        public static void SendMessage(GameObject go, string method, object arg = null) => go.SendMessage(method, arg);
 
         static bool s_shutDown;
         /// <summary>The host is ending: OnApplicationQuit to every behaviour, pending destroys done, PlayerPrefs saved.</summary>

@@ -10,19 +10,6 @@ namespace UnityEngine
         public bool enabled = true;
         public bool isTrigger;
         public Rigidbody attachedRigidbody => gameObject.GetComponentInParent<Rigidbody>();
-        public Bounds bounds
-        {
-            get
-            {
-                var s = Physics.ShapeOf(this);
-                Vector3 e = s.sphere ? new Vector3(s.r, s.r, s.r)
-                    : new Vector3(Abs(s.ax.x) * s.half.x + Abs(s.ay.x) * s.half.y + Abs(s.az.x) * s.half.z,
-                                  Abs(s.ax.y) * s.half.x + Abs(s.ay.y) * s.half.y + Abs(s.az.y) * s.half.z,
-                                  Abs(s.ax.z) * s.half.x + Abs(s.ay.z) * s.half.y + Abs(s.az.z) * s.half.z);
-                return new Bounds(s.c, e * 2);
-            }
-        }
-        static float Abs(float f) => Math.Abs(f);
     }
 
     public class BoxCollider : Collider
@@ -41,7 +28,6 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public bool isKinematic;
-        public bool useGravity = true;
     }
 
     public struct RaycastHit

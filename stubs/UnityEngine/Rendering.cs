@@ -11,7 +11,6 @@ namespace UnityEngine
         static readonly Dictionary<string, Shader> s_shaders = new Dictionary<string, Shader>();
         static readonly Dictionary<string, object> s_globals = new Dictionary<string, object>();
         public static int globalMaximumLOD { get; set; } = int.MaxValue;
-        public int maximumLOD { get; set; } = int.MaxValue;
 
         public static Shader Find(string name)
         {
@@ -41,20 +40,13 @@ namespace UnityEngine
         internal override Object CloneAsset() => new Material(this);
 
         T Get<T>(string key, T def) => m_props.TryGetValue(key, out var v) && v is T t ? t : def;
-        public bool HasProperty(string name) => m_props.ContainsKey(name) || name == "_Color" || name == "_MainTex";
         public void SetFloat(string name, float value) => m_props[name] = value;
         public float GetFloat(string name) => Get(name, 0f);
-        public void SetColor(string name, Color value) => m_props[name] = value;
-        public Color GetColor(string name) => Get(name, Color.white);
-        public void SetTexture(string name, Texture value) => m_props[name] = value;
-        public Texture GetTexture(string name) => Get<Texture>(name, null);
         public void SetTextureScale(string name, Vector2 value) => m_props[name + "_ST.scale"] = value;
         public Vector2 GetTextureScale(string name) => Get(name + "_ST.scale", Vector2.one);
         public void SetTextureOffset(string name, Vector2 value) => m_props[name + "_ST.offset"] = value;
         public Vector2 GetTextureOffset(string name) => Get(name + "_ST.offset", Vector2.zero);
 
-        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
-        public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
         public Vector2 mainTextureScale { get => GetTextureScale("_MainTex"); set => SetTextureScale("_MainTex", value); }
         public Vector2 mainTextureOffset { get => GetTextureOffset("_MainTex"); set => SetTextureOffset("_MainTex", value); }
     }

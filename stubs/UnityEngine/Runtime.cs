@@ -9,11 +9,8 @@ namespace UnityEngine
     {
         public static float deltaTime => Engine.FrameTime;
         public static float smoothDeltaTime => deltaTime;
-        public static float unscaledDeltaTime => Engine.FrameTime;
-        public static float fixedDeltaTime => Engine.FrameTime;
         public static float time => (float)Engine.s_time;
         public static float unscaledTime => (float)Engine.s_time;
-        public static int frameCount => Engine.s_frameCount;
     }
 
     public enum KeyCode
@@ -27,21 +24,14 @@ namespace UnityEngine
     {
         internal static readonly HashSet<KeyCode> s_pendingKeys = new HashSet<KeyCode>();
         static HashSet<KeyCode> s_keysDown = new HashSet<KeyCode>();
-        static bool s_prevHeld, s_down, s_up;
 
         internal static void BeginFrame()
         {
-            bool held = EngineHost.MouseHeld;
-            s_down = held && !s_prevHeld;
-            s_up = !held && s_prevHeld;
-            s_prevHeld = held;
             s_keysDown = new HashSet<KeyCode>(s_pendingKeys);
             s_pendingKeys.Clear();
         }
 
         public static bool GetMouseButton(int button) => button == 0 && EngineHost.MouseHeld;
-        public static bool GetMouseButtonDown(int button) => button == 0 && s_down;
-        public static bool GetMouseButtonUp(int button) => button == 0 && s_up;
         public static Vector3 mousePosition => EngineHost.MousePosition;
         public static bool GetKeyDown(KeyCode key) => s_keysDown.Contains(key);
     }
@@ -87,7 +77,6 @@ namespace UnityEngine
         internal static int s_width = 1080, s_height = 1920;
         public static int width => s_width;
         public static int height => s_height;
-        public static float dpi => 420f;
     }
 
     public static class SystemInfo

@@ -13,6 +13,7 @@ public class ScreenResizeNotifier : MonoBehaviour
     public static Camera currentCamera;
     /// <summary>The last object pressed; an arrow key goes to it as OnArrowKeyNavigation(KeyCode).</summary>
     public static GameObject selectedObject;
+    static readonly KeyCode[] Arrows = { KeyCode.LeftArrow, KeyCode.RightArrow, KeyCode.UpArrow, KeyCode.DownArrow };
 
     /// <summary>Raised when Screen.width or Screen.height has changed since the last frame.</summary>
     public static event Action onScreenResize;
@@ -37,7 +38,7 @@ public class ScreenResizeNotifier : MonoBehaviour
     protected void Update()
     {
         if (selectedObject != null)
-            foreach (KeyCode key in new[] { KeyCode.LeftArrow, KeyCode.RightArrow, KeyCode.UpArrow, KeyCode.DownArrow })
+            foreach (KeyCode key in Arrows)
                 if (Input.GetKeyDown(key)) selectedObject.SendMessage("OnArrowKeyNavigation", key, SendMessageOptions.DontRequireReceiver);
         if (Screen.width == mWidth && Screen.height == mHeight) return;
         mWidth = Screen.width;

@@ -402,7 +402,7 @@ public class BallEffectManager : Singleton<BallEffectManager>
         if (Singleton<LevelPatternManager>.NIHHHICDFMA.GetCurrentRewardLevel(-1))
         {
             ShortBigShootEffect.Clear();
-            ShortBigShootEffect.transform.position = target.position - Vector3.forward * 1313f;
+            ShortBigShootEffect.transform.position = target.position - Vector3.forward * 0.5f;
             ObjectUtil.SetActiveRecursive(ShortBigShootEffect.gameObject, true);
 
             ShortBigShootEffect.Play();
@@ -410,7 +410,7 @@ public class BallEffectManager : Singleton<BallEffectManager>
         else
         {
             BigShootEffect.Clear();
-            BigShootEffect.transform.position = target.position - Vector3.forward * 1395f;
+            BigShootEffect.transform.position = target.position - Vector3.forward * 0.5f;
 
             ObjectUtil.SetActiveRecursive(BigShootEffect.gameObject, true);
 
@@ -539,7 +539,7 @@ public class BallEffectManager : Singleton<BallEffectManager>
 
 
             Ball_RightHit_Particles_Array[rightHit_Counter].transform.position = position;
-            Ball_RightHit_Particles_Array[rightHit_Counter].startRotation = (-PlayerController.NIHHHICDFMA.transform.eulerAngles.y + rotation) * 225f;
+            Ball_RightHit_Particles_Array[rightHit_Counter].startRotation = (-PlayerController.NIHHHICDFMA.transform.eulerAngles.y + rotation) * Mathf.Deg2Rad;
             Ball_RightHit_Particles_Array[rightHit_Counter].startSize = size.x;
 
             ParticleSystemRenderer particleRenderer = Ball_RightHit_Particles_Array[rightHit_Counter].gameObject.GetComponent<ParticleSystemRenderer>();

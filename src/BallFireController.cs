@@ -145,9 +145,10 @@ public class BallFireController : Singleton<BallFireController> {
         this.rewardBallflag = Singleton<LevelPatternManager>.NIHHHICDFMA.GetCurrentRewardLevel(-1);
         if (rewardBallflag)
         {
-            // Reward levels set fireRateDecrease directly, while the normal branch resets
-            // defaultFireRate, which only takes effect after the mouse is released.
-            this.fireRateDecrease = 7f;
+            // Reward levels set fireRateDecrease directly and keep 7 as the default that a release
+            // returns to, while the normal branch resets only defaultFireRate, which takes effect
+            // after the mouse is released.
+            this.fireRateDecrease = this.defaultFireRate = 7f;
             this.MinFireRate = 5f;
             this.FeverModeRate = 6f;
             this.timer = 0f;

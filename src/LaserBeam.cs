@@ -70,8 +70,8 @@ public class LaserBeam : MonoBehaviour
         // Casts 20 units against layer mask 65536, layer 16 only.
         if (Physics.Raycast(m_tra.position, m_tra.forward, out HitInfo, 20f, 65536))
         {
-            // Stops 0.2 units short of the hit surface.
-            maxDist = HitInfo.distance - 0.2f;
+            // Stops 0.2 units short of the hit surface, and never past the beam's own length.
+            maxDist = Mathf.Min(HitInfo.distance - 0.2f, needDist);
         }
         else
         {

@@ -119,8 +119,9 @@ public class PatternTestSpawner : MonoBehaviour {
                     o.transform.parent = ring.transform;
                     o.transform.localPosition = Vector3.zero;
                     // Each slot spans 10 degrees, and the extra -5 centres a piece in its slot.
-                    // For example, i = 3 gives -35.
-                    o.transform.localEulerAngles = new Vector3(0, -(i * 10) - 5, 0);
+                    // The run starts at the slot after the backward walk stopped, so a run that
+                    // wraps past 0 starts before i. For example, a start at slot 3 gives -35.
+                    o.transform.localEulerAngles = new Vector3(0, -((up + 1) % 36 * 10) - 5, 0);
                     o.transform.localScale = Vector3.one;
 
                     // Needs a Border_ prefab under Resources for every ring index in the pattern.

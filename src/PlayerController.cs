@@ -321,9 +321,8 @@ public class PlayerController : Singleton<PlayerController>
         // LookRotation give no useful facing.
         normalized.y = 0f;
         Quaternion toRotation = Quaternion.LookRotation(normalized, Vector3.up);
-        // The rotation tween lasts 280 s, far longer than the step, so it is cut short only by the
-        // next tween or a DOKill.
-        base.transform.DORotateQuaternion(toRotation, 280f).SetEase(ease);
+        // The turn lasts as long as the step, so the tank faces its heading by the next point.
+        base.transform.DORotateQuaternion(toRotation, 0.8f).SetEase(ease);
     }
 
     private void OnMoveStepComplete()

@@ -234,9 +234,9 @@ public class RingManager : Singleton<RingManager> {
 					collector.objs.Clear();
 					segmentHolder.transform.parent = ringObj.transform;
 					segmentHolder.transform.localPosition = Vector3.zero;
-					// Holder k faces -(10k + 5) degrees; its pieces then turn a further 10 degrees
-					// each.
-					segmentHolder.transform.localEulerAngles = new Vector3(0f, (float)(-(k * 10) - 5), 0f);
+					// The holder faces the run's first slot s at -(10s + 5) degrees, s being the slot
+					// after the backward walk stopped; its pieces then turn a further 10 degrees each.
+					segmentHolder.transform.localEulerAngles = new Vector3(0f, (float)(-((left + 1) % 36 * 10) - 5), 0f);
 					segmentHolder.transform.localScale = Vector3.one;
 					string piecePath = borderPath + i.ToString();
 					if (!QualityManager.IsQualityEnabled)

@@ -427,9 +427,9 @@ public class StackTowerManager : Singleton<StackTowerManager>
 
     public void StopRotation()
     {
-        // Rotate type 0 spins the whole tower, while the other types spin each piece, so the
-        // tweens to kill depend on the type.
-        if ((int)CurrentTower.TowerRotateType == 0)
+        // Rotate type 0, and any type at low quality, spins the whole tower, while the other types
+        // spin each piece, so the tweens to kill depend on the type.
+        if ((int)CurrentTower.TowerRotateType == 0 || !QualityManager.IsQualityEnabled)
         {
             transform.DOKill();
             transform.localEulerAngles = Vector3.zero;
@@ -521,7 +521,7 @@ public class StackTowerManager : Singleton<StackTowerManager>
     /// </summary>
     public void StopEngine(bool IsSetNext)
     {
-        StackEngineSp.DOKill();
+        StackEngineSp.transform.DOKill();
 
         ObjectUtil.SetActiveRecursive(StackEngineSp.gameObject, false);
         //有段位奖励时, 重置Base坐标

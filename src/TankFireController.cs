@@ -300,9 +300,12 @@ public class TankFireController : MonoBehaviour
             // At this quality level the scale target equals the current scale, so the motion is a
             // 0.08 second hold. The particle effect carries the visual instead.
             transform.DOScale(Vector3.one * multiplier, 0.08f).SetEase(Ease.OutSine).SetId("Fever").OnComplete(FeverLoop);
-			ObjectUtil.SetActiveRecursive(BigFireBallEffect.gameObject, true);
-			BigFireBallEffect.Clear();
-            BigFireBallEffect.Play();
+            if (BigFireBallEffect != null)
+            {
+                ObjectUtil.SetActiveRecursive(BigFireBallEffect.gameObject, true);
+                BigFireBallEffect.Clear();
+                BigFireBallEffect.Play();
+            }
 		}
         else
         {
@@ -484,8 +487,8 @@ public class TankFireController : MonoBehaviour
     void KNBEFCHDNMP()
     {
         ObjectUtil.SetActiveRecursive(TankTra.gameObject, false);
-        // At low quality the tank just disappears with no explosion particles.
-        if (QualityManager.IsQualityEnabled)
+        // At low quality, or without explosion particles, the tank just disappears.
+        if (QualityManager.IsQualityEnabled && ExplodeParticle != null)
         {
             ObjectUtil.SetActiveRecursive(ExplodeParticle.gameObject, true);
             ExplodeParticle.Clear();

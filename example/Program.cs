@@ -26,7 +26,8 @@
 //   key NAME             press a key for one frame (escape, left, right, up, down, or a KeyCode name); the UI camera
 //                        sends an arrow to the last object pressed (drag SoundSlider 0.5, then key right)
 //   drag OBJ F           touch the slider OBJ, drag to F (0..1) along its bar and let go (NGUI press/drag events)
-//   video ready|unready|skip     rewarded videos: ready, not ready, or ready but skipped by the player
+//   video ready|unready|skip     rewarded videos: ready, not ready, or ready but skipped by the player; a video that
+//                                becomes ready is reported (Platform.VideoAdsReadyCallBack)
 //   interstitial ready|unready   interstitial ads ready or not
 //   focus off|on         the app is left / returned to (OnApplicationFocus and OnApplicationPause to every behaviour)
 //   resize W H           the screen changes size (then one frame)
@@ -191,8 +192,11 @@ static class Program
 
     static void Video(string state)
     {
+        bool wasReady = AndroidActivity.VideoReady;
         AndroidActivity.VideoReady = state != "unready";
         AndroidActivity.VideoSkipped = state == "skip";
+        // A video that has just loaded is reported by the Java side, as its ad loader does.
+        if (!wasReady && AndroidActivity.VideoReady) AndroidActivity.UnitySendMessage("Platform", "VideoAdsReadyCallBack", "reward");
     }
 
     /// <summary>Runs frames one by one, stopping early when the game asks to quit; with aim, the touch is

@@ -52,8 +52,9 @@ public class CelebrationEffects : Singleton<CelebrationEffects> {
         this.UnlockEffect.transform.localPosition = CoinPos;
         ObjectUtil.SetActiveRecursive(UnlockEffect.gameObject, true);
         UnlockEffect.Play();
-        // Calling again before four seconds passes queues a second hide, which can cut a later
-        // effect short.
+        // Calling again before four seconds passes replaces the queued hide, so the latest effect
+        // gets its full four seconds.
+        base.CancelInvoke("BEGEPICDFDJ");
         base.Invoke("BEGEPICDFDJ", 4f);
     }
 

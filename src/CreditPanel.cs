@@ -38,8 +38,7 @@ public class CreditPanel : MonoBehaviour
 	{
 		Singleton<UIManager>.Instance.IsBackListnerEnable = true;
 		UIManager.CurrentUIType = UIManager.UIType.ExitUI;
-		ObjectUtil2.SetActive(base.gameObject, true);
-		StartCoroutine(StartShow());
+		PlayAlphaAnima();
 	}
 
 	public void OpenCredit()

@@ -143,7 +143,10 @@ public class GameHud : MonoBehaviour
 
 
     void HideNearMiss () {
-        ObjectUtil2.SetActive (NearAlpha [NearMissCounter].gameObject, false);
+        for (int i = 0; i < NearAlpha.Length; i++) {
+            if (!NearAlpha [i].enabled)
+                ObjectUtil2.SetActive (NearAlpha [i].gameObject, false);
+        }
     }
 
     public void UpdateCoin (int coin) {
@@ -233,8 +236,7 @@ public class GameHud : MonoBehaviour
         Singleton<BallFireController>.NIHHHICDFMA.AddBarCounter ();
         UpdateScoreText ();
         // The counter advances before use and wraps over the pooled popups. HideNearMiss hides
-        // whichever slot is current when a fade ends, which may not be the slot that started it if
-        // popups overlap.
+        // every popup whose fade has ended, so overlapping popups each hide when their own ends.
         NearMissCounter++;
         if (NearMissCounter >= NearAlpha.Length) {
             NearMissCounter = 0;

@@ -65,8 +65,8 @@ public class GameOverUI : MonoBehaviour
 	public void OpenUI()
 	{
 		ObjectUtil2.SetActive(base.gameObject, true);
-		// Clears the ads-state listener so callbacks from a previous screen do not reach this one.
-		Platform.Instance.OnUnityAdsStateChange = null;
+		// Takes over the ads-state listener, so an ad that becomes ready now shows the continue offer.
+		Platform.Instance.OnUnityAdsStateChange = SetContinueBtnState;
 	}
 
 	public void CloseUI()
@@ -201,7 +201,7 @@ public class GameOverUI : MonoBehaviour
 	{
 		Singleton<SoundManager>.NIHHHICDFMA.PlayFailureSound();
 		UIManager.CurrentUIType = UIManager.UIType.FailureUI;
-		ObjectUtil2.SetActive(base.gameObject, true);
+		OpenUI();
 		ScoreLabel.FDNJJEOPHCA = Singleton<GameManager>.NIHHHICDFMA.Score.ToString();
 		BestScoreLabel.FDNJJEOPHCA = string.Format("{0}", SaveData.GetBestScore());
 		// The timer and its callbacks are created once and reused on later deaths.

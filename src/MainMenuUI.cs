@@ -461,11 +461,11 @@ public class MainMenuUI : MonoBehaviour {
         UIManager.CurrentUIType = UIManager.UIType.CharacterUI;
         if (QualityManager.IsQualityEnabled)
         {
-            ObjectUtil.SetActiveNonRecursive(StarsEffect, false);
+            ObjectUtil.SetActiveNonRecursive(StarsEffect, true);
         }
         else
         {
-            ObjectUtil.SetActiveRecursive(StarsEffect, true);
+            ObjectUtil.SetActiveRecursive(StarsEffect, false);
         }
         ObjectUtil2.SetActive(this.gameObject, false);
         ObjectUtil2.SetActive(this.PopBounsObj, true);
@@ -473,7 +473,7 @@ public class MainMenuUI : MonoBehaviour {
         if (ShowLevel)
         {
             NextlevelLabel.Text = "'" + SaveData.GetCurLevel().ToString();
-            BestLabel.Text = string.Format("\n", Singleton<GameManager>.Instance.Score);
+            BestLabel.Text = string.Format("{0}", Singleton<GameManager>.Instance.Score);
             ObjectUtil2.SetActive(this.LevelObj.gameObject, false);
             ObjectUtil2.SetActive(this.LogoObj.gameObject, true);
         }

@@ -409,6 +409,7 @@ public class Platform : MonoBehaviour  {
 
         //Encode the bitmap as a PNG
         byte[] screenshot = tex.EncodeToPNG();
+        Destroy(tex);
 
         //Save the screenshot image to the persistent data path
         string imagePath = Application.persistentDataPath + "/" + DateTime.Now.ToFileTime().ToString() + ".png";
@@ -530,7 +531,8 @@ public class Platform : MonoBehaviour  {
 
     public void VideoAdsReadyCallBack()
     {
-        OnUnityAdsStateChange(true);
+        if (OnUnityAdsStateChange != null)
+            OnUnityAdsStateChange(true);
     }
 
     public void VideoAdsSkipCallBack(string adsVideoType)

@@ -42,6 +42,7 @@ public class ProgressSlider : ProgressSource
 		if (ScreenResizeNotifier.currentScheme == ScreenResizeNotifier.InputScheme.Controller) return;
 
 		if (pressed) {
+			mCam = ScreenResizeNotifier.currentCamera;
 			// Keeps the gap between the value and the pressed point so dragging the thumb
 			// preserves it instead of snapping to the pointer; without mFG the gap is zero.
 			mOffset = (mFG == null) ? 0f : (LHBEIECOKDI - IFPJCAMNKGL(ScreenResizeNotifier.lastTouchPosition));

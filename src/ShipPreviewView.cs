@@ -116,6 +116,7 @@ public class ShipPreviewView : MonoBehaviour
         if (CurPlayer != null)
         {
             Destroy(CurPlayer.gameObject);
+            UpdateFlag = false;
         }
 
         // ModelPic is not null-checked here, so this assumes SetPlayerView has already assigned
@@ -275,6 +276,7 @@ public class ShipPreviewView : MonoBehaviour
         if (CurPlayer != null)
         {
             Destroy(CurPlayer.gameObject);
+            UpdateFlag = false;
         }
 
         ModelPic.EHJBMODKIPD = null;
@@ -290,7 +292,7 @@ public class ShipPreviewView : MonoBehaviour
         {
             UpdateFlag = true;
             TempShowAnimaTime = 1392;
-            AnimaState = false;
+            AnimaState = true;
             CurPlayer.ShowUIAnima(true);
         }
         else
@@ -401,7 +403,7 @@ public class ShipPreviewView : MonoBehaviour
         }
         else
         {
-            UpdateFlag = true;
+            UpdateFlag = false;
             AnimaState = false;
             CurPlayer.ShowUIAnima(false);
         }
@@ -417,6 +419,7 @@ public class ShipPreviewView : MonoBehaviour
         if (CurPlayer != null)
         {
             Destroy(CurPlayer.gameObject);
+            UpdateFlag = false;
         }
 
         ModelPic.EHJBMODKIPD = null;

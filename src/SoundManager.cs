@@ -301,9 +301,8 @@ public class SoundManager : Singleton<SoundManager>
                     yield return null;
                 }
 
-                // The source is stopped only when music has been turned off by the time the fade
-                // ends; otherwise it keeps playing at the faded volume.
-                if (!MusicState)
+                // The source is stopped unless PlayBGMusic asked for a track during the fade.
+                if (PreBgID == -1)
                 {
                     BgSource.Stop();
                 }

@@ -39,6 +39,10 @@ public class Jobs11to21Tests
         foreach (var toggle in new[] { "SoundSp", "VibrateSp", "NotificationSp" })
             Assert.Contains($"sprite: SettingPanel/Dialog/{toggle} = Toggle_Off", again[1]);
         Assert.Contains("music: bgm_main", again[3]);
+
+        again = host.Screens("wait 3; tap MainMenuUI OnClickSetting; tap SettingPanel OnClickCreditBtn; wait 2; tap CreditPanel ReturnToExitUI; wait 1");
+        Assert.Contains("panel: CreditPanel", again[3]);
+        Assert.DoesNotContain("panel: CreditPanel", again[5]);   // returning to the exit dialog hides the credits
     }
 
     [Fact]

@@ -56,6 +56,7 @@ public class Jobs2to10Tests
         var s = host.Screens(Kit2to10.ToGame + "; " + Kit2to10.Times(4, "hold 1; tap GameOverUI/ContinueObj OnClickContinueBtn; wait 1.6"));
         int over = Kit2to10.First(s, b => b.Contains("ui: FailureUI"));
         Assert.Contains("tank: Ship01 hidden", s[over]);
+        Assert.Contains("music: off", s[over]);                       // the faded track stops
         Assert.Contains("label: GameOverUI/BestScoreLabel = ", s[over]);
         int tap = Kit2to10.First(s, b => b.StartsWith("tap GameOverUI/ContinueObj") && !b.Contains("error:"));
         Assert.Contains("event: video", s[tap]);
@@ -66,6 +67,13 @@ public class Jobs2to10Tests
         var shots = Regex.Match(revived, @"^shots: (\d+)/(\d+)", RegexOptions.Multiline);
         Assert.Equal(Kit2to10.Num(revived, "tower: "), long.Parse(shots.Groups[2].Value) - long.Parse(shots.Groups[1].Value));
         Assert.True(Kit2to10.PrefInt(host, "reviveTimes") >= 1);
+
+        // a video that loads while the menu or the game-over screen shows
+        s = host.Screens("wait 3; video ready; video unready; tap MainMenuUI PlayBtn; wait 4; " + Kit2to10.Times(4, "hold 1; wait 0.5") + "; wait 2.5; video ready", "--video", "unready");
+        Assert.DoesNotContain("error:", s[1]);
+        Assert.Contains("ui: FailureUI", s[^3]);
+        Assert.DoesNotContain("ContinueObj", s[^3]);
+        Assert.Contains("object: GameOverUI/ContinueObj", s[^2]);
     }
 
     [Fact]

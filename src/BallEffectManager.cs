@@ -48,12 +48,12 @@ public class BallEffectManager : Singleton<BallEffectManager>
         {
             RewardBaseEffect.Clear();
             RewardBaseEffect.gameObject.SetActive(true);
-            RewardBaseEffect.transform.forward = PlayerController.NIHHHICDFMA.transform.forward;
+            RewardBaseEffect.transform.forward = PlayerController.Instance.transform.forward;
             RewardBaseEffect.transform.position = position;
             // The player's yaw is subtracted so the particle keeps the given world rotation
             // whatever way the player faces. startRotation takes radians, so degrees are
             // converted. For example, yaw 90 and rotation 30 give -60 degrees, about -1.047 rad.
-            RewardBaseEffect.startRotation = (-PlayerController.NIHHHICDFMA.transform.eulerAngles.y + rotation) * Mathf.Deg2Rad;
+            RewardBaseEffect.startRotation = (-PlayerController.Instance.transform.eulerAngles.y + rotation) * Mathf.Deg2Rad;
             RewardBaseEffect.startSize = size.x;
 
             ParticleSystemRenderer particleRenderer = RewardBaseEffect.gameObject.GetComponent<ParticleSystemRenderer>();
@@ -166,9 +166,9 @@ public class BallEffectManager : Singleton<BallEffectManager>
             return;
         }
 
-        CameraController.NIHHHICDFMA.EnableCamera();
+        CameraController.Instance.EnableCamera();
         // Places the effect 11.3 units in front of the player and 0.8 units up.
-        Fail_Effect.transform.position = PlayerController.NIHHHICDFMA.transform.position + PlayerController.NIHHHICDFMA.transform.forward * 11.3f + Vector3.up * 0.8f;
+        Fail_Effect.transform.position = PlayerController.Instance.transform.position + PlayerController.Instance.transform.forward * 11.3f + Vector3.up * 0.8f;
         ObjectUtil.SetActiveRecursive(Fail_Effect.gameObject, true);
 
         Fail_Effect.GetComponent<Animator>().Play("Nengliangzhao");
@@ -203,7 +203,7 @@ public class BallEffectManager : Singleton<BallEffectManager>
 
     public void PlayTntExplode(ObjectCollector collector)
     {
-        SoundManager.NIHHHICDFMA.PlayBombSound();
+        SoundManager.Instance.PlayBombSound();
         // Null entries are skipped. Only objects with these exact names produce an effect, and the
         // position comes from each object's first child, so those objects need at least one child.
         for (int i = 0; i < collector.objs.Count; i++)
@@ -293,15 +293,15 @@ public class BallEffectManager : Singleton<BallEffectManager>
         ShortBigShootEffect.Clear();
         ObjectUtil.SetActiveRecursive(ShortBigShootEffect.gameObject, false);
 
-        SoundManager.NIHHHICDFMA.StopBigShoot();
-        CameraManager.NIHHHICDFMA.CurShakeEffect.StopShake();
+        SoundManager.Instance.StopBigShoot();
+        CameraManager.Instance.CurShakeEffect.StopShake();
     }
 
     void KGFKLGEJGKA()
     {
         // Runs 2.5 seconds after PlayFailureEffect and disables the camera it enabled.
         ObjectUtil.SetActiveRecursive(Fail_Effect.gameObject, false);
-        CameraController.NIHHHICDFMA.DisableCamera();
+        CameraController.Instance.DisableCamera();
     }
     
     public void HideTrailing()
@@ -397,9 +397,9 @@ public class BallEffectManager : Singleton<BallEffectManager>
             return;
         }
 
-        SoundManager.NIHHHICDFMA.PlayBigShootSound();
+        SoundManager.Instance.PlayBigShootSound();
         // Reward levels use the short variant. Only one of the two effects is started per call.
-        if (Singleton<LevelPatternManager>.NIHHHICDFMA.GetCurrentRewardLevel(-1))
+        if (Singleton<LevelPatternManager>.Instance.GetCurrentRewardLevel(-1))
         {
             ShortBigShootEffect.Clear();
             ShortBigShootEffect.transform.position = target.position - Vector3.forward * 0.5f;
@@ -431,11 +431,11 @@ public class BallEffectManager : Singleton<BallEffectManager>
 
             Ball_RightHit_Particles_Array[rightHit_Counter].Clear();
             Ball_RightHit_Particles_Array[rightHit_Counter].gameObject.SetActive(true);
-            Ball_RightHit_Particles_Array[rightHit_Counter].transform.forward = PlayerController.NIHHHICDFMA.transform.forward;
+            Ball_RightHit_Particles_Array[rightHit_Counter].transform.forward = PlayerController.Instance.transform.forward;
 
 
             Ball_RightHit_Particles_Array[rightHit_Counter].transform.position = position;
-            Ball_RightHit_Particles_Array[rightHit_Counter].startRotation = (-PlayerController.NIHHHICDFMA.transform.eulerAngles.y + rotation) * Mathf.Deg2Rad;
+            Ball_RightHit_Particles_Array[rightHit_Counter].startRotation = (-PlayerController.Instance.transform.eulerAngles.y + rotation) * Mathf.Deg2Rad;
             Ball_RightHit_Particles_Array[rightHit_Counter].startSize = size.x;
 
             ParticleSystemRenderer particleRenderer = Ball_RightHit_Particles_Array[rightHit_Counter].gameObject.GetComponent<ParticleSystemRenderer>();
@@ -497,8 +497,8 @@ public class BallEffectManager : Singleton<BallEffectManager>
         ShortBigShootEffect.Clear();
         ObjectUtil.MCJBMOJMBEG(ShortBigShootEffect.gameObject, true);
 
-        SoundManager.NIHHHICDFMA.StopBigShoot();
-        CameraManager.NIHHHICDFMA.CurShakeEffect.StopShake();
+        SoundManager.Instance.StopBigShoot();
+        CameraManager.Instance.CurShakeEffect.StopShake();
     }
     public void PlayTrailing(float delay)
     {
@@ -510,7 +510,7 @@ public class BallEffectManager : Singleton<BallEffectManager>
         // startDelay is set before Play, so the trail starts after the given delay in seconds.
         EffectTrailing.startDelay = delay;
 
-        Transform Trans = PlayerController.NIHHHICDFMA.transform;
+        Transform Trans = PlayerController.Instance.transform;
         // The trail starts at the player's current position. It does not follow the player through
         // this code.
         EffectTrailing.transform.position = Trans.position;
@@ -535,11 +535,11 @@ public class BallEffectManager : Singleton<BallEffectManager>
 
             Ball_RightHit_Particles_Array[rightHit_Counter].Clear();
             Ball_RightHit_Particles_Array[rightHit_Counter].gameObject.SetActive(true);
-            Ball_RightHit_Particles_Array[rightHit_Counter].transform.forward = PlayerController.NIHHHICDFMA.transform.forward;
+            Ball_RightHit_Particles_Array[rightHit_Counter].transform.forward = PlayerController.Instance.transform.forward;
 
 
             Ball_RightHit_Particles_Array[rightHit_Counter].transform.position = position;
-            Ball_RightHit_Particles_Array[rightHit_Counter].startRotation = (-PlayerController.NIHHHICDFMA.transform.eulerAngles.y + rotation) * Mathf.Deg2Rad;
+            Ball_RightHit_Particles_Array[rightHit_Counter].startRotation = (-PlayerController.Instance.transform.eulerAngles.y + rotation) * Mathf.Deg2Rad;
             Ball_RightHit_Particles_Array[rightHit_Counter].startSize = size.x;
 
             ParticleSystemRenderer particleRenderer = Ball_RightHit_Particles_Array[rightHit_Counter].gameObject.GetComponent<ParticleSystemRenderer>();
@@ -567,9 +567,9 @@ public class BallEffectManager : Singleton<BallEffectManager>
         {
             return;
         }
-        SoundManager.NIHHHICDFMA.PlayBigShootSound();
+        SoundManager.Instance.PlayBigShootSound();
 
-        if (Singleton<LevelPatternManager>.NIHHHICDFMA.GetCurrentRewardLevel(-1))
+        if (Singleton<LevelPatternManager>.Instance.GetCurrentRewardLevel(-1))
         {
             ShortBigShootEffect.Clear();
             // Placed 0.5 units back along world -Z from the target, not along the target's own

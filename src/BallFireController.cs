@@ -114,9 +114,9 @@ public class BallFireController : Singleton<BallFireController> {
                     this.EnableBallLists.RemoveAt(0);
                     this.DisableBallLists.Add(ball);
                     ball.Fire(this.perfectCount, this.counter,false, this.rewardBallflag);
-                    Singleton<PlayerController>.NIHHHICDFMA.TankAnim_Start();
-                    Singleton<PlayerController>.NIHHHICDFMA.TankShootAnima(true);
-                    Singleton<PlayerController>.NIHHHICDFMA.CurrentTank.SetFireLineEffect(false);
+                    Singleton<PlayerController>.Instance.TankAnim_Start();
+                    Singleton<PlayerController>.Instance.TankShootAnima(true);
+                    Singleton<PlayerController>.Instance.CurrentTank.SetFireLineEffect(false);
 
                     this.perfectCount++;
                     // Holding the button shortens the interval by 0.1 frame per shot down to
@@ -134,15 +134,15 @@ public class BallFireController : Singleton<BallFireController> {
         {
             this.perfectCount = 0;
             this.fireRateDecrease = this.defaultFireRate;
-            Singleton<PlayerController>.NIHHHICDFMA.TankShootAnima(false);
-            Singleton<PlayerController>.NIHHHICDFMA.CurrentTank.SetFireLineEffect(true);
+            Singleton<PlayerController>.Instance.TankShootAnima(false);
+            Singleton<PlayerController>.Instance.CurrentTank.SetFireLineEffect(true);
 
         }
     }
 
     public void StartInput()
     {
-        this.rewardBallflag = Singleton<LevelPatternManager>.NIHHHICDFMA.GetCurrentRewardLevel(-1);
+        this.rewardBallflag = Singleton<LevelPatternManager>.Instance.GetCurrentRewardLevel(-1);
         if (rewardBallflag)
         {
             // Reward levels set fireRateDecrease directly and keep 7 as the default that a release
@@ -196,7 +196,7 @@ public class BallFireController : Singleton<BallFireController> {
         // gives counter 28, leaving 12 shots.
         this.counter = ballMaxCounter;
 
-        int hitCount = Singleton<UIManager>.NIHHHICDFMA.hudui.GetHitCount();
+        int hitCount = Singleton<UIManager>.Instance.hudui.GetHitCount();
 
         this.counter -= hitCount;
     }
@@ -238,21 +238,21 @@ public class BallFireController : Singleton<BallFireController> {
 
 	public void Reset()
 	{
-		if (Singleton<PlayerController>.NIHHHICDFMA.CurrentTank != null)
+		if (Singleton<PlayerController>.Instance.CurrentTank != null)
 		{
-			base.transform.position = Singleton<PlayerController>.NIHHHICDFMA.CurrentTank.FirePos.position;
-			base.transform.forward = Singleton<PlayerController>.NIHHHICDFMA.CurrentTank.FirePos.forward;
+			base.transform.position = Singleton<PlayerController>.Instance.CurrentTank.FirePos.position;
+			base.transform.forward = Singleton<PlayerController>.Instance.CurrentTank.FirePos.forward;
 		}
 		this.counter = 0;
 		// 获奖关卡
-		if (Singleton<LevelPatternManager>.NIHHHICDFMA.GetCurrentRewardLevel(-1))
+		if (Singleton<LevelPatternManager>.Instance.GetCurrentRewardLevel(-1))
 		{
 			// int.MaxValue makes the shot budget effectively unlimited on reward levels.
 			this.ballMaxCounter = int.MaxValue;
 		}
 		else
 		{
-            this.ballMaxCounter = Singleton<LevelPatternManager>.NIHHHICDFMA.GetAllHitValue();
+            this.ballMaxCounter = Singleton<LevelPatternManager>.Instance.GetAllHitValue();
 		}
 	}
 
@@ -263,7 +263,7 @@ public class BallFireController : Singleton<BallFireController> {
         this.powerGatherTimer -= Time.smoothDeltaTime;
         if (this.powerGatherTimer <= 0f)
         {
-            Singleton<PlayerController>.NIHHHICDFMA.StopFever();
+            Singleton<PlayerController>.Instance.StopFever();
             this.thisUpdate = null;
         }
     }
@@ -274,7 +274,7 @@ public class BallFireController : Singleton<BallFireController> {
     public void ClearFirePower()
     {
         this.barCounter = 0;
-        Singleton<UIManager>.NIHHHICDFMA.hudui.UpdatePower(0);
+        Singleton<UIManager>.Instance.hudui.UpdatePower(0);
     }
 
 	public void StopAllBalls()
@@ -291,19 +291,19 @@ public class BallFireController : Singleton<BallFireController> {
 	private void StartPowerGather()
 	{
         this.barCounter = 0;
-        Singleton<UIManager>.NIHHHICDFMA.hudui.UpdatePower(this.barCounter);
+        Singleton<UIManager>.Instance.hudui.UpdatePower(this.barCounter);
 
-        Singleton<SoundManager>.NIHHHICDFMA.PlayGatherSound();
-        Singleton<PlayerController>.NIHHHICDFMA.StartFever();
+        Singleton<SoundManager>.Instance.PlayGatherSound();
+        Singleton<PlayerController>.Instance.StartFever();
         this.powerGatherTimer = 1f;
 
         this.thisUpdate = new BallFireController.FrameUpdateHandler(this.UpdatePowerGather);
 
-        Singleton<CameraManager>.NIHHHICDFMA.CurShakeEffect.ShakeUnlimited();
+        Singleton<CameraManager>.Instance.CurShakeEffect.ShakeUnlimited();
 
-        if (Singleton<GameManager>.NIHHHICDFMA.Is_FeverMode)
+        if (Singleton<GameManager>.Instance.Is_FeverMode)
         {
-            Singleton<RingManager>.NIHHHICDFMA.SlowMovement();
+            Singleton<RingManager>.Instance.SlowMovement();
         }
     }
 
@@ -344,11 +344,11 @@ public class BallFireController : Singleton<BallFireController> {
     // 聚气完成
     public void GatherEnergyFinish()
     {
-        Singleton<SoundManager>.NIHHHICDFMA.StopGatherSound();
+        Singleton<SoundManager>.Instance.StopGatherSound();
 
         this.timer = 0f;
 
-        if (Singleton<LevelPatternManager>.NIHHHICDFMA.GetCurrentRewardLevel(-1))
+        if (Singleton<LevelPatternManager>.Instance.GetCurrentRewardLevel(-1))
         {
             this.FireBallMaxNum = 36;
         }
@@ -357,13 +357,13 @@ public class BallFireController : Singleton<BallFireController> {
             this.FireBallMaxNum = 30;
         }
 
-        if (Singleton<GameManager>.NIHHHICDFMA.Is_FeverMode)
+        if (Singleton<GameManager>.Instance.Is_FeverMode)
         {
             this.fireRateDecrease = this.FeverModeRate;
 
             this.thisUpdate = new BallFireController.FrameUpdateHandler(this.UpdateFeverFire);
 
-            Singleton<RingManager>.NIHHHICDFMA.RegularMovement();
+            Singleton<RingManager>.Instance.RegularMovement();
         }
     }
 
@@ -386,7 +386,7 @@ public class BallFireController : Singleton<BallFireController> {
     public void AddBarCounter()
     {
         this.barCounter++;
-        Singleton<UIManager>.NIHHHICDFMA.hudui.UpdatePower(this.barCounter);
+        Singleton<UIManager>.Instance.hudui.UpdatePower(this.barCounter);
         // A full bar re-enables firing only if shots remain; otherwise it drops back to manual
         // input.
         if (this.barCounter >= this.PowerMaxCounter)
@@ -418,8 +418,8 @@ public class BallFireController : Singleton<BallFireController> {
                 this.EnableBallLists.RemoveAt(0);
                 this.DisableBallLists.Add(ball);
                 ball.Fire(this.perfectCount, this.counter, true, rewardBallflag);
-                Singleton<PlayerController>.NIHHHICDFMA.TankShootAnima(true);
-                Singleton<PlayerController>.NIHHHICDFMA.CurrentTank.SetFireLineEffect(false);
+                Singleton<PlayerController>.Instance.TankShootAnima(true);
+                Singleton<PlayerController>.Instance.CurrentTank.SetFireLineEffect(false);
                 this.perfectCount++;
                 if (this.perfectCount >= this.FireBallMaxNum)
                 {
@@ -428,8 +428,8 @@ public class BallFireController : Singleton<BallFireController> {
                     this.StartInput();
                     ActivateFireBtn(false, false);
 
-                    Singleton<BallEffectManager>.NIHHHICDFMA.HideBigShootEffect();
-                    Singleton<PlayerController>.NIHHHICDFMA.CurrentTank.TankAnimPower_Back();
+                    Singleton<BallEffectManager>.Instance.HideBigShootEffect();
+                    Singleton<PlayerController>.Instance.CurrentTank.TankAnimPower_Back();
                 }
             }
         }
@@ -448,8 +448,8 @@ public class BallFireController : Singleton<BallFireController> {
 
     public void StopInput()
     {
-        Singleton<PlayerController>.NIHHHICDFMA.TankShootAnima(false);
-        Singleton<PlayerController>.NIHHHICDFMA.CurrentTank.SetFireLineEffect(false);
+        Singleton<PlayerController>.Instance.TankShootAnima(false);
+        Singleton<PlayerController>.Instance.CurrentTank.SetFireLineEffect(false);
         this.thisUpdate = null;
     }
 

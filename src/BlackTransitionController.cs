@@ -37,7 +37,7 @@ public class BlackTransitionController : MonoBehaviour
     void OnTransitionFinished()
     {
         ObjectUtil2.SetActive(gameObject, false);
-        Singleton<UIManager>.NIHHHICDFMA.IsBackListnerEnable = true;
+        Singleton<UIManager>.Instance.IsBackListnerEnable = true;
     }
 
     public void PlayBlackTransition(SkyCallback callback)
@@ -64,7 +64,7 @@ public class BlackTransitionController : MonoBehaviour
         // Other materials on the overlay copy the wipe value, keeping them in step.
         BlackTexture.CEPKAABJANH = SyncMaterial;
         // Back input is blocked until the transition hides itself again.
-        Singleton<UIManager>.NIHHHICDFMA.IsBackListnerEnable = false;
+        Singleton<UIManager>.Instance.IsBackListnerEnable = false;
     }
 
     public void ShowBlackHide(SkyCallback callback)
@@ -75,7 +75,7 @@ public class BlackTransitionController : MonoBehaviour
         ObjectUtil2.SetActive(AlphaAnima.gameObject, true);
         ObjectUtil2.SetActive(BlackTexture.gameObject, false);
         AlphaAnima.PlayForward();
-        Singleton<UIManager>.NIHHHICDFMA.IsBackListnerEnable = false;
+        Singleton<UIManager>.Instance.IsBackListnerEnable = false;
     }
 
     void OnAlphaFinished()
@@ -94,7 +94,7 @@ public class BlackTransitionController : MonoBehaviour
         else
         {
             ObjectUtil2.SetActive(gameObject, false);
-            Singleton<UIManager>.NIHHHICDFMA.IsBackListnerEnable = true;
+            Singleton<UIManager>.Instance.IsBackListnerEnable = true;
         }
     }
 

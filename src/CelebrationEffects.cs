@@ -81,7 +81,7 @@ public class CelebrationEffects : Singleton<CelebrationEffects> {
         GoldFallEffect.Clear();
         ObjectUtil.SetActiveRecursive(GoldFallEffect.gameObject, true);
         GoldFallEffect.Play();
-        Singleton<SoundManager>.NIHHHICDFMA.PlayCoinRain();
+        Singleton<SoundManager>.Instance.PlayCoinRain();
         base.Invoke("IKGNFEGFCEB", 4f);
     }
 

@@ -20,9 +20,9 @@ public class CoinBonusToggle : MonoBehaviour {
         IsEnableFlag = false;
         ObjectUtil.SetActiveRecursive(this.enableObj, false);
         ObjectUtil.SetActiveRecursive(this.DisableObj, true);
-        Singleton<SoundManager>.NIHHHICDFMA.PlayBonusSound();
+        Singleton<SoundManager>.Instance.PlayBonusSound();
         // Coins appear at this object's position.
-        Singleton<BallEffectManager>.NIHHHICDFMA.ShowCoin(base.transform);
+        Singleton<BallEffectManager>.Instance.ShowCoin(base.transform);
     }
 
     public GameObject enableObj;

@@ -32,8 +32,8 @@ public class CoinPickup : MonoBehaviour
 	{
 		transform.DOKill();
 		ObjectUtil.SetActiveRecursive(gameObject, false);
-		Singleton<UIManager>.NIHHHICDFMA.hudui.UpdateCoin(1);
-		Singleton<SoundManager>.NIHHHICDFMA.PlayCoinSound();
+		Singleton<UIManager>.Instance.hudui.UpdateCoin(1);
+		Singleton<SoundManager>.Instance.PlayCoinSound();
 	}
 	
     public void JumpCollectCoin()
@@ -61,7 +61,7 @@ public class CoinPickup : MonoBehaviour
 		// The spin finishing after 0.5 s starts the flight to the counter; the rise runs for the
 		// same 0.5 s.
 		transform.DOLocalRotate(transform.localEulerAngles + Vector3.up * 360, 0.5f, RotateMode.FastBeyond360).SetLoops(0).OnComplete(CollectCoin);
-		transform.DOLocalMoveY(trans.position.y + 2f, 0.5f).SetEase(Singleton<AnimationCurves>.NIHHHICDFMA.CoinCurve);
+		transform.DOLocalMoveY(trans.position.y + 2f, 0.5f).SetEase(Singleton<AnimationCurves>.Instance.CoinCurve);
 	}
 	
 	public void CollectCoin()
@@ -79,7 +79,7 @@ public class CoinPickup : MonoBehaviour
 		// Hiding, the counter update and the sound happen once per finished flight, adding one
 		// coin each.
 		ObjectUtil.SetActiveRecursive(gameObject, false);
-		Singleton<UIManager>.NIHHHICDFMA.hudui.UpdateCoin(1);
-		Singleton<SoundManager>.NIHHHICDFMA.PlayCoinSound();
+		Singleton<UIManager>.Instance.hudui.UpdateCoin(1);
+		Singleton<SoundManager>.Instance.PlayCoinSound();
 	}
 }

@@ -165,11 +165,11 @@ public class GameHud : MonoBehaviour
 
     public void OnClickFireBtn () {
         if (powerNum >= PowerItemLists.Count) {
-            Singleton<BallFireController>.NIHHHICDFMA.FireBtnClick ();
+            Singleton<BallFireController>.Instance.FireBtnClick ();
             // A started big shot empties the meter; a refused click leaves it full and counts nothing.
             if (powerNum >= PowerItemLists.Count) return;
             SaveData.SetBurstTimes (1);
-            Singleton<GameManager>.NIHHHICDFMA.CheckShipState (ShipData.ShipCheckType.BurstTimes);
+            Singleton<GameManager>.Instance.CheckShipState (ShipData.ShipCheckType.BurstTimes);
             FlurryEvents.BigShoot ();
 
         }
@@ -203,25 +203,25 @@ public class GameHud : MonoBehaviour
         // Reaching the reward threshold stops the rings once, on the exact value only; a single
         // hit that jumps past rewardHitCount skips this call.
         if (hitCount == rewardHitCount) {
-            Singleton<GameManager>.NIHHHICDFMA.StopRings ();
+            Singleton<GameManager>.Instance.StopRings ();
         }
         // empty the hitcounter and show sublevel completed msg
         if (hitCount <= 0) {
-            Singleton<PlayerController>.NIHHHICDFMA.CurrentTank.SetFireLineEffect (false);
-            Singleton<BallFireController>.NIHHHICDFMA.ActivateFireBtn (false, true);
-            Singleton<BallFireController>.NIHHHICDFMA.StopInput ();
-            Singleton<UIManager>.NIHHHICDFMA.hudui.HidePowerSlider ();
+            Singleton<PlayerController>.Instance.CurrentTank.SetFireLineEffect (false);
+            Singleton<BallFireController>.Instance.ActivateFireBtn (false, true);
+            Singleton<BallFireController>.Instance.StopInput ();
+            Singleton<UIManager>.Instance.hudui.HidePowerSlider ();
             UpdatePointsFinishState ();
             // On the last gold stack of a non-reward sub-level the clear is delayed 1.6 seconds.
             // Invoke looks the method up by name, so renaming OnSubLevelClear silently breaks this
             // path.
-            if (Singleton<GameManager>.NIHHHICDFMA.Is_LastGoldStack && !Singleton<LevelPatternManager>.NIHHHICDFMA.GetCurrentRewardLevel (-1)) {
+            if (Singleton<GameManager>.Instance.Is_LastGoldStack && !Singleton<LevelPatternManager>.Instance.GetCurrentRewardLevel (-1)) {
                 this.Invoke ("OnSubLevelClear", 1.6f);
             } else {
                 OnSubLevelClear ();
             }
-            Singleton<BallEffectManager>.NIHHHICDFMA.HideBigShootEffect ();
-            Singleton<PlayerController>.NIHHHICDFMA.CurrentTank.TankAnimPower_Back ();
+            Singleton<BallEffectManager>.Instance.HideBigShootEffect ();
+            Singleton<PlayerController>.Instance.CurrentTank.TankAnimPower_Back ();
         }
 
     }
@@ -233,7 +233,7 @@ public class GameHud : MonoBehaviour
     }
 
     public void GenerateNearMissObj (Vector3 position, int score) {
-        Singleton<BallFireController>.NIHHHICDFMA.AddBarCounter ();
+        Singleton<BallFireController>.Instance.AddBarCounter ();
         UpdateScoreText ();
         // The counter advances before use and wraps over the pooled popups. HideNearMiss hides
         // every popup whose fade has ended, so overlapping popups each hide when their own ends.
@@ -252,7 +252,7 @@ public class GameHud : MonoBehaviour
     }
 
     public void CreateDots () {
-        int dotCount = Singleton<LevelPatternManager>.NIHHHICDFMA.subLevelCount;
+        int dotCount = Singleton<LevelPatternManager>.Instance.subLevelCount;
         // Extra dots are cloned from the first dot, so Pointlist must hold at least one entry.
         // Surplus dots are hidden, never destroyed.
         int leftDots = dotCount - Pointlist.Count;
@@ -271,7 +271,7 @@ public class GameHud : MonoBehaviour
         for (int i = 0; i < Pointlist.Count; i++) {
             if (i < dotCount) {
                 ObjectUtil2.SetActive (Pointlist [i].gameObject, true);
-                if(Singleton<LevelPatternManager>.NIHHHICDFMA.GetCurrentRewardLevel(i))
+                if(Singleton<LevelPatternManager>.Instance.GetCurrentRewardLevel(i))
                 {
                     Pointlist [i].SetInfo (i,true);
                 }else{
@@ -325,7 +325,7 @@ public class GameHud : MonoBehaviour
     }
 
     public void UpdateScoreText () {
-        scorelabel.FDNJJEOPHCA = Singleton<GameManager>.NIHHHICDFMA.Score.ToString ();
+        scorelabel.FDNJJEOPHCA = Singleton<GameManager>.Instance.Score.ToString ();
         if (!ScoreScaleAnima.enabled) {
             ScoreScaleAnima.PlayForward ();
         }
@@ -335,19 +335,19 @@ public class GameHud : MonoBehaviour
         for (int i = 0; i < Pointlist.Count; i++) {
             // Dots are marked finished up to the pattern number plus one, which includes the
             // sub-level just cleared.
-            Pointlist [i].UpdateFinishState (Singleton<LevelPatternManager>.NIHHHICDFMA.currentPatternNo + 1);
+            Pointlist [i].UpdateFinishState (Singleton<LevelPatternManager>.Instance.currentPatternNo + 1);
         }
     }
 
     public void SetHitCountValues () {
-        hitCount = Singleton<LevelPatternManager>.NIHHHICDFMA.GetAllHitValue ();
+        hitCount = Singleton<LevelPatternManager>.Instance.GetAllHitValue ();
         // If GetAllHitValue returns 0, this float division gives infinity rather than throwing,
         // and the marker position becomes invalid.
         HitAddYPos = (float)LevelLength / (float)hitCount;
         // The marker starts at the bottom of the current sub-level's segment. For example, pattern
         // 2 starts at 160 units above the bar bottom.
-        CurYpos = LevelLength * Singleton<LevelPatternManager>.NIHHHICDFMA.currentPatternNo;
-        rewardHitCount = Singleton<LevelPatternManager>.NIHHHICDFMA.GetCurrentRewardHitValue ();
+        CurYpos = LevelLength * Singleton<LevelPatternManager>.Instance.currentPatternNo;
+        rewardHitCount = Singleton<LevelPatternManager>.Instance.GetCurrentRewardHitValue ();
         UpdateHitText ();
     }
 
@@ -376,7 +376,7 @@ public class GameHud : MonoBehaviour
     }
 
     void OnSubLevelClear () {
-        Singleton<GameManager>.NIHHHICDFMA.SubLevelClear ();
+        Singleton<GameManager>.Instance.SubLevelClear ();
     }
 
     public void UpdateCoinWithTime (int coin, float duration) {

@@ -27,20 +27,20 @@ public class GameOverUI : MonoBehaviour
 	private void ReturnToMenu()
 	{
 		CloseUI();
-		Singleton<UIManager>.NIHHHICDFMA.uimenu.SetShowLevel(false);
-		Singleton<UIManager>.NIHHHICDFMA.uimenu.ShowUI();
+		Singleton<UIManager>.Instance.uimenu.SetShowLevel(false);
+		Singleton<UIManager>.Instance.uimenu.ShowUI();
 		// Best score must be saved before ResetScore clears the current score.
-		SaveData.SetBestScore(Singleton<GameManager>.NIHHHICDFMA.Score);
-		Singleton<GameManager>.NIHHHICDFMA.CheckShipState(ShipData.ShipCheckType.Score);
-		Singleton<GameManager>.NIHHHICDFMA.ResetScore();
+		SaveData.SetBestScore(Singleton<GameManager>.Instance.Score);
+		Singleton<GameManager>.Instance.CheckShipState(ShipData.ShipCheckType.Score);
+		Singleton<GameManager>.Instance.ResetScore();
 		SaveData.ResetScoreCheckState();
-		Singleton<BaseManager>.NIHHHICDFMA.ClearAllBase();
-		Singleton<StackTowerManager>.NIHHHICDFMA.ClearStack();
-		Singleton<StackTowerManager>.NIHHHICDFMA.StopEngine(false);
-		Singleton<RingManager>.NIHHHICDFMA.ClearRings();
-		Singleton<PlayerController>.NIHHHICDFMA.SetStartState();
-		Singleton<CameraManager>.NIHHHICDFMA.CameraStart();
-		Singleton<BallFireController>.NIHHHICDFMA.ClearFirePower();
+		Singleton<BaseManager>.Instance.ClearAllBase();
+		Singleton<StackTowerManager>.Instance.ClearStack();
+		Singleton<StackTowerManager>.Instance.StopEngine(false);
+		Singleton<RingManager>.Instance.ClearRings();
+		Singleton<PlayerController>.Instance.SetStartState();
+		Singleton<CameraManager>.Instance.CameraStart();
+		Singleton<BallFireController>.Instance.ClearFirePower();
 		FlurryEvents.SetDeadFlag(false);
 		FlurryEvents.ClickContinueBackBtn();
 	}
@@ -59,7 +59,7 @@ public class GameOverUI : MonoBehaviour
 		// Replaces any earlier finish handler, so only this screen receives the rewarded video
 		// result.
 		Platform.Instance.OnUnityAdsFinished = ContinueVideoFinish;
-		Singleton<GameManager>.NIHHHICDFMA.ShowRewardVideo();
+		Singleton<GameManager>.Instance.ShowRewardVideo();
 	}
 
 	public void OpenUI()
@@ -86,30 +86,30 @@ public class GameOverUI : MonoBehaviour
 	{
 		CloseUI();
 		// Best score must be saved before ResetScore clears the current score.
-		SaveData.SetBestScore(Singleton<GameManager>.NIHHHICDFMA.Score);
-		Singleton<GameManager>.NIHHHICDFMA.CheckShipState(ShipData.ShipCheckType.Score);
-		Singleton<GameManager>.NIHHHICDFMA.ResetScore();
+		SaveData.SetBestScore(Singleton<GameManager>.Instance.Score);
+		Singleton<GameManager>.Instance.CheckShipState(ShipData.ShipCheckType.Score);
+		Singleton<GameManager>.Instance.ResetScore();
 		SaveData.ResetScoreCheckState();
-		Singleton<StackTowerManager>.NIHHHICDFMA.ClearStack();
-		Singleton<PlayerController>.NIHHHICDFMA.PlayerReset();
-		Singleton<GameManager>.NIHHHICDFMA.StartNewLevel();
-		Singleton<SoundManager>.NIHHHICDFMA.PlayGameMusic();
-		Singleton<GameManager>.NIHHHICDFMA.CheckFlurryLevelPlay();
-		Singleton<BallFireController>.NIHHHICDFMA.ClearFirePower();
+		Singleton<StackTowerManager>.Instance.ClearStack();
+		Singleton<PlayerController>.Instance.PlayerReset();
+		Singleton<GameManager>.Instance.StartNewLevel();
+		Singleton<SoundManager>.Instance.PlayGameMusic();
+		Singleton<GameManager>.Instance.CheckFlurryLevelPlay();
+		Singleton<BallFireController>.Instance.ClearFirePower();
 		FlurryEvents.SetDeadFlag(false);
 		FlurryEvents.ClickRestartBtn();
 	}
 
 	public void OnClickRestartBtn()
 	{
-		Singleton<SoundManager>.NIHHHICDFMA.PlayButtonSound();
-		if (Singleton<GameManager>.NIHHHICDFMA.ShowInterstitialAds())
+		Singleton<SoundManager>.Instance.PlayButtonSound();
+		if (Singleton<GameManager>.Instance.ShowInterstitialAds())
 		{
 			StartCoroutine(PlayRestartEfeect());
 		}
 		else
 		{
-			Singleton<UIManager>.NIHHHICDFMA.uiblack.PlayBlackTransition(RestartGame);
+			Singleton<UIManager>.Instance.uiblack.PlayBlackTransition(RestartGame);
 		}
 	}
 
@@ -121,19 +121,19 @@ public class GameOverUI : MonoBehaviour
 			yield return 0;
 			time += Time.deltaTime;
 		}
-		Singleton<UIManager>.NIHHHICDFMA.uiblack.PlayBlackTransition(RestartGame);
+		Singleton<UIManager>.Instance.uiblack.PlayBlackTransition(RestartGame);
 	}
 
 	public void OnClickBackBtn()
 	{
-		Singleton<SoundManager>.NIHHHICDFMA.PlayButtonSound();
-		if (Singleton<GameManager>.NIHHHICDFMA.ShowInterstitialAds())
+		Singleton<SoundManager>.Instance.PlayButtonSound();
+		if (Singleton<GameManager>.Instance.ShowInterstitialAds())
 		{
 			StartCoroutine(PlayBackstartEfeect());
 		}
 		else
 		{
-			Singleton<UIManager>.NIHHHICDFMA.uiblack.PlayBlackTransition(ReturnToMenu);
+			Singleton<UIManager>.Instance.uiblack.PlayBlackTransition(ReturnToMenu);
 		}
 	}
 
@@ -153,11 +153,11 @@ public class GameOverUI : MonoBehaviour
 	{
 		if (isSuccess)
 		{
-			Singleton<SoundManager>.NIHHHICDFMA.StopFailureSound();
+			Singleton<SoundManager>.Instance.StopFailureSound();
 			CloseUI();
-			Singleton<GameManager>.NIHHHICDFMA.ContinueGame();
+			Singleton<GameManager>.Instance.ContinueGame();
 			SaveData.SetreviveTimes(1);
-			Singleton<GameManager>.NIHHHICDFMA.CheckShipState(ShipData.ShipCheckType.ReviveTimes);
+			Singleton<GameManager>.Instance.CheckShipState(ShipData.ShipCheckType.ReviveTimes);
 			// After a video, the ads-ready state is pushed to whichever listener is registered,
 			// whether or not the revive succeeded.
 			if (Platform.Instance.OnUnityAdsStateChange != null)
@@ -171,7 +171,7 @@ public class GameOverUI : MonoBehaviour
 			Platform.Instance.OnUnityAdsStateChange(Platform.Instance.IsUnityAdsReady);
 		}
 		// Runs on both success and failure so the game manager always learns the video outcome.
-		Singleton<GameManager>.NIHHHICDFMA.RewardedVideoDisplayed(isSuccess);
+		Singleton<GameManager>.Instance.RewardedVideoDisplayed(isSuccess);
 	}
 
 	private IEnumerator PlayBackstartEfeect()
@@ -182,7 +182,7 @@ public class GameOverUI : MonoBehaviour
 			yield return 0;
 			time += Time.deltaTime;
 		}
-		Singleton<UIManager>.NIHHHICDFMA.uiblack.PlayBlackTransition(ReturnToMenu);
+		Singleton<UIManager>.Instance.uiblack.PlayBlackTransition(ReturnToMenu);
 	}
 
 	private void OnCircleTimeChange(float elapsedTime)
@@ -199,10 +199,10 @@ public class GameOverUI : MonoBehaviour
 
 	public void ShowUI()
 	{
-		Singleton<SoundManager>.NIHHHICDFMA.PlayFailureSound();
+		Singleton<SoundManager>.Instance.PlayFailureSound();
 		UIManager.CurrentUIType = UIManager.UIType.FailureUI;
 		OpenUI();
-		ScoreLabel.FDNJJEOPHCA = Singleton<GameManager>.NIHHHICDFMA.Score.ToString();
+		ScoreLabel.FDNJJEOPHCA = Singleton<GameManager>.Instance.Score.ToString();
 		BestScoreLabel.FDNJJEOPHCA = string.Format("{0}", SaveData.GetBestScore());
 		// The timer and its callbacks are created once and reused on later deaths.
 		if (CircleTimer == null)
@@ -229,12 +229,12 @@ public class GameOverUI : MonoBehaviour
 			ObjectUtil2.SetActive(ContinueObj, false);
 			ObjectUtil2.SetActive(RestartObj, true);
 		}
-		FlurryEvents.ScoreLevel(Singleton<GameManager>.NIHHHICDFMA.Score);
+		FlurryEvents.ScoreLevel(Singleton<GameManager>.Instance.Score);
 		// Best score is stored as a string and parsed here; reaching or matching it logs the
 		// best-score event.
-		if (Singleton<GameManager>.NIHHHICDFMA.Score >= long.Parse(SaveData.GetBestScore()))
+		if (Singleton<GameManager>.Instance.Score >= long.Parse(SaveData.GetBestScore()))
 		{
-			FlurryEvents.BestScoreLevel(Singleton<GameManager>.NIHHHICDFMA.Score);
+			FlurryEvents.BestScoreLevel(Singleton<GameManager>.Instance.Score);
 		}
 		FlurryEvents.SetDeadFlag(true);
 		FlurryEvents.EnterDeathUI(IsShowContinueAD);

@@ -55,15 +55,15 @@ public class PlayerController : Singleton<PlayerController>
     private void ShowStartScene()
     {
         base.transform.position = StartPos;
-        Singleton<UIManager>.NIHHHICDFMA.hudui.CloseUI();
-        Singleton<GatewayController>.NIHHHICDFMA.HideGateway();
-        Singleton<CameraManager>.NIHHHICDFMA.SetTarget();
-        Singleton<GatewayController>.NIHHHICDFMA.ShowWormhold();
-        Singleton<CameraManager>.NIHHHICDFMA.ChangeSky();
-        Singleton<CameraManager>.NIHHHICDFMA.ChangeStartCamera();
+        Singleton<UIManager>.Instance.hudui.CloseUI();
+        Singleton<GatewayController>.Instance.HideGateway();
+        Singleton<CameraManager>.Instance.SetTarget();
+        Singleton<GatewayController>.Instance.ShowWormhold();
+        Singleton<CameraManager>.Instance.ChangeSky();
+        Singleton<CameraManager>.Instance.ChangeStartCamera();
         CurrentTank.HideAllTrailing();
         CurrentTank.ShowTrailing();
-        Singleton<GameManager>.NIHHHICDFMA.EnableLevelClearScreeen();
+        Singleton<GameManager>.Instance.EnableLevelClearScreeen();
     }
 
 
@@ -85,13 +85,13 @@ public class PlayerController : Singleton<PlayerController>
 
     private void KGDPJOLKIAA()
     {
-        Singleton<CameraManager>.NIHHHICDFMA.ChangeNormalCamera(false);
-        Singleton<GameManager>.NIHHHICDFMA.StartSubLevel();
+        Singleton<CameraManager>.Instance.ChangeNormalCamera(false);
+        Singleton<GameManager>.Instance.StartSubLevel();
     }
     private void OnFire1MoveComplete()
     {
-        Singleton<UIManager>.NIHHHICDFMA.uiblack.PlayBlackTransition(ShowStartScene);
-        Singleton<SoundManager>.NIHHHICDFMA.StopBGM();
+        Singleton<UIManager>.Instance.uiblack.PlayBlackTransition(ShowStartScene);
+        Singleton<SoundManager>.Instance.StopBGM();
     }
 
     public void ResetPlayerToStart()
@@ -111,8 +111,8 @@ public class PlayerController : Singleton<PlayerController>
         float delay = 0f;
 
         MoveToNextPoint();
-        Singleton<PlayerController>.NIHHHICDFMA.CurrentTank.ShowTrailingFire(delay);
-        Singleton<CameraManager>.NIHHHICDFMA.StartMove();
+        Singleton<PlayerController>.Instance.CurrentTank.ShowTrailingFire(delay);
+        Singleton<CameraManager>.Instance.StartMove();
     }
     private void OnReachDestination()
     {
@@ -138,10 +138,10 @@ public class PlayerController : Singleton<PlayerController>
         if (!QualityManager.IsQualityEnabled)
         {
             // Low quality only disables an existing shadow; none is created.
-            if (Singleton<PlayerShadow>.PDJFNNKCCJA)
-                Singleton<PlayerShadow>.NIHHHICDFMA.DisableRealTimeShadow();
+            if (Singleton<PlayerShadow>.HasInstance)
+                Singleton<PlayerShadow>.Instance.DisableRealTimeShadow();
         }
-        else if (!Singleton<PlayerShadow>.PDJFNNKCCJA)
+        else if (!Singleton<PlayerShadow>.HasInstance)
         {
             // First use at high quality creates the shadow from a resource and returns, since
             // Reset is already done on the new instance.
@@ -152,8 +152,8 @@ public class PlayerController : Singleton<PlayerController>
         }
         else
         {
-            Singleton<PlayerShadow>.NIHHHICDFMA.EnableRealTimeShadow();
-            Singleton<PlayerShadow>.NIHHHICDFMA.Reset(TargetRenderObjList);
+            Singleton<PlayerShadow>.Instance.EnableRealTimeShadow();
+            Singleton<PlayerShadow>.Instance.Reset(TargetRenderObjList);
         }
     }
 
@@ -198,13 +198,13 @@ public class PlayerController : Singleton<PlayerController>
 
     private void EnterNewLevel()
     {
-        Singleton<GatewayController>.NIHHHICDFMA.HideWormhold();
+        Singleton<GatewayController>.Instance.HideWormhold();
         CurrentTank.HideAllTrailing();
-        Singleton<CameraManager>.NIHHHICDFMA.SetTarget();
-        Singleton<GameManager>.NIHHHICDFMA.StartNewLevel();
-        Singleton<CameraManager>.NIHHHICDFMA.ChangeNormalCamera(true);
+        Singleton<CameraManager>.Instance.SetTarget();
+        Singleton<GameManager>.Instance.StartNewLevel();
+        Singleton<CameraManager>.Instance.ChangeNormalCamera(true);
         CurrentTank.ChangeAnimaState(false);
-        Singleton<GatewayController>.NIHHHICDFMA.HideAllStartScene();
+        Singleton<GatewayController>.Instance.HideAllStartScene();
     }
 
     public void ApplyShootState(bool shoot)
@@ -251,7 +251,7 @@ public class PlayerController : Singleton<PlayerController>
         CurrentTank.transform.parent = transform;
         CurrentTank.transform.localPosition = Vector3.zero;
         CurrentTank.transform.localRotation = Quaternion.identity;
-        Singleton<CameraManager>.NIHHHICDFMA.SetTarget();
+        Singleton<CameraManager>.Instance.SetTarget();
         CurPlayerIndex = playerIndex;
         // Start and move camera states hide the fire line on the new tank; every other state shows
         // it.
@@ -292,14 +292,14 @@ public class PlayerController : Singleton<PlayerController>
 
     private void OnFireMoveComplete()
     {
-        Singleton<SoundManager>.NIHHHICDFMA.PlayGameMusic();
-        Singleton<UIManager>.NIHHHICDFMA.uiblack.PlayBlackTransition(EnterNewLevel);
+        Singleton<SoundManager>.Instance.PlayGameMusic();
+        Singleton<UIManager>.Instance.uiblack.PlayBlackTransition(EnterNewLevel);
     }
 
     private void BeginMove()
     {
         moveCounter = 0;
-        Singleton<CameraManager>.NIHHHICDFMA.ChangeMoveCamera();
+        Singleton<CameraManager>.Instance.ChangeMoveCamera();
         PrepareMove();
     }
 
@@ -343,7 +343,7 @@ public class PlayerController : Singleton<PlayerController>
         CurrentTank.ShowTrailing();
         CurrentTank.ShowTrailingLiget();
         // Reward levels wait 1.3 s before moving instead of 1 s.
-        if (Singleton<LevelPatternManager>.NIHHHICDFMA.GetCurrentRewardLevel())
+        if (Singleton<LevelPatternManager>.Instance.GetCurrentRewardLevel())
         {
             Invoke("FIBIBNGCIML", 1.3f);
         }

@@ -51,14 +51,14 @@ public class RateDialog : MonoBehaviour
 	public void OnClickYeah()
 	{
 		State = 1;
-		Singleton<SoundManager>.NIHHHICDFMA.PlayButtonSound();
+		Singleton<SoundManager>.Instance.PlayButtonSound();
 		scale0Tween.PlayReverse();
 	}
 	
 	public void ResetToFirstStep()
 	{
 		State = 0;
-		Singleton<SoundManager>.NIHHHICDFMA.PlayButtonSound();
+		Singleton<SoundManager>.Instance.PlayButtonSound();
 		scale0Tween.PlayReverse();
 	}
 	
@@ -74,7 +74,7 @@ public class RateDialog : MonoBehaviour
 	public void OnClickLater()
 	{
 		State = 0;
-		Singleton<SoundManager>.NIHHHICDFMA.PlayButtonSound();
+		Singleton<SoundManager>.Instance.PlayButtonSound();
 		scale0Tween.PlayReverse();
 	}
 	
@@ -85,7 +85,7 @@ public class RateDialog : MonoBehaviour
 	public void OnClickNotReally()
 	{
 		State = 2;
-		Singleton<SoundManager>.NIHHHICDFMA.PlayButtonSound();
+		Singleton<SoundManager>.Instance.PlayButtonSound();
 		alphaTween.PlayReverse();
 		scale0Tween.PlayReverse();
 		UIManager.CurrentUIType = UIManager.UIType.ResultUI;
@@ -99,7 +99,7 @@ public class RateDialog : MonoBehaviour
 	
 	public void OnClickCancle()
 	{
-		Singleton<SoundManager>.NIHHHICDFMA.PlayButtonSound();
+		Singleton<SoundManager>.Instance.PlayButtonSound();
 		alphaTween.PlayReverse();
 		scale1Tween.PlayReverse();
 		UIManager.CurrentUIType = UIManager.UIType.ResultUI;
@@ -108,7 +108,7 @@ public class RateDialog : MonoBehaviour
 	public void OnClickCharacter()
 	{
 		State = 0;
-		Singleton<SoundManager>.NIHHHICDFMA.PlayButtonSound();
+		Singleton<SoundManager>.Instance.PlayButtonSound();
 		alphaTween.PlayReverse();
 		scale0Tween.PlayReverse();
 		UIManager.CurrentUIType = UIManager.UIType.CharacterUI;

@@ -55,7 +55,7 @@ public class RingManager : Singleton<RingManager> {
     public void RegularMovement()
     {
         // The reward ring is stepped by hand, so speed changes are skipped on reward levels.
-        if (Singleton<LevelPatternManager>.NIHHHICDFMA.GetCurrentRewardLevel(-1))
+        if (Singleton<LevelPatternManager>.Instance.GetCurrentRewardLevel(-1))
         {
             return;
         }
@@ -71,7 +71,7 @@ public class RingManager : Singleton<RingManager> {
     /// 让 border 慢速移动
     /// </summary>
     public void SlowMovement() {
-        if (Singleton<LevelPatternManager>.NIHHHICDFMA.GetCurrentRewardLevel(-1))
+        if (Singleton<LevelPatternManager>.Instance.GetCurrentRewardLevel(-1))
         {
             return;
         }
@@ -106,7 +106,7 @@ public class RingManager : Singleton<RingManager> {
         // With 36 pieces the slot line stops every 12 steps, at 12, 24 and 36, passing 1, 2 and 3.
         if (this.CurGetRewardNum % (RewardBorderMaxNum / 3) == 0)
         {
-            Singleton<StackTowerManager>.NIHHHICDFMA.SlotObj.StopSlotLine(((this.CurGetRewardNum / (this.RewardBorderMaxNum / 3))));
+            Singleton<StackTowerManager>.Instance.SlotObj.StopSlotLine(((this.CurGetRewardNum / (this.RewardBorderMaxNum / 3))));
         }
     }
 
@@ -116,11 +116,11 @@ public class RingManager : Singleton<RingManager> {
         // Old rings must go before new ones are added to RingList.
         this.ClearRings();
 		RewardRing = null;
-        PresetPattern presetPattern = Singleton<LevelPatternManager>.NIHHHICDFMA.GetCurrentPattern();
-        Singleton<UIManager>.NIHHHICDFMA.hudui.ShowPowerSlider();
+        PresetPattern presetPattern = Singleton<LevelPatternManager>.Instance.GetCurrentPattern();
+        Singleton<UIManager>.Instance.hudui.ShowPowerSlider();
         CurGetRewardNum = 0;
 
-		if (Singleton<LevelPatternManager>.NIHHHICDFMA.GetCurrentRewardLevel(-1))
+		if (Singleton<LevelPatternManager>.Instance.GetCurrentRewardLevel(-1))
 		{
 			// Picks a spin direction of -1 or 1 at random per reward level.
 			RewardrotateDir = ( ( Random.Range(0, 2) == 0) ? -1 : 1);
@@ -165,7 +165,7 @@ public class RingManager : Singleton<RingManager> {
 		string borderPath = ringPath + this.BorderNames[this.BorderIndex];
 		bool isTNT = false;
 		// The TNT chance is one in three, and only past level 10 with quality on.
-		if (Singleton<GameManager>.NIHHHICDFMA.Is_TNT && SaveData.GetCurLevel() > 10 && Random.Range(0, 3) == 0 && QualityManager.IsQualityEnabled)
+		if (Singleton<GameManager>.Instance.Is_TNT && SaveData.GetCurLevel() > 10 && Random.Range(0, 3) == 0 && QualityManager.IsQualityEnabled)
 		{
 			isTNT = true;
 		}
@@ -244,7 +244,7 @@ public class RingManager : Singleton<RingManager> {
 						// Low quality always uses the first color set with the _Low variant.
 						piecePath = ringPath + this.BorderNames[0] + i.ToString() + "_Low";
 					}
-					if (!Singleton<GameManager>.NIHHHICDFMA.Is_NearMiss)
+					if (!Singleton<GameManager>.Instance.Is_NearMiss)
 					{
 						for (int l = 0; l < segmentCount; l++)
 						{

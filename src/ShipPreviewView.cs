@@ -150,7 +150,7 @@ public class ShipPreviewView : MonoBehaviour
             ModelPic.transform.localPosition = CurData.GetFakePos();
             ModelPic.enabled = true;
             // Any bullet demo left over from a model preview is stopped.
-            Singleton<BallFireController>.NIHHHICDFMA.StopAutoShowBullet();
+            Singleton<BallFireController>.Instance.StopAutoShowBullet();
         }
         else
         {
@@ -231,11 +231,11 @@ public class ShipPreviewView : MonoBehaviour
                     if (bulletIndex != -1)
                     {
                         // Converted to a 0-based index, e.g. bulletIndex 3 shows bullet 2.
-                        Singleton<BallFireController>.NIHHHICDFMA.AutoShowBulletEffect(CurPlayer.FirePos, bulletIndex - 1);
+                        Singleton<BallFireController>.Instance.AutoShowBulletEffect(CurPlayer.FirePos, bulletIndex - 1);
                     }
                     else
                     {
-                        Singleton<BallFireController>.NIHHHICDFMA.AutoShowBulletEffect(CurPlayer.FirePos, SaveData.GetCurBullet() - 1);
+                        Singleton<BallFireController>.Instance.AutoShowBulletEffect(CurPlayer.FirePos, SaveData.GetCurBullet() - 1);
                     }
 
                 }

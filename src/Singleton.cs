@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Base of the scene managers: the object registers itself in Awake and is reached through
-/// Instance (or its other name NIHHHICDFMA) from anywhere.
+/// Instance from anywhere.
 /// </summary>
 public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
 {
@@ -23,15 +23,10 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
         }
     }
 
-    public static T NIHHHICDFMA
-    {
-        get { return Instance; }
-    }
-
     /// <summary>
     /// True when an instance is registered; unlike Instance it neither searches nor creates.
     /// </summary>
-    public static bool PDJFNNKCCJA
+    public static bool HasInstance
     {
         get { return instance != null; }
     }

@@ -42,7 +42,7 @@ public class StackPrefabSpawner : MonoBehaviour
         this.CurObj.transform.localScale = Vector3.one;
         // Gold applies only when the caller asks for it and the game state marks the last gold
         // stack. Both conditions are required.
-        if (useGoldMaterial && Singleton<GameManager>.NIHHHICDFMA.Is_LastGoldStack)
+        if (useGoldMaterial && Singleton<GameManager>.Instance.Is_LastGoldStack)
         {
             // Child index 0 is the mesh in this prefab layout. GetChild throws if the model has no
             // children.
@@ -72,7 +72,7 @@ public class StackPrefabSpawner : MonoBehaviour
         this.CurObj.transform.localPosition = Vector3.zero;
         this.CurObj.transform.localEulerAngles = Vector3.zero;
         this.CurObj.transform.localScale = Vector3.one;
-        if (useGoldMaterial && Singleton<GameManager>.NIHHHICDFMA.Is_LastGoldStack)
+        if (useGoldMaterial && Singleton<GameManager>.Instance.Is_LastGoldStack)
         {
             // This prefab family keeps the gold-tinted mesh at child index 1, not 0.
             GameObject gameObject = this.CurObj.transform.GetChild(1).gameObject;
@@ -100,7 +100,7 @@ public class StackPrefabSpawner : MonoBehaviour
         this.CurObj.transform.localPosition = Vector3.zero;
         this.CurObj.transform.localEulerAngles = Vector3.zero;
         this.CurObj.transform.localScale = Vector3.one;
-        if (useGoldMaterial && Singleton<GameManager>.NIHHHICDFMA.Is_LastGoldStack)
+        if (useGoldMaterial && Singleton<GameManager>.Instance.Is_LastGoldStack)
         {
             // Same child index 1 as SpawnStackChoose. The prefab needs at least two children.
             GameObject gameObject = this.CurObj.transform.GetChild(1).gameObject;
@@ -127,7 +127,7 @@ public class StackPrefabSpawner : MonoBehaviour
         this.CurObj.transform.localPosition = Vector3.zero;
         this.CurObj.transform.localEulerAngles = Vector3.zero;
         this.CurObj.transform.localScale = Vector3.one;
-        if (useGoldMaterial && Singleton<GameManager>.NIHHHICDFMA.Is_LastGoldStack)
+        if (useGoldMaterial && Singleton<GameManager>.Instance.Is_LastGoldStack)
         {
             GameObject gameObject = this.CurObj.transform.GetChild(0).gameObject;
             if (gameObject != null)
@@ -153,7 +153,7 @@ public class StackPrefabSpawner : MonoBehaviour
         this.CurObj.transform.localPosition = Vector3.zero;
         this.CurObj.transform.localEulerAngles = Vector3.zero;
         this.CurObj.transform.localScale = Vector3.one;
-        if (useGoldMaterial && Singleton<GameManager>.NIHHHICDFMA.Is_LastGoldStack)
+        if (useGoldMaterial && Singleton<GameManager>.Instance.Is_LastGoldStack)
         {
             GameObject gameObject = this.CurObj.transform.GetChild(0).gameObject;
             if (gameObject != null)
@@ -179,7 +179,7 @@ public class StackPrefabSpawner : MonoBehaviour
         this.CurObj.transform.localPosition = Vector3.zero;
         this.CurObj.transform.localEulerAngles = Vector3.zero;
         this.CurObj.transform.localScale = Vector3.one;
-        if (useGoldMaterial && Singleton<GameManager>.NIHHHICDFMA.Is_LastGoldStack)
+        if (useGoldMaterial && Singleton<GameManager>.Instance.Is_LastGoldStack)
         {
             GameObject gameObject = this.CurObj.transform.GetChild(0).gameObject;
             if (gameObject != null)

@@ -338,7 +338,7 @@ public class StackTowerManager : Singleton<StackTowerManager>
         // When IsFixedHeight is set, only x and z take the size, so y keeps the prefab's height
         // and the spacing stays even.
         bool IsFixedHeight = CurrentTower.IsFixedHeight;
-        if (!Singleton<LevelPatternManager>.NIHHHICDFMA.GetCurrentRewardLevel())
+        if (!Singleton<LevelPatternManager>.Instance.GetCurrentRewardLevel())
         {
             for (int currentTowerNumberIndex = 0; currentTowerNumberIndex < currentTowerNumber; currentTowerNumberIndex++)
             {
@@ -389,27 +389,27 @@ public class StackTowerManager : Singleton<StackTowerManager>
                 obj.GetComponent<StackPrefabSpawner>().Init((int)type, obj.transform, currentTowerNumberIndex == currentTowerNumber - 1, GoldMaterial);
             }
         }
-        if (Singleton<GameManager>.NIHHHICDFMA.Is_TowerEffectShow)
+        if (Singleton<GameManager>.Instance.Is_TowerEffectShow)
             transform.localPosition = defaultPos;
         else
             transform.localPosition = new Vector3(defaultPos.x, defaultPos.y - c_y - 1, defaultPos.z);
         newPos = defaultPos;
-        if (Singleton<LevelPatternManager>.NIHHHICDFMA.GetCurrentRewardLevel())
+        if (Singleton<LevelPatternManager>.Instance.GetCurrentRewardLevel())
         {
             ObjectUtil.SetActiveRecursive(StackEngineSp.gameObject, false);
             ObjectUtil.SetActiveRecursive(SlotObj.gameObject, true);
             // The slot machine sits 0.59 forward of the tower and faces the opposite way from the
             // base's stack anchor.
             SlotObj.transform.localPosition = transform.localPosition + Vector3.forward * 0.59f;
-            SlotObj.transform.localRotation = Quaternion.Euler(Singleton<BaseManager>.NIHHHICDFMA.GetCurBase().StackPos.eulerAngles + Vector3.up * 180);
+            SlotObj.transform.localRotation = Quaternion.Euler(Singleton<BaseManager>.Instance.GetCurBase().StackPos.eulerAngles + Vector3.up * 180);
         }
         else
         {
-            StackEngineSp.SetEngine(Singleton<BaseManager>.NIHHHICDFMA.GetCurBase());
+            StackEngineSp.SetEngine(Singleton<BaseManager>.Instance.GetCurBase());
             ObjectUtil.SetActiveRecursive(SlotObj.gameObject, false);
             ObjectUtil.SetActiveRecursive(StackEngineSp.gameObject, true);
             //有动画 确定在第一个消除后的那个位置
-            if (Singleton<GameManager>.NIHHHICDFMA.Is_TowerEffectShow)
+            if (Singleton<GameManager>.Instance.Is_TowerEffectShow)
             {
 
                 // With the entry animation, the engine is placed at the final spot straight away,
@@ -420,7 +420,7 @@ public class StackTowerManager : Singleton<StackTowerManager>
             {
                 StackEngineSp.transform.localPosition = transform.localPosition + Vector3.up * StackEngineDiff;
             }
-            StackEngineSp.transform.localRotation = Quaternion.Euler(Singleton<BaseManager>.NIHHHICDFMA.GetCurBase().StackPos.eulerAngles + 45 * Vector3.up);
+            StackEngineSp.transform.localRotation = Quaternion.Euler(Singleton<BaseManager>.Instance.GetCurBase().StackPos.eulerAngles + 45 * Vector3.up);
         }
         StartEffect();
     }
@@ -450,7 +450,7 @@ public class StackTowerManager : Singleton<StackTowerManager>
     {
         transform.DOLocalMove(defaultPos, moveTime).SetEase(MoveCurve).OnComplete(StartInput).SetId("Stack_1");
 
-        if (Singleton<LevelPatternManager>.NIHHHICDFMA.GetCurrentRewardLevel())
+        if (Singleton<LevelPatternManager>.Instance.GetCurrentRewardLevel())
         {
             //格子机
             SlotObj.transform.DOLocalMove(defaultPos + Vector3.forward * 0.59f, moveTime).SetEase(MoveCurve).OnComplete(StartSlot).SetId("Stack_1");
@@ -465,7 +465,7 @@ public class StackTowerManager : Singleton<StackTowerManager>
         // Kills the spin from MoveStack, or any leftover loop, before the new entry spin starts.
         DOTween.Kill("Stack_2");
         //当前有入场特效
-        if (Singleton<GameManager>.NIHHHICDFMA.Is_TowerEffectShow)
+        if (Singleton<GameManager>.Instance.Is_TowerEffectShow)
         {
             // Parks the pieces far above so that they drop in when the entry animation plays after
             // 0.5 s.
@@ -507,12 +507,12 @@ public class StackTowerManager : Singleton<StackTowerManager>
     /// </summary>
     public void EngineSetNext()
     {
-        if (!Singleton<LevelPatternManager>.NIHHHICDFMA.GetCurrentRewardLevel() && Singleton<GameManager>.NIHHHICDFMA.Is_TowerEffectShow)
+        if (!Singleton<LevelPatternManager>.Instance.GetCurrentRewardLevel() && Singleton<GameManager>.Instance.Is_TowerEffectShow)
         {
-            StackEngineSp.SetEngine(Singleton<BaseManager>.NIHHHICDFMA.GetCurBase());
+            StackEngineSp.SetEngine(Singleton<BaseManager>.Instance.GetCurBase());
             ObjectUtil.SetActiveRecursive(StackEngineSp.gameObject, true);
-            StackEngineSp.transform.localPosition = Singleton<BaseManager>.NIHHHICDFMA.GetCurBase().StackPos.position + Vector3.up * StackEngineDiff;
-            StackEngineSp.transform.localRotation = Quaternion.Euler(Singleton<BaseManager>.NIHHHICDFMA.GetCurBase().StackPos.eulerAngles + 45 * Vector3.up);
+            StackEngineSp.transform.localPosition = Singleton<BaseManager>.Instance.GetCurBase().StackPos.position + Vector3.up * StackEngineDiff;
+            StackEngineSp.transform.localRotation = Quaternion.Euler(Singleton<BaseManager>.Instance.GetCurBase().StackPos.eulerAngles + 45 * Vector3.up);
         }
     }
 
@@ -663,10 +663,10 @@ public class StackTowerManager : Singleton<StackTowerManager>
 
             RotateTower5();
         }
-        Singleton<PlayerController>.NIHHHICDFMA.CurrentTank.SetFireLineEffect(true);
+        Singleton<PlayerController>.Instance.CurrentTank.SetFireLineEffect(true);
 
         //动画结束
-        Singleton<BallFireController>.NIHHHICDFMA.StartInput();
+        Singleton<BallFireController>.Instance.StartInput();
     }
 
 
@@ -686,20 +686,20 @@ public class StackTowerManager : Singleton<StackTowerManager>
             if (stackList.Count == 0)
             {
                 //特殊处理对于连击得币的表现
-                int EndCoin = Singleton<LevelPatternManager>.NIHHHICDFMA.GetRewardCoin(SaveData.GetCurLevel());
+                int EndCoin = Singleton<LevelPatternManager>.Instance.GetRewardCoin(SaveData.GetCurLevel());
                 if (QualityManager.IsQualityEnabled)
                 {
-                    Singleton<BallEffectManager>.NIHHHICDFMA.PlayRewardBaseEffect(CurrentTower.objmesh, item.transform.eulerAngles.y, defaultPos, item.transform.localScale, EndCoin);
-                    Singleton<SoundManager>.NIHHHICDFMA.PlayBombSound();
+                    Singleton<BallEffectManager>.Instance.PlayRewardBaseEffect(CurrentTower.objmesh, item.transform.eulerAngles.y, defaultPos, item.transform.localScale, EndCoin);
+                    Singleton<SoundManager>.Instance.PlayBombSound();
                 }
                 else
                 {
-                    Singleton<UIManager>.NIHHHICDFMA.hudui.UpdateCoin(EndCoin);
+                    Singleton<UIManager>.Instance.hudui.UpdateCoin(EndCoin);
                 }
             }
             else
             {
-                Singleton<BallEffectManager>.NIHHHICDFMA.Play_RightHit_Particle(CurrentTower.objmesh, CurrentTower.objParticlematerial, item.transform.eulerAngles.y, defaultPos, item.transform.localScale);
+                Singleton<BallEffectManager>.Instance.Play_RightHit_Particle(CurrentTower.objmesh, CurrentTower.objParticlematerial, item.transform.eulerAngles.y, defaultPos, item.transform.localScale);
             }
 
             float clearEffectTime = 0.1f;

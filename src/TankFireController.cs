@@ -106,7 +106,7 @@ public class TankFireController : MonoBehaviour
 
         trailingLight.Clear();
         ObjectUtil.SetActiveRecursive(trailingLight.gameObject, false);
-        Singleton<BallEffectManager>.NIHHHICDFMA.HideTrailing();
+        Singleton<BallEffectManager>.Instance.HideTrailing();
     }
 
     public void SetFireLineEffect(bool isShow)
@@ -124,7 +124,7 @@ public class TankFireController : MonoBehaviour
         IsFireShow = isShow;
         if (isShow)
         {
-            if (Singleton<LevelPatternManager>.NIHHHICDFMA.GetCurrentRewardLevel(-1))
+            if (Singleton<LevelPatternManager>.Instance.GetCurrentRewardLevel(-1))
             {
                 CurLaser.SetLength(false);
             }
@@ -351,16 +351,16 @@ public class TankFireController : MonoBehaviour
         {
             // The effect height depends on whether a callback was passed: 350 without one, 103
             // with one.
-            Singleton<CelebrationEffects>.NIHHHICDFMA.ShowUnlockEffect(Vector3.up * 350);
+            Singleton<CelebrationEffects>.Instance.ShowUnlockEffect(Vector3.up * 350);
         }
         else
         {
-            Singleton<CelebrationEffects>.NIHHHICDFMA.ShowUnlockEffect(Vector3.up * 103);
+            Singleton<CelebrationEffects>.Instance.ShowUnlockEffect(Vector3.up * 103);
         }
 
         // The collider is shown for the whole 2 second fade and hidden again in
         // FinishUnlockWithLighting.
-        Singleton<UIManager>.NIHHHICDFMA.uitips.ShowCollider();
+        Singleton<UIManager>.Instance.uitips.ShowCollider();
 
         TankMaterial.DOFloat(1f, "_Dark", 2f).SetEase(Ease.OutCubic);
         // Only the _Lighting tween carries the completion. Both tweens run for the same 2 seconds,
@@ -379,8 +379,8 @@ public class TankFireController : MonoBehaviour
         {
             TankMaterial.DOFloat(0f, "_Lighting", 0.2f).SetEase(Ease.InOutSine);
         }
-        Singleton<SoundManager>.NIHHHICDFMA.PlayUnlockSound();
-        Singleton<UIManager>.NIHHHICDFMA.uitips.HideCollider();
+        Singleton<SoundManager>.Instance.PlayUnlockSound();
+        Singleton<UIManager>.Instance.uitips.HideCollider();
     }
 
     public void StopIdel()
@@ -479,7 +479,7 @@ public class TankFireController : MonoBehaviour
     {
         SetFireLineEffect(false);
         transform.DOKill();
-        Singleton<BallEffectManager>.NIHHHICDFMA.PlayFailureEffect();
+        Singleton<BallEffectManager>.Instance.PlayFailureEffect();
         // The tank stays visible for 0.5 seconds after the failure effect starts, then hides and
         // explodes.
         Invoke("KNBEFCHDNMP", 0.5f);
@@ -588,13 +588,13 @@ public class TankFireController : MonoBehaviour
     }
     void OnFeverStopped()
     {
-        Singleton<BallFireController>.NIHHHICDFMA.GatherEnergyFinish();
+        Singleton<BallFireController>.Instance.GatherEnergyFinish();
         if (BigFireBallEffect != null)
         {
             BigFireBallEffect.Clear();
             ObjectUtil.SetActiveRecursive(BigFireBallEffect.gameObject, false);
         }
-        Singleton<BallEffectManager>.NIHHHICDFMA.PlayBigShootEffect(FirePos);
+        Singleton<BallEffectManager>.Instance.PlayBigShootEffect(FirePos);
         // Once the big shot has fired, the tank goes straight back into its charge pull-back.
         TankAnimPower_Start();
     }

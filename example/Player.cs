@@ -69,7 +69,7 @@ static class Player
         Vector3 a = w.transform.TransformPoint(new Vector3(-0.5f * w.width, -0.5f * w.height, 0f));
         Vector3 b = w.transform.TransformPoint(new Vector3(0.5f * w.width, 0.5f * w.height, 0f));
         if (cam != null) { a = cam.WorldToScreenPoint(a); b = cam.WorldToScreenPoint(b); }
-        if (bar.MABIAOMOPEK) f = 1f - f;
+        if (bar.isInverted) f = 1f - f;
         Vector3 p = a + (b - a) * f;
         var listener = go.GetComponent<EventListener>();
         if (listener == null) { Errors.Say(obj + " takes no touches"); return; }

@@ -246,7 +246,7 @@ static class Scenes
 
         var black = Node("BlackTransition", ui, false);
         um.uiblack = Make<BlackTransitionController>(black, "AlphaAnima BlackTexture");
-        um.uiblack.BlackTexture.CBJHFOGPGOH = Art.Blank<Material>("BlackWipe");
+        um.uiblack.BlackTexture.material = Art.Blank<Material>("BlackWipe");
         um.uiblack.BlackTexture.SetDimensions(4000, 4000);
         Comp<SpriteWidget>(um.uiblack.AlphaAnima.gameObject).spriteName = "Black";
 

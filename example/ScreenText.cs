@@ -88,8 +88,8 @@ static class ScreenText
             if (c is TextLabel l && l.enabled && l.text.Length > 0) Say("label", path + " = " + l.text.Replace("\n", "\\n"));
             else if (c is SpriteWidget s && s.enabled)
                 Say("sprite", path + " = " + s.spriteName + (s.alpha < 1f ? " alpha=" + N(s.alpha) : "")
-                              + (s.AANONMLJBHO < 1f ? " fill=" + N(s.AANONMLJBHO) : ""));
-            else if (c is BlackOverlayHolder h && h.enabled && h.EHJBMODKIPD != null) Say("texture", path + " = " + (h.EHJBMODKIPD.name.Length > 0 ? h.EHJBMODKIPD.name : h.EHJBMODKIPD.GetType().Name));
+                              + (s.fillAmount < 1f ? " fill=" + N(s.fillAmount) : ""));
+            else if (c is BlackOverlayHolder h && h.enabled && h.mainTexture != null) Say("texture", path + " = " + (h.mainTexture.name.Length > 0 ? h.mainTexture.name : h.mainTexture.GetType().Name));
             else if (c is ProgressSource p) Say("slider", path + " = " + N(p.value));
             else if (c is DurationTween d && t.parent != null && t.parent.GetComponent<ChildDurationAnimator>() != null)
                 Say("duration", path + " = " + N(d.duration));

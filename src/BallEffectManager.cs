@@ -495,7 +495,7 @@ public class BallEffectManager : Singleton<BallEffectManager>
         ObjectUtil.SetActiveRecursive(BigShootEffect.gameObject, false);
 
         ShortBigShootEffect.Clear();
-        ObjectUtil.MCJBMOJMBEG(ShortBigShootEffect.gameObject, true);
+        ObjectUtil.SetActiveRecursive(ShortBigShootEffect.gameObject, true);
 
         SoundManager.Instance.StopBigShoot();
         CameraManager.Instance.CurShakeEffect.StopShake();

@@ -30,7 +30,7 @@ public class BlackTransitionController : MonoBehaviour
         }
         if (BlackMaterial == null)
         {
-            BlackMaterial = BlackTexture.CBJHFOGPGOH;
+            BlackMaterial = BlackTexture.material;
         }
     }
 
@@ -50,7 +50,7 @@ public class BlackTransitionController : MonoBehaviour
         }
         if (BlackMaterial == null)
         {
-            BlackMaterial = BlackTexture.CBJHFOGPGOH;
+            BlackMaterial = BlackTexture.material;
         }
         midcomplete = callback;
         ObjectUtil2.SetActive(gameObject, true);
@@ -62,7 +62,7 @@ public class BlackTransitionController : MonoBehaviour
         BlackMaterial.SetFloat("_ShuaPing", -0.75f);
         BlackMaterial.DOFloat(0.75f, "_ShuaPing", 0.5f).OnComplete(OnCoverComplete);
         // Other materials on the overlay copy the wipe value, keeping them in step.
-        BlackTexture.CEPKAABJANH = SyncMaterial;
+        BlackTexture.onRender = SyncMaterial;
         // Back input is blocked until the transition hides itself again.
         Singleton<UIManager>.Instance.IsBackListnerEnable = false;
     }
@@ -82,7 +82,7 @@ public class BlackTransitionController : MonoBehaviour
     {
         // The forward pass ends at full black, where the callback fires and the fade reverses; the
         // reverse pass ends by hiding the overlay.
-        if (AlphaAnima.FAGFIIHIMDN == Forward)
+        if (AlphaAnima.Direction == Forward)
         {
             AlphaAnima.PlayReverse();
             if (midcomplete != null)

@@ -58,7 +58,7 @@ public class BulletSlotView : MonoBehaviour
         if (bulletId.Equals(curbulletdata.ID))
         {
             LockFlag.enabled = false;
-            PlayerIcon.NNICMCKBLLK = 1f;
+            PlayerIcon.alpha = 1f;
         }
     }
 
@@ -87,11 +87,11 @@ public class BulletSlotView : MonoBehaviour
         curbulletdata = data;
         backcallselect = onSelect;
         SelectFlag.enabled = false;
-        PlayerIcon.CLNDCGCNDKP = data.IconName;
+        PlayerIcon.spriteName = data.IconName;
         if (curbulletdata.m_UnlockType <= 0)
         {
             LockFlag.enabled = false;
-            PlayerIcon.NNICMCKBLLK = 1f;
+            PlayerIcon.alpha = 1f;
         }
         else
         {
@@ -101,12 +101,12 @@ public class BulletSlotView : MonoBehaviour
             if (curstate >= 1)
             {
                 LockFlag.enabled = false;
-                PlayerIcon.NNICMCKBLLK = 1f;
+                PlayerIcon.alpha = 1f;
             }
             else
             {
                 LockFlag.enabled = true;
-                PlayerIcon.NNICMCKBLLK = 0.5f;
+                PlayerIcon.alpha = 0.5f;
             }
         }
 

@@ -67,13 +67,13 @@ public class GameHud : MonoBehaviour
     public void ShowUI () {
         UIManager.CurrentUIType = UIManager.UIType.GameUI;
         ObjectUtil2.SetActive (gameObject, true);
-        DiamondLabel.FDNJJEOPHCA = SaveData.GetCurCoin ().ToString ();
+        DiamondLabel.text = SaveData.GetCurCoin ().ToString ();
         RefreshPowerState ();
         IsShowPowerSlider = false;
         // The power button starts off-screen at -80 to match IsShowPowerSlider being false;
         // ShowPowerSlider slides it to 80.
         PowerBtn.transform.localPosition = new Vector3 (-80, PowerBtn.transform.localPosition.y, 0);
-        levelnamelabel.FDNJJEOPHCA = string.Format ("SPACE {0}", SaveData.GetCurLevel ());
+        levelnamelabel.text = string.Format ("SPACE {0}", SaveData.GetCurLevel ());
         Platform.HideFeatureView ();
     }
 
@@ -92,9 +92,9 @@ public class GameHud : MonoBehaviour
     #region Tips
     public void ShowBestTips (int type, long score) {
         if (type == 0) {
-            BestTipsSp.CLNDCGCNDKP = "Best_Score_ICON";
+            BestTipsSp.spriteName = "Best_Score_ICON";
         } else if (type == 1) {
-            BestTipsSp.CLNDCGCNDKP = "Best_Today_ICON";
+            BestTipsSp.spriteName = "Best_Today_ICON";
         }
         // The tip is reset to its start position on every call, because repeated tips replay from
         // the beginning.
@@ -120,7 +120,7 @@ public class GameHud : MonoBehaviour
     }
 
     void UpdateCoinText () {
-        DiamondLabel.FDNJJEOPHCA = SaveData.GetCurCoin ().ToString ();
+        DiamondLabel.text = SaveData.GetCurCoin ().ToString ();
     }
 
     // Use this for initialization
@@ -151,7 +151,7 @@ public class GameHud : MonoBehaviour
 
     public void UpdateCoin (int coin) {
         SaveData.SetCoin (coin);
-        DiamondLabel.FDNJJEOPHCA = SaveData.GetCurCoin ().ToString ();
+        DiamondLabel.text = SaveData.GetCurCoin ().ToString ();
         // The enabled check avoids restarting a pulse that is already running. The finish
         // callbacks bounce forward into reverse.
         if (!CoinScaleAnima.enabled) {
@@ -181,7 +181,7 @@ public class GameHud : MonoBehaviour
         // The counter is interpolated from the old balance to the saved target. For example, start
         // 100, target 200, duration 2 and elapsed 0.5 shows 125. A duration of 0 divides by zero.
         int coin = (int)(Mathf.Lerp (StartCoinNum, TargetCoinNum, elapsed / CoinSlipMaxTime));
-        DiamondLabel.FDNJJEOPHCA = coin.ToString ();
+        DiamondLabel.text = coin.ToString ();
         if (!CoinScaleAnima.enabled) {
             CoinScaleAnima.PlayForward ();
         }
@@ -228,7 +228,7 @@ public class GameHud : MonoBehaviour
 
     void OnCoinScaleFinished () {
         // Only the end of the forward play triggers reverse, so the reverse finish does not loop.
-        if (CoinScaleAnima.FAGFIIHIMDN == TweenDirection.Forward)
+        if (CoinScaleAnima.Direction == TweenDirection.Forward)
             CoinScaleAnima.PlayReverse ();
     }
 
@@ -243,7 +243,7 @@ public class GameHud : MonoBehaviour
         }
         // NearMissScoreLabel and PosAnima are indexed with NearAlpha's counter, so all three
         // arrays need at least NearAlpha.Length entries.
-        NearMissScoreLabel [NearMissCounter].FDNJJEOPHCA = "+" + score.ToString ();
+        NearMissScoreLabel [NearMissCounter].text = "+" + score.ToString ();
         ObjectUtil2.SetActive (NearAlpha [NearMissCounter].gameObject, true);
         NearAlpha [NearMissCounter].SetOnFinished (new EventDelegate.Callback (HideNearMiss));
         NearAlpha [NearMissCounter].PlayFowardFromBeginning ();
@@ -286,10 +286,10 @@ public class GameHud : MonoBehaviour
         gridPar.cellHeight = LevelLength;
         // The grid starts one cell above the bar's bottom edge, which is at -height, so dot i sits
         // at the top of segment i.
-        gridPar.transform.localPosition=(-ProgressSp.LFDMJPPEIMG+LevelLength)*Vector3.up;
+        gridPar.transform.localPosition=(-ProgressSp.height+LevelLength)*Vector3.up;
         gridPar.Reposition ();
-        startPoint.transform.localPosition = (-ProgressSp.LFDMJPPEIMG) * Vector3.up;
-        SelectPointTra.transform.localPosition = (-ProgressSp.LFDMJPPEIMG) * Vector3.up;
+        startPoint.transform.localPosition = (-ProgressSp.height) * Vector3.up;
+        SelectPointTra.transform.localPosition = (-ProgressSp.height) * Vector3.up;
         UpdateScoreText ();
     }
 
@@ -299,7 +299,7 @@ public class GameHud : MonoBehaviour
         if (count > PowerItemLists.Count)
             count = PowerItemLists.Count;
         powerNum = count;
-        PowerLabel.FDNJJEOPHCA = count.ToString ();
+        PowerLabel.text = count.ToString ();
         UpdatePowerObj ();
         if (count >= PowerItemLists.Count) {
             // The pulse restarts only on the transition to full, so repeated full updates don't
@@ -320,12 +320,12 @@ public class GameHud : MonoBehaviour
     }
 
     public void UpdateHitText () {
-        SelectPointTra.transform.localPosition = Vector3.up * (-ProgressSp.LFDMJPPEIMG + CurYpos);
+        SelectPointTra.transform.localPosition = Vector3.up * (-ProgressSp.height + CurYpos);
 
     }
 
     public void UpdateScoreText () {
-        scorelabel.FDNJJEOPHCA = Singleton<GameManager>.Instance.Score.ToString ();
+        scorelabel.text = Singleton<GameManager>.Instance.Score.ToString ();
         if (!ScoreScaleAnima.enabled) {
             ScoreScaleAnima.PlayForward ();
         }
@@ -353,7 +353,7 @@ public class GameHud : MonoBehaviour
 
 
     void OnScoreScaleFinished () {
-        if (ScoreScaleAnima.FAGFIIHIMDN == TweenDirection.Forward)
+        if (ScoreScaleAnima.Direction == TweenDirection.Forward)
             ScoreScaleAnima.PlayReverse ();
     }
 
@@ -371,7 +371,7 @@ public class GameHud : MonoBehaviour
             PowerAnima.transform.localScale = Vector3.one;
             PowerAnima.enabled = false;
         }
-        PowerLabel.FDNJJEOPHCA = powerNum.ToString ();
+        PowerLabel.text = powerNum.ToString ();
         UpdatePowerObj ();
     }
 

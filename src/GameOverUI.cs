@@ -188,7 +188,7 @@ public class GameOverUI : MonoBehaviour
 	private void OnCircleTimeChange(float elapsedTime)
 	{
 		// Fill runs from 1 down to 0 over MaxCircleTime; with 5 s, 3 s elapsed gives 0.4.
-		CircleSp.AANONMLJBHO = 1f - elapsedTime / MaxCircleTime;
+		CircleSp.fillAmount = 1f - elapsedTime / MaxCircleTime;
 		// Restart appears once 2 s or less remain (elapsed 3 s of 5 s), so the player can skip the
 		// continue offer before it ends.
 		if (MaxCircleTime - elapsedTime <= 2f)
@@ -202,8 +202,8 @@ public class GameOverUI : MonoBehaviour
 		Singleton<SoundManager>.Instance.PlayFailureSound();
 		UIManager.CurrentUIType = UIManager.UIType.FailureUI;
 		OpenUI();
-		ScoreLabel.FDNJJEOPHCA = Singleton<GameManager>.Instance.Score.ToString();
-		BestScoreLabel.FDNJJEOPHCA = string.Format("{0}", SaveData.GetBestScore());
+		ScoreLabel.text = Singleton<GameManager>.Instance.Score.ToString();
+		BestScoreLabel.text = string.Format("{0}", SaveData.GetBestScore());
 		// The timer and its callbacks are created once and reused on later deaths.
 		if (CircleTimer == null)
 		{
@@ -213,7 +213,7 @@ public class GameOverUI : MonoBehaviour
 		}
 		if (Platform.Instance.IsUnityAdsReady)
 		{
-			CircleSp.AANONMLJBHO = 1f;
+			CircleSp.fillAmount = 1f;
 			ObjectUtil2.SetActive(CircleObj, true);
 			ObjectUtil2.SetActive(ContinueObj, true);
 			ObjectUtil2.SetActive(RestartObj, false);

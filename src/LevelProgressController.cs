@@ -25,11 +25,11 @@ public class LevelProgressController : MonoBehaviour
         CurIndex = index;
         if (special)
         {
-            PointSp.CLNDCGCNDKP = "Level_Progress_Point_F";
+            PointSp.spriteName = "Level_Progress_Point_F";
         }
         else
         {
-            PointSp.CLNDCGCNDKP = "Level_Progress_Point";
+            PointSp.spriteName = "Level_Progress_Point";
         }
         // A point always starts unfinished until UpdateFinishState is called.
         FinishSp.enabled = false;

@@ -9,7 +9,7 @@ using UnityEngine;
 public class ProgressSlider : ProgressSource
 {
 	public bool GetInvertedFlag() {
-		return MABIAOMOPEK;
+		return isInverted;
 	}
 
 	public void SetInvertedFlag(bool val) {
@@ -19,7 +19,7 @@ public class ProgressSlider : ProgressSource
 	}
 
 	public float GetCurrentValue() {
-		return LHBEIECOKDI;
+		return value;
 	}
 
 	protected void OnArrowKeyNavigation(UnityEngine.KeyCode key) {
@@ -28,12 +28,12 @@ public class ProgressSlider : ProgressSource
 			// steps it is 0.125.
 			float num4 = numberOfSteps > 1 ? (1f / (float)(numberOfSteps - 1)) : 0.125f;
 
-			if (PBJHAACMPON == FillMode.LeftToRight || PBJHAACMPON == FillMode.RightToLeft) {
-				if (key == UnityEngine.KeyCode.LeftArrow) LHBEIECOKDI = mValue - num4;
-				else if (key == UnityEngine.KeyCode.RightArrow) LHBEIECOKDI = mValue + num4;
+			if (fillDirection == FillMode.LeftToRight || fillDirection == FillMode.RightToLeft) {
+				if (key == UnityEngine.KeyCode.LeftArrow) value = mValue - num4;
+				else if (key == UnityEngine.KeyCode.RightArrow) value = mValue + num4;
 			} else {
-				if (key == UnityEngine.KeyCode.DownArrow) LHBEIECOKDI = mValue - num4;
-				else if (key == UnityEngine.KeyCode.UpArrow) LHBEIECOKDI = mValue + num4;
+				if (key == UnityEngine.KeyCode.DownArrow) value = mValue - num4;
+				else if (key == UnityEngine.KeyCode.UpArrow) value = mValue + num4;
 			}
 		}
 	}
@@ -45,7 +45,7 @@ public class ProgressSlider : ProgressSource
 			mCam = ScreenResizeNotifier.currentCamera;
 			// Keeps the gap between the value and the pressed point so dragging the thumb
 			// preserves it instead of snapping to the pointer; without mFG the gap is zero.
-			mOffset = (mFG == null) ? 0f : (LHBEIECOKDI - IFPJCAMNKGL(ScreenResizeNotifier.lastTouchPosition));
+			mOffset = (mFG == null) ? 0f : (value - ScreenToValue(ScreenResizeNotifier.lastTouchPosition));
 		} else {
 			if (onDragFinished != null) onDragFinished();
 		}
@@ -54,19 +54,19 @@ public class ProgressSlider : ProgressSource
 	protected void OnThumbDrag(UnityEngine.GameObject go, UnityEngine.Vector2 delta) {
 		if (ScreenResizeNotifier.currentScheme == ScreenResizeNotifier.InputScheme.Controller) return;
 		mCam = ScreenResizeNotifier.currentCamera;
-		LHBEIECOKDI = mOffset + IFPJCAMNKGL(ScreenResizeNotifier.lastTouchPosition);
+		value = mOffset + ScreenToValue(ScreenResizeNotifier.lastTouchPosition);
 	}
 
 	protected void OnBackgroundDrag(UnityEngine.GameObject go, UnityEngine.Vector2 delta) {
 		if (ScreenResizeNotifier.currentScheme == ScreenResizeNotifier.InputScheme.Controller) return;
 		mCam = ScreenResizeNotifier.currentCamera;
-		LHBEIECOKDI = IFPJCAMNKGL(ScreenResizeNotifier.lastTouchPosition);
+		value = ScreenToValue(ScreenResizeNotifier.lastTouchPosition);
 	}
 
 	protected void OnBackgroundPress(UnityEngine.GameObject go, bool pressed) {
 		if (ScreenResizeNotifier.currentScheme == ScreenResizeNotifier.InputScheme.Controller) return;
 		mCam = ScreenResizeNotifier.currentCamera;
-		LHBEIECOKDI = IFPJCAMNKGL(ScreenResizeNotifier.lastTouchPosition);
+		value = ScreenToValue(ScreenResizeNotifier.lastTouchPosition);
 		// The press itself sets the value, so a plain click jumps the slider; the release also
 		// ends the drag.
 		if (!pressed && onDragFinished != null) onDragFinished();
@@ -91,7 +91,7 @@ public class ProgressSlider : ProgressSource
 	[System.Obsolete("Use 'fillDirection' instead")]
 	public bool Inverted {
 		get {
-			return MABIAOMOPEK;
+			return isInverted;
 		}
 		set
 		{
@@ -101,10 +101,10 @@ public class ProgressSlider : ProgressSource
 	[System.Obsolete("Use 'value' instead")]
 	public float LegacyValue {
 		get {
-			return LHBEIECOKDI;
+			return value;
 		}
 		set {
-			LHBEIECOKDI = value;
+			this.value = value;
 		}
 	}
 
@@ -133,7 +133,7 @@ public class ProgressSlider : ProgressSource
 		list.onPress += new EventListener.PressHandler(OnBackgroundPress);
 		list.onDrag += new EventListener.DragHandler(OnBackgroundDrag);
 
-		if (thumb != null && thumb.collider != null && (mFG == null || thumb != mFG.BKKLGMDOJJP)) {
+		if (thumb != null && thumb.collider != null && (mFG == null || thumb != mFG.transform)) {
 			go = thumb.gameObject;
 			list = EventListener.Get(go);
 			list.onPress += new EventListener.PressHandler(OnThumbPress);

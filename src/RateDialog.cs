@@ -24,7 +24,7 @@ public class RateDialog : MonoBehaviour
 
 	private void OnScale0Finished()
 	{
-		if (scale0Tween.FAGFIIHIMDN == TweenDirection.Reverse)
+		if (scale0Tween.Direction == TweenDirection.Reverse)
 		{
 			if (State == 1)
 			{
@@ -42,7 +42,7 @@ public class RateDialog : MonoBehaviour
 	
 	private void OnScale1Finished()
 	{
-		if (scale1Tween.FAGFIIHIMDN == TweenDirection.Reverse)
+		if (scale1Tween.Direction == TweenDirection.Reverse)
 		{
 			CloseUI();
 		}

@@ -121,7 +121,7 @@ public class ShipPreviewView : MonoBehaviour
 
         // ModelPic is not null-checked here, so this assumes SetPlayerView has already assigned
         // it.
-        ModelPic.EHJBMODKIPD = null;
+        ModelPic.mainTexture = null;
     }
 
     /// <summary>
@@ -145,7 +145,7 @@ public class ShipPreviewView : MonoBehaviour
 
             // Picture-only ships never create CurPlayer, so the lock and animation methods return
             // early for them.
-            ModelPic.EHJBMODKIPD = Resources.Load(CurData.m_Model) as Texture;
+            ModelPic.mainTexture = Resources.Load(CurData.m_Model) as Texture;
             ModelPic.MakePixelPerfect();
             ModelPic.transform.localPosition = CurData.GetFakePos();
             ModelPic.enabled = true;
@@ -183,7 +183,7 @@ public class ShipPreviewView : MonoBehaviour
             // The output is sized to 720 by 512 and reset to the centre, unlike the texture path,
             // which uses the fake position.
             ModelPic.SetDimensions(720, 512);
-            ModelPic.EHJBMODKIPD = curFakeObjRoot.ModelPic;
+            ModelPic.mainTexture = curFakeObjRoot.ModelPic;
             ModelPic.transform.localPosition = Vector3.zero;
             ModelPic.enabled = true;
 
@@ -279,7 +279,7 @@ public class ShipPreviewView : MonoBehaviour
             UpdateFlag = false;
         }
 
-        ModelPic.EHJBMODKIPD = null;
+        ModelPic.mainTexture = null;
     }
 
     /// <summary>
@@ -422,6 +422,6 @@ public class ShipPreviewView : MonoBehaviour
             UpdateFlag = false;
         }
 
-        ModelPic.EHJBMODKIPD = null;
+        ModelPic.mainTexture = null;
     }
 }

@@ -15,12 +15,12 @@ public class SoundVolumeBinding : MonoBehaviour
 		mSlider = GetComponent<ProgressSlider>();
 		// Seeded before OnValueChange is registered, so this first assignment never reaches
 		// OnValueChange.
-		mSlider.LHBEIECOKDI = ObjectUtil2.CJGKHMAPBNP;
+		mSlider.value = ObjectUtil2.soundVolume;
 		EventDelegate.Add(mSlider.onChange, OnValueChange);
 	}
 
 	void OnValueChange()
 	{
-		ObjectUtil2.CJGKHMAPBNP = ProgressSource.current.LHBEIECOKDI;
+		ObjectUtil2.soundVolume = ProgressSource.current.value;
 	}
 }

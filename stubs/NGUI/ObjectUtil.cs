@@ -17,9 +17,6 @@ public static class ObjectUtil
     {
         if (go != null) go.SetActive(state);
     }
-
-    /// <summary>Another name for SetActiveRecursive.</summary>
-    public static void MCJBMOJMBEG(GameObject go, bool state) => SetActiveRecursive(go, state);
 }
 
 public static class ObjectUtil2
@@ -42,7 +39,7 @@ public static class ObjectUtil2
     static float sVolume = 1f;
 
     /// <summary>The global UI sound volume 0..1, kept in PlayerPrefs ("Sound", default 1).</summary>
-    public static float CJGKHMAPBNP
+    public static float soundVolume
     {
         get
         {

@@ -49,16 +49,15 @@ public class ProgressSource : MonoBehaviour
     }
 
     public float Value { get => value; set => this.value = value; }
-    public float LHBEIECOKDI { get => value; set => this.value = value; }
     public float progress { get => value; set => this.value = value; }
 
-    public FillMode PBJHAACMPON
+    public FillMode fillDirection
     {
         get => mFill;
         set { if (mFill != value) { mFill = value; ForceUpdate(); } }
     }
 
-    public bool MABIAOMOPEK => mFill == FillMode.RightToLeft || mFill == FillMode.TopToBottom;
+    public bool isInverted => mFill == FillMode.RightToLeft || mFill == FillMode.TopToBottom;
 
     bool Horizontal => mFill == FillMode.LeftToRight || mFill == FillMode.RightToLeft;
 
@@ -86,11 +85,11 @@ public class ProgressSource : MonoBehaviour
     protected void ForceUpdate()
     {
         float v = value;
-        if (mFG != null) mFG.AANONMLJBHO = v;
+        if (mFG != null) mFG.fillAmount = v;
         TintedWidget w = mFG != null ? mFG : mBG;
         if (thumb != null && w != null)
         {
-            float f = (MABIAOMOPEK ? 1f - v : v) - 0.5f;
+            float f = (isInverted ? 1f - v : v) - 0.5f;
             Vector3 local = Horizontal ? new Vector3(f * w.width, 0f, 0f) : new Vector3(0f, f * w.height, 0f);
             thumb.position = w.transform.TransformPoint(local);
         }
@@ -98,7 +97,7 @@ public class ProgressSource : MonoBehaviour
 
     /// <summary>The value at a screen point, from the foreground (or background) widget's rectangle
     /// as seen by mCam (or the UI camera).</summary>
-    protected float IFPJCAMNKGL(Vector2 screenPos)
+    protected float ScreenToValue(Vector2 screenPos)
     {
         TintedWidget w = mFG != null ? mFG : mBG;
         if (w == null) return value;
@@ -111,7 +110,7 @@ public class ProgressSource : MonoBehaviour
             b = cam.WorldToScreenPoint(b);
         }
         float v = Horizontal ? Mathf.InverseLerp(a.x, b.x, screenPos.x) : Mathf.InverseLerp(a.y, b.y, screenPos.y);
-        return MABIAOMOPEK ? 1f - v : v;
+        return isInverted ? 1f - v : v;
     }
 }
 

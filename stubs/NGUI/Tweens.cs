@@ -17,7 +17,6 @@ public abstract class DurationTween : MonoBehaviour
     [SerializeField] protected TweenDirection mDirection = TweenDirection.Forward;
 
     public TweenDirection Direction => mDirection;
-    public TweenDirection FAGFIIHIMDN => mDirection;
 
     protected abstract void Sample(float factor);
 

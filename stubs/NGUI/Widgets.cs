@@ -10,16 +10,12 @@ public class TintedWidget : MonoBehaviour
     [SerializeField] protected float mFillAmount = 1f;
 
     public float alpha { get => mAlpha; set => mAlpha = Mathf.Clamp01(value); }
-    public float NNICMCKBLLK { get => alpha; set => alpha = value; }
 
     public int width { get => mWidth; set => mWidth = Mathf.Max(value, 2); }
     public int height { get => mHeight; set => mHeight = Mathf.Max(value, 2); }
-    public int LFDMJPPEIMG { get => height; set => height = value; }
 
     /// <summary>Fill amount 0..1 (a filled sprite's visible part; a progress bar's foreground).</summary>
-    public float AANONMLJBHO { get => mFillAmount; set => mFillAmount = Mathf.Clamp01(value); }
-
-    public Transform BKKLGMDOJJP => transform;
+    public float fillAmount { get => mFillAmount; set => mFillAmount = Mathf.Clamp01(value); }
 
     public void SetDimensions(int w, int h) { width = w; height = h; }
 
@@ -37,7 +33,6 @@ public class SpriteWidget : TintedWidget
 
     public string spriteName { get => mSpriteName; set => mSpriteName = value; }
     public string SpriteName { get => spriteName; set => spriteName = value; }
-    public string CLNDCGCNDKP { get => spriteName; set => spriteName = value; }
 }
 
 public class TextLabel : TintedWidget
@@ -46,7 +41,6 @@ public class TextLabel : TintedWidget
 
     public string text { get => mText; set => mText = value ?? ""; }
     public string Text { get => text; set => text = value; }
-    public string FDNJJEOPHCA { get => text; set => text = value; }
 }
 
 /// <summary>Texture widget (UITexture): a texture drawn with a material.</summary>
@@ -57,15 +51,15 @@ public class BlackOverlayHolder : TintedWidget
     [SerializeField] protected Texture mTexture;
     [SerializeField] protected Material mMaterial;
 
-    public Texture EHJBMODKIPD { get => mTexture; set => mTexture = value; }
-    public Material CBJHFOGPGOH { get => mMaterial; set => mMaterial = value; }
+    public Texture mainTexture { get => mTexture; set => mTexture = value; }
+    public Material material { get => mMaterial; set => mMaterial = value; }
 
     /// <summary>Called with the material each frame the widget is drawn (active and enabled).</summary>
-    public OnRenderCallback CEPKAABJANH;
+    public OnRenderCallback onRender;
 
     protected void LateUpdate()
     {
-        if (CEPKAABJANH != null && mMaterial != null) CEPKAABJANH(mMaterial);
+        if (onRender != null && mMaterial != null) onRender(mMaterial);
     }
 
     public override void MakePixelPerfect()

@@ -172,9 +172,9 @@ public class BallEffectManager : Singleton<BallEffectManager>
         ObjectUtil.SetActiveRecursive(Fail_Effect.gameObject, true);
 
         Fail_Effect.GetComponent<Animator>().Play("Nengliangzhao");
-        // Invoke uses the method name as a string, so renaming KGFKLGEJGKA silently stops the
+        // Invoke uses the method name as a string, so renaming HideFailureEffect silently stops the
         // effect from hiding after 2.5 seconds.
-        Invoke("KGFKLGEJGKA", 2.5f);
+        Invoke("HideFailureEffect", 2.5f);
     }
     
     
@@ -277,7 +277,7 @@ public class BallEffectManager : Singleton<BallEffectManager>
 
         // The slot effects are hidden by a string Invoke after 2 seconds. Calling this again
         // before that schedules a second hide.
-        Invoke("NIEOHCHLCFD", 2f);
+        Invoke("HideSlotEffect", 2f);
     }
 
     public void HideBigShootEffect()
@@ -297,7 +297,7 @@ public class BallEffectManager : Singleton<BallEffectManager>
         CameraManager.Instance.CurShakeEffect.StopShake();
     }
 
-    void KGFKLGEJGKA()
+    void HideFailureEffect()
     {
         // Runs 2.5 seconds after PlayFailureEffect and disables the camera it enabled.
         ObjectUtil.SetActiveRecursive(Fail_Effect.gameObject, false);
@@ -363,7 +363,7 @@ public class BallEffectManager : Singleton<BallEffectManager>
         }
     }
 
-    void NIEOHCHLCFD()
+    void HideSlotEffect()
     {
         slotLeftEffect.Clear();
         slotRightEffect.Clear();

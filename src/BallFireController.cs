@@ -95,7 +95,7 @@ public class BallFireController : Singleton<BallFireController> {
         {
             // Presses over UI return before the timer check, but the timer has already been
             // decremented, so the next shot off the UI can fire at once.
-            if (HPPNLKIFLCO.IsCurPointOverUI(Input.mousePosition))
+            if (UIHitTest.IsCurPointOverUI(Input.mousePosition))
             {
                 return;
             }

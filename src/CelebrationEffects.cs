@@ -10,17 +10,9 @@ public class CelebrationEffects : Singleton<CelebrationEffects> {
     /// <summary>
     /// Invoked by name four seconds after ShowUnlockEffect, so renaming it breaks the hide.
     /// </summary>
-    private void BEGEPICDFDJ() {
+    private void HideUnlockEffect() {
         ObjectUtil.SetActiveRecursive(UnlockEffect.gameObject, false);
     }
-
-	/// <summary>
-	/// Invoked by name four seconds after ShowGoldFallEffect; clears live particles before hiding.
-	/// </summary>
-	private void IKGNFEGFCEB () {
-		GoldFallEffect.Clear ();
-		ObjectUtil.SetActiveRecursive (GoldFallEffect.gameObject, false);
-	}
 
 
     public ParticleSystem GoldFallEffect;
@@ -54,8 +46,8 @@ public class CelebrationEffects : Singleton<CelebrationEffects> {
         UnlockEffect.Play();
         // Calling again before four seconds passes replaces the queued hide, so the latest effect
         // gets its full four seconds.
-        base.CancelInvoke("BEGEPICDFDJ");
-        base.Invoke("BEGEPICDFDJ", 4f);
+        base.CancelInvoke("HideUnlockEffect");
+        base.Invoke("HideUnlockEffect", 4f);
     }
 
 
@@ -82,7 +74,7 @@ public class CelebrationEffects : Singleton<CelebrationEffects> {
         ObjectUtil.SetActiveRecursive(GoldFallEffect.gameObject, true);
         GoldFallEffect.Play();
         Singleton<SoundManager>.Instance.PlayCoinRain();
-        base.Invoke("IKGNFEGFCEB", 4f);
+        base.Invoke("HideGoldFallEffect", 4f);
     }
 
     public List<Material> ParticleMats = new List<Material>();

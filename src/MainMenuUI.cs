@@ -298,7 +298,7 @@ public class MainMenuUI : MonoBehaviour {
             SettingObj.transform.localPosition = new Vector3(190f, 252f, 0f);
 
             // The 0.5 second delay lets the menu finish opening before the gift pop may appear.
-            Invoke("NJCCALKBIFN", 0.5f);
+            Invoke("CheckDailyGift", 0.5f);
         }        
         Singleton<SoundManager>.Instance.PlayBGMusic(0, 0.5f, 0.5f);
     }
@@ -318,7 +318,7 @@ public class MainMenuUI : MonoBehaviour {
     /// the visit, so no gift pop appears on that entry. States: 0 not reserved, 1 reserved, 2 ready
     /// to claim, 3 claimed.
     /// </summary>
-    private void NJCCALKBIFN()
+    private void CheckDailyGift()
     {
         if (SaveData.GetEnterMenuTimes() == 0)
         {

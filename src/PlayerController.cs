@@ -83,7 +83,7 @@ public class PlayerController : Singleton<PlayerController>
         CurrentTank.SetNormalUnlock();
     }
 
-    private void KGDPJOLKIAA()
+    private void BeginSubLevel()
     {
         Singleton<CameraManager>.Instance.ChangeNormalCamera(false);
         Singleton<GameManager>.Instance.StartSubLevel();
@@ -106,7 +106,7 @@ public class PlayerController : Singleton<PlayerController>
     {
         CurrentTank.StartFever();
     }
-    private void FIBIBNGCIML()
+    private void StartMoveToNextPoint()
     {
         float delay = 0f;
 
@@ -121,7 +121,7 @@ public class PlayerController : Singleton<PlayerController>
         CurrentTank.ChangeAnimaState(false);
         // Invoked by name after a one-second pause, so renaming the private method silently breaks
         // the call.
-        Invoke("KGDPJOLKIAA", 1f);
+        Invoke("BeginSubLevel", 1f);
     }
     public void PlayTankStartAnim()
     {
@@ -345,11 +345,11 @@ public class PlayerController : Singleton<PlayerController>
         // Reward levels wait 1.3 s before moving instead of 1 s.
         if (Singleton<LevelPatternManager>.Instance.GetCurrentRewardLevel())
         {
-            Invoke("FIBIBNGCIML", 1.3f);
+            Invoke("StartMoveToNextPoint", 1.3f);
         }
         else
         {
-            Invoke("FIBIBNGCIML", 1f);
+            Invoke("StartMoveToNextPoint", 1f);
         }
     }
 }

@@ -470,7 +470,7 @@ public class StackTowerManager : Singleton<StackTowerManager>
             // Parks the pieces far above so that they drop in when the entry animation plays after
             // 0.5 s.
             ParentAnimation.transform.localPosition = Vector3.up * 100;
-            Invoke("MIBDAGJJMEM", 0.5f);
+            Invoke("PlayTowerEntry", 0.5f);
         }
         else
         {
@@ -742,7 +742,7 @@ public class StackTowerManager : Singleton<StackTowerManager>
         SlotObj.SlotStart();
     }
 
-    void MIBDAGJJMEM()
+    void PlayTowerEntry()
     {
         ParentAnimation.PlayAnimator("Tower_In_A", delegate
         {

@@ -482,9 +482,9 @@ public class TankFireController : MonoBehaviour
         Singleton<BallEffectManager>.Instance.PlayFailureEffect();
         // The tank stays visible for 0.5 seconds after the failure effect starts, then hides and
         // explodes.
-        Invoke("KNBEFCHDNMP", 0.5f);
+        Invoke("HideAndExplode", 0.5f);
     }
-    void KNBEFCHDNMP()
+    void HideAndExplode()
     {
         ObjectUtil.SetActiveRecursive(TankTra.gameObject, false);
         // At low quality, or without explosion particles, the tank just disappears.

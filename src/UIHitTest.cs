@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// UI hit test for touches.
 /// </summary>
-public class HPPNLKIFLCO
+public class UIHitTest
 {
     private const float RayLength = 1000f;
 

@@ -44,24 +44,24 @@ public class ShipSelectPanel : MonoBehaviour
 	private void InitShipList ()
 	{
 		this.ShipDataList = ConfigData.GetShipDataList ();
-		int num = this.ShipDataList.Count - this.CharacterList.Count;
-		if (num > 0) {
-			for (int i = 0; i < num; i++) {
-				GameObject gameObject = UnityEngine.Object.Instantiate (((Component)this.CharacterList [0]).gameObject) as GameObject;
-				gameObject.name = string.Format ("Player{0:D2}", this.CharacterList.Count);
-				gameObject.transform.parent = ((Component)this.ParentGrid).transform;
-				gameObject.transform.localPosition = Vector3.zero;
-				gameObject.transform.localEulerAngles = Vector3.zero;
-				gameObject.transform.localScale = Vector3.one;
-				this.CharacterList.Add (gameObject.GetComponent<ShipSelectItem> ());
+		int missingCount = this.ShipDataList.Count - this.CharacterList.Count;
+		if (missingCount > 0) {
+			for (int i = 0; i < missingCount; i++) {
+				GameObject item = UnityEngine.Object.Instantiate (this.CharacterList [0].gameObject) as GameObject;
+				item.name = string.Format ("Player{0:D2}", this.CharacterList.Count);
+				item.transform.parent = this.ParentGrid.transform;
+				item.transform.localPosition = Vector3.zero;
+				item.transform.localEulerAngles = Vector3.zero;
+				item.transform.localScale = Vector3.one;
+				this.CharacterList.Add (item.GetComponent<ShipSelectItem> ());
 			}
 		}
 		for (int j = 0; j < this.CharacterList.Count; j++) {
 			if (j < this.ShipDataList.Count) {
-                ObjectUtil2.SetActive(((Component)CharacterList[j]).gameObject, true);
+                ObjectUtil2.SetActive(CharacterList[j].gameObject, true);
                 CharacterList[j].UpdateInfo(ShipDataList[j], new ShipSelectItem.ShipSelectCallback (this.OnShipItemSelected));
 			} else {
-                ObjectUtil2.SetActive(((Component)CharacterList[j]).gameObject, false);
+                ObjectUtil2.SetActive(CharacterList[j].gameObject, false);
 			}
 		}
 		this.ParentScrollView.ResetPosition ();
@@ -165,24 +165,24 @@ public class ShipSelectPanel : MonoBehaviour
 	public void InitBullet ()
 	{
 		this.BulletDataList = ConfigData.GetBulletDataList ();
-		int num = this.BulletDataList.Count - this.BulletList.Count;
-		if (num > 0) {
-			for (int i = 0; i < num; i++) {
-				GameObject gameObject = UnityEngine.Object.Instantiate (((Component)this.BulletList [0]).gameObject) as GameObject;
-				gameObject.name = string.Format ("bullet{0:D2}", this.BulletList.Count);
-				gameObject.transform.parent = ((Component)this.BulletParentGrid).transform;
-				gameObject.transform.localPosition = Vector3.zero;
-				gameObject.transform.localEulerAngles = Vector3.zero;
-				gameObject.transform.localScale = Vector3.one;
-				this.BulletList.Add (gameObject.GetComponent<BulletSlotView> ());
+		int missingCount = this.BulletDataList.Count - this.BulletList.Count;
+		if (missingCount > 0) {
+			for (int i = 0; i < missingCount; i++) {
+				GameObject item = UnityEngine.Object.Instantiate (this.BulletList [0].gameObject) as GameObject;
+				item.name = string.Format ("bullet{0:D2}", this.BulletList.Count);
+				item.transform.parent = this.BulletParentGrid.transform;
+				item.transform.localPosition = Vector3.zero;
+				item.transform.localEulerAngles = Vector3.zero;
+				item.transform.localScale = Vector3.one;
+				this.BulletList.Add (item.GetComponent<BulletSlotView> ());
 			}
 		}
 		for (int j = 0; j < this.BulletList.Count; j++) {
 			if (j < this.BulletDataList.Count) {
-                ObjectUtil2.SetActive(((Component)BulletList[j]).gameObject, true);
+                ObjectUtil2.SetActive(BulletList[j].gameObject, true);
                 BulletList[j].UpdateInfo(BulletDataList[j], new BulletSlotView.BulletSelectHandler (this.OnBulletItemSelected));
 			} else {
-                ObjectUtil2.SetActive(((Component)BulletList[j]).gameObject, false);
+                ObjectUtil2.SetActive(BulletList[j].gameObject, false);
 			}
 		}
 		this.BulletParentGrid.Reposition ();
@@ -192,8 +192,7 @@ public class ShipSelectPanel : MonoBehaviour
 	{
 		// Ships with IDs up to 1008 keep the scroll bar at the start; any later ship jumps to the
 		// end.
-		bool flag = this.CurSelect - 1000 <= 8;
-		if (flag) {
+		if (this.CurSelect - 1000 <= 8) {
 			this.scrollbar.value = 0f;
 		} else {
 			this.scrollbar.value = 1f;
@@ -202,13 +201,11 @@ public class ShipSelectPanel : MonoBehaviour
 
 	private void RefreshPageTips (bool show)
 	{
-		bool flag = show;
-		if (flag) {
+		if (show) {
 			this.SkinPageTips.enabled = Singleton<GameManager>.Instance.IsHaveNewSkin ();
 			this.BulletPageTips.enabled = false;
 		} else {
-			bool flag2 = QualityManager.IsQualityEnabled;
-			if (flag2) {
+			if (QualityManager.IsQualityEnabled) {
 				this.SkinPageTips.enabled = false;
 				this.BulletPageTips.enabled = Singleton<GameManager>.Instance.IsHaveNewBullet ();
 			} else {
@@ -222,9 +219,7 @@ public class ShipSelectPanel : MonoBehaviour
 	{
 		// Selecting the ship that is already current does nothing, which avoids refreshing the
 		// panel again.
-		bool flag = this.CurSelect != int.Parse (shipId);
-		bool flag2 = !flag;
-		if (!flag2) {
+		if (this.CurSelect != int.Parse (shipId)) {
 			this.CurSelect = int.Parse (shipId);
 			this.CurShipData = ConfigData.GetShipDataById (shipId);
 			this.RefreshShipInfo ();
@@ -255,8 +250,7 @@ public class ShipSelectPanel : MonoBehaviour
 	{
 		// An explicit target ship overrides the saved current ship for display only.
 		// NeedShowPlayer is not changed here.
-		bool flag = !string.IsNullOrEmpty (this.TargetShowId);
-		if (flag) {
+		if (!string.IsNullOrEmpty (this.TargetShowId)) {
 			this.CurSelect = int.Parse (this.TargetShowId);
             CurShipData = ConfigData.GetShipDataById (TargetShowId);;
 		}
@@ -266,9 +260,7 @@ public class ShipSelectPanel : MonoBehaviour
 
 	private void OnBulletItemSelected (string id)
 	{
-		bool flag = this.CurBulletSelect != int.Parse (id);
-		bool flag2 = !flag;
-		if (!flag2) {
+		if (this.CurBulletSelect != int.Parse (id)) {
 			this.CurBulletSelect = int.Parse (id);
 			this.CurBulletData = ConfigData.GetBulletDataById (id);
 			this.RefreshBulletInfo ();
@@ -365,37 +357,33 @@ public class ShipSelectPanel : MonoBehaviour
 	private void RefreshBulletInfo ()
 	{
 		int bulletState = SaveData.GetBulletState (this.CurBulletData.ID);
-        ObjectUtil2.SetActive(((Component)BulletCoinFlag).gameObject, false);
+        ObjectUtil2.SetActive(BulletCoinFlag.gameObject, false);
         this.BulletNewFlag.enabled = false;
 		this.BulletdecLabel.text = string.Empty;
 		// Unlock types 0 and −1 count as always available for bullets, so they become the bullet
 		// to apply on close.
-		bool flag = this.CurBulletData.m_UnlockType <= 0;
-		if (flag) {
+		if (this.CurBulletData.m_UnlockType <= 0) {
             ObjectUtil2.SetActive(BulletBuyBtn.gameObject, false);
             this.BulletSelectLabel.enabled = true;
 			this.BulletSelectLabel.text = "SELECTED";
 			NeedBulletShow=CurBulletSelect;
 		} else {
 			this.BulletdecLabel.text = string.Empty;
-			bool flag3 = bulletState >= 1;
-			if (flag3) {
+			if (bulletState >= 1) {
                 ObjectUtil2.SetActive(BulletBuyBtn.gameObject, false);
                 this.BulletSelectLabel.enabled = true;
 				this.BulletSelectLabel.text = "SELECTED";
 				NeedBulletShow=CurBulletSelect;
 			} else {
-				bool flag5 = !string.IsNullOrEmpty (this.CurBulletData.m_UnlockText);
-				if (flag5) {
+				if (!string.IsNullOrEmpty (this.CurBulletData.m_UnlockText)) {
 					this.BulletdecLabel.text = string.Format (this.CurBulletData.m_UnlockText, this.CurBulletData.m_UnlockNum);
 				}
-				bool flag6 = this.CurBulletData.m_UnlockType == 1;
-				if (flag6) {
+				if (this.CurBulletData.m_UnlockType == 1) {
                     ObjectUtil2.SetActive(BulletBuyBtn.gameObject, true);
                     this.BulletSelectLabel.enabled = false;
                     this.BulletStartLabel.enabled = false;
 					this.BulletCoinLabel.text = this.CurBulletData.m_UnlockNum.ToString ();
-					ObjectUtil2.SetActive(((Component)BulletCoinFlag).gameObject, true);
+					ObjectUtil2.SetActive(BulletCoinFlag.gameObject, true);
 				}
 				else {
                     ObjectUtil2.SetActive(BulletBuyBtn.gameObject, true);
@@ -405,8 +393,7 @@ public class ShipSelectPanel : MonoBehaviour
 				}
 			}
 			// This marks a bullet that can be bought now but is not yet owned.
-			bool flag2 = this.CurBulletData.m_UnlockType == 1 && SaveData.GetCurCoin () >= this.CurBulletData.m_UnlockNum && bulletState < 1;
-			if (flag2) {
+			if (this.CurBulletData.m_UnlockType == 1 && SaveData.GetCurCoin () >= this.CurBulletData.m_UnlockNum && bulletState < 1) {
                 this.BulletNewFlag.enabled = true;
 			}
 		}
@@ -423,10 +410,9 @@ public class ShipSelectPanel : MonoBehaviour
 	{
 		IsShowFreeUseTime = false;
 		int shipState = SaveData.GetShipState (this.CurShipData.ID);
-        ObjectUtil2.SetActive(((Component)CoinFlag).gameObject, false);
+        ObjectUtil2.SetActive(CoinFlag.gameObject, false);
         this.NewFlag.enabled = false;
-		bool flag = this.CurShipData.m_UnlockType == -1;
-		if (flag) {
+		if (this.CurShipData.m_UnlockType == -1) {
 			this.decLabel.text = string.Empty;
 			this.FreeUseLabel.text = string.Empty;
 			this.NameLabel.text = this.CurShipData.m_UnlockText;
@@ -434,8 +420,7 @@ public class ShipSelectPanel : MonoBehaviour
         } else {
 			this.decLabel.text = string.Empty;
 			this.NameLabel.text = string.Format("{0}", this.CurShipData.m_Name);
-			bool flag2 = shipState >= 1;
-			if (flag2) {
+			if (shipState >= 1) {
 				this.FreeUseLabel.text = string.Empty;
                 ObjectUtil2.SetActive(BuyBtn.gameObject, false);
                 this.SkinSelectLabel.enabled = true;
@@ -461,30 +446,30 @@ public class ShipSelectPanel : MonoBehaviour
 				} else {
                     ObjectUtil2.SetActive(BuyBtn.gameObject, true);
                     this.SkinSelectLabel.enabled = false;
-					int num = 0;
+					int unlockProgress = 0;
 					this.FreeUseLabel.text = string.Empty;
 					if (CurShipData.m_UnlockType == 1) {
                         this.StartLabel.enabled = false;
 						this.CoinLabel.text = this.CurShipData.m_UnlockNum.ToString ();
-                        ObjectUtil2.SetActive(((Component)CoinFlag).gameObject, true);
+                        ObjectUtil2.SetActive(CoinFlag.gameObject, true);
 					} else {
                         this.StartLabel.enabled = true;
 						this.StartLabel.text = "LOCKED";
-						// For milestone unlocks, num is the player's current progress, which fills
-						// the {0} slot in m_UnlockText. Any unlock type other than 2–5 shows 0.
+						// For milestone unlocks, unlockProgress is the player's current progress, which
+						// fills the {0} slot in m_UnlockText. Any unlock type other than 2–5 shows 0.
 						if (this.CurShipData.m_UnlockType == 2) {
 							// int.Parse throws if the stored best score is not an integer string.
-							num = int.Parse (SaveData.GetBestScore ());
+							unlockProgress = int.Parse (SaveData.GetBestScore ());
 						} else if (this.CurShipData.m_UnlockType == 3) {
-							num = SaveData.GetBurstTimes ();
+							unlockProgress = SaveData.GetBurstTimes ();
 						} else if (this.CurShipData.m_UnlockType == 4) {
-							num = SaveData.GetreviveTimes ();
+							unlockProgress = SaveData.GetreviveTimes ();
 						} else if(this.CurShipData.m_UnlockType == 5) {
-							num = SaveData.GetCurLevel ();
+							unlockProgress = SaveData.GetCurLevel ();
 						}
 					}
 					if (!string.IsNullOrEmpty (this.CurShipData.m_UnlockText)) {
-						this.decLabel.text = string.Format (this.CurShipData.m_UnlockText, num);
+						this.decLabel.text = string.Format (this.CurShipData.m_UnlockText, unlockProgress);
 					}
 				}
 			}
@@ -499,8 +484,7 @@ public class ShipSelectPanel : MonoBehaviour
 		// to index 3.
 		this.PlayerItem.SetPlayerView (int.Parse (this.CurShipData.ID) - 1000, this.CurShipData, false,NeedBulletShow);
 		// The click state is recorded only for owned ships that were not bought with coins.
-		bool flag5 = shipState == 1 && this.CurShipData.m_UnlockType != 1;
-		if (flag5) {
+		if (shipState == 1 && this.CurShipData.m_UnlockType != 1) {
 			SaveData.SetShipClickState (this.CurShipData.ID);
 		}
 		for (int i = 0; i < this.CharacterList.Count; i++) {
@@ -538,8 +522,8 @@ public class ShipSelectPanel : MonoBehaviour
 
         this.InitShipList();
 
-        ObjectUtil2.SetActive(((Component)CoinFlag).gameObject, false);
-        ObjectUtil2.SetActive(((Component)StartLabel).gameObject, true);
+        ObjectUtil2.SetActive(CoinFlag.gameObject, false);
+        ObjectUtil2.SetActive(StartLabel.gameObject, true);
 		this.decLabel.text = string.Empty;
 
 		//判断是否要移动滚动条

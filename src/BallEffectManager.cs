@@ -91,13 +91,13 @@ public class BallEffectManager : Singleton<BallEffectManager>
                 // Clones come from the first entry, which is the scene template. Each clone keeps
                 // the template's parent and gets a two-digit name, for example cannon_bullet01 to
                 // cannon_bullet09.
-                var val = Instantiate(BulletFireArray[0].gameObject) as GameObject;
-                val.transform.parent = template.parent;
-                val.name = string.Format("cannon_bullet{0:D2}", BulletFireArray.Count);
+                var clone = Instantiate(BulletFireArray[0].gameObject) as GameObject;
+                clone.transform.parent = template.parent;
+                clone.name = string.Format("cannon_bullet{0:D2}", BulletFireArray.Count);
 
-                ObjectUtil.SetActiveRecursive(val, false);
+                ObjectUtil.SetActiveRecursive(clone, false);
 
-                BulletFireArray.Add(val.GetComponent<BulletParticleItem>());
+                BulletFireArray.Add(clone.GetComponent<BulletParticleItem>());
             }
         }
     }
@@ -119,13 +119,13 @@ public class BallEffectManager : Singleton<BallEffectManager>
 
             for(int index = 0; index < 9; index++)
             {  
-                var val = Instantiate(Ball_RightHit_Bullet_Particles_Array[0].gameObject) as GameObject;
-                val.transform.parent = template.parent;
-                val.name = string.Format("BulletParticle{0:D2}", Ball_RightHit_Bullet_Particles_Array.Count);
+                var clone = Instantiate(Ball_RightHit_Bullet_Particles_Array[0].gameObject) as GameObject;
+                clone.transform.parent = template.parent;
+                clone.name = string.Format("BulletParticle{0:D2}", Ball_RightHit_Bullet_Particles_Array.Count);
                 
-                ObjectUtil.SetActiveRecursive(val, false);
+                ObjectUtil.SetActiveRecursive(clone, false);
 
-                Ball_RightHit_Bullet_Particles_Array.Add(val.GetComponent<BulletParticleItem>());
+                Ball_RightHit_Bullet_Particles_Array.Add(clone.GetComponent<BulletParticleItem>());
             }
         }
     }
@@ -190,13 +190,13 @@ public class BallEffectManager : Singleton<BallEffectManager>
 
             for (int index = 0; index < 9; index++)
             {
-                var val = Instantiate(Border_Explode_Array[0].gameObject) as GameObject;
-                val.transform.parent = template.parent;
-                val.name = string.Format("Border_Baozha{0:D2}", Border_Explode_Array.Count);
+                var clone = Instantiate(Border_Explode_Array[0].gameObject) as GameObject;
+                clone.transform.parent = template.parent;
+                clone.name = string.Format("Border_Baozha{0:D2}", Border_Explode_Array.Count);
 
-                ObjectUtil.SetActiveRecursive(val, false);
+                ObjectUtil.SetActiveRecursive(clone, false);
 
-                Border_Explode_Array.Add(val.GetComponent<ParticleSystem>());
+                Border_Explode_Array.Add(clone.GetComponent<ParticleSystem>());
             }
         }
     }
@@ -474,13 +474,13 @@ public class BallEffectManager : Singleton<BallEffectManager>
 
             for (int index = 0; index < 9; index++)
             {
-                var val = Instantiate(Ball_RightHit_Particles_Array[0].gameObject) as GameObject;
-                val.transform.parent = template.parent.transform;
-                val.name = string.Format("HitParticle{0:D2}", Ball_RightHit_Particles_Array.Count);
+                var clone = Instantiate(Ball_RightHit_Particles_Array[0].gameObject) as GameObject;
+                clone.transform.parent = template.parent.transform;
+                clone.name = string.Format("HitParticle{0:D2}", Ball_RightHit_Particles_Array.Count);
                 
-                ObjectUtil.SetActiveRecursive(val, false);
+                ObjectUtil.SetActiveRecursive(clone, false);
 
-                Ball_RightHit_Particles_Array.Add(val.GetComponent<ParticleSystem>());
+                Ball_RightHit_Particles_Array.Add(clone.GetComponent<ParticleSystem>());
             }
         }
     }
@@ -616,13 +616,13 @@ public class BallEffectManager : Singleton<BallEffectManager>
 
             for (int index = 0; index < 29; index++)
             {
-                var val = Instantiate(CoinsArray[0].gameObject) as GameObject;
-                val.transform.parent = template.parent;
-                val.name = string.Format("Gold_Coins{0:D2}", CoinsArray.Count);
+                var clone = Instantiate(CoinsArray[0].gameObject) as GameObject;
+                clone.transform.parent = template.parent;
+                clone.name = string.Format("Gold_Coins{0:D2}", CoinsArray.Count);
 
-                ObjectUtil.SetActiveRecursive(val, false);
+                ObjectUtil.SetActiveRecursive(clone, false);
 
-                CoinsArray.Add(val.GetComponent<CoinPickup>());
+                CoinsArray.Add(clone.GetComponent<CoinPickup>());
             }
         }
     }

@@ -63,21 +63,20 @@ public class BallFireController : Singleton<BallFireController> {
     {
         // Lower quality settings halve the pool to 10 balls, which caps how many balls can be in
         // flight at once.
-        int num = 20;
+        int ballCount = 20;
 
-        bool isQualityEnabled = QualityManager.IsQualityEnabled;
-        if (!isQualityEnabled)
+        if (!QualityManager.IsQualityEnabled)
         {
-            num = 10;
+            ballCount = 10;
         }
 
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < ballCount; i++)
         {
-            GameObject gameObject = UnityEngine.Object.Instantiate(this.BallPrefab) as GameObject;
-            gameObject.name = string.Format("ball_{0:D2}", i);
-            gameObject.transform.parent = base.transform;
-            gameObject.transform.localPosition = Vector3.zero;
-            this.EnableBallLists.Add(gameObject.GetComponent<FireBall>());
+            GameObject ball = UnityEngine.Object.Instantiate(this.BallPrefab) as GameObject;
+            ball.name = string.Format("ball_{0:D2}", i);
+            ball.transform.parent = base.transform;
+            ball.transform.localPosition = Vector3.zero;
+            this.EnableBallLists.Add(ball.GetComponent<FireBall>());
         }
 
         for (int i = 0; i < this.EnableBallLists.Count; i++)

@@ -52,17 +52,17 @@ public class BulletController : MonoBehaviour
         }
         else
         {
-            for (int num = 0; num < NormalEffects.Length; num++)
+            for (int i = 0; i < NormalEffects.Length; i++)
             {
-                ObjectUtil.SetActiveRecursive(NormalEffects[num].gameObject, false);
+                ObjectUtil.SetActiveRecursive(NormalEffects[i].gameObject, false);
             }
-            for (int num2 = 0; num2 < AutoEffects.Length; num2++)
+            for (int i = 0; i < AutoEffects.Length; i++)
             {
-                ObjectUtil.SetActiveRecursive(AutoEffects[num2].gameObject, false);
+                ObjectUtil.SetActiveRecursive(AutoEffects[i].gameObject, false);
             }
-            for (int num3 = 0; num3 < BestAutoEffects.Length; num3++)
+            for (int i = 0; i < BestAutoEffects.Length; i++)
             {
-                ObjectUtil.SetActiveRecursive(BestAutoEffects[num3].gameObject, true);
+                ObjectUtil.SetActiveRecursive(BestAutoEffects[i].gameObject, true);
             }
         }
     }

@@ -26,14 +26,14 @@ public class ProgressSlider : ProgressSource
 		if (base.enabled) {
 			// One key press moves one step: with numberOfSteps 5 that is 1/4 = 0.25; with 0 or 1
 			// steps it is 0.125.
-			float num4 = numberOfSteps > 1 ? (1f / (float)(numberOfSteps - 1)) : 0.125f;
+			float step = numberOfSteps > 1 ? (1f / (numberOfSteps - 1)) : 0.125f;
 
 			if (fillDirection == FillMode.LeftToRight || fillDirection == FillMode.RightToLeft) {
-				if (key == UnityEngine.KeyCode.LeftArrow) value = mValue - num4;
-				else if (key == UnityEngine.KeyCode.RightArrow) value = mValue + num4;
+				if (key == UnityEngine.KeyCode.LeftArrow) value = mValue - step;
+				else if (key == UnityEngine.KeyCode.RightArrow) value = mValue + step;
 			} else {
-				if (key == UnityEngine.KeyCode.DownArrow) value = mValue - num4;
-				else if (key == UnityEngine.KeyCode.UpArrow) value = mValue + num4;
+				if (key == UnityEngine.KeyCode.DownArrow) value = mValue - step;
+				else if (key == UnityEngine.KeyCode.UpArrow) value = mValue + step;
 			}
 		}
 	}

@@ -28,12 +28,12 @@ public class StackPrefabSpawner : MonoBehaviour
         // The path is built from the enum name. For example, value 0 loads "Prefabs/Stacks/" plus
         // the name of the enum's first member. An int with no matching member formats as digits,
         // such as "Prefabs/Stacks/7".
-        string text = this.path + ((StackTower.TowerStackType)stackType).ToString();
+        string prefabPath = this.path + ((StackTower.TowerStackType)stackType).ToString();
         if (!QualityManager.IsQualityEnabled)
         {
-            text = this.path + "2D UI";
+            prefabPath = this.path + "2D UI";
         }
-        this.CurObj = (UnityEngine.Object.Instantiate(Resources.Load(text)) as GameObject);
+        this.CurObj = (UnityEngine.Object.Instantiate(Resources.Load(prefabPath)) as GameObject);
         // Setting parent keeps the world pose, so the local position, rotation and scale are reset
         // below to sit exactly on the parent.
         this.CurObj.transform.parent = parent;
@@ -46,12 +46,12 @@ public class StackPrefabSpawner : MonoBehaviour
         {
             // Child index 0 is the mesh in this prefab layout. GetChild throws if the model has no
             // children.
-            GameObject gameObject = this.CurObj.transform.GetChild(0).gameObject;
-            if (gameObject != null)
+            GameObject meshObject = this.CurObj.transform.GetChild(0).gameObject;
+            if (meshObject != null)
             {
                 // sharedMaterial swaps the renderer's material asset without creating a
                 // per-instance copy.
-                gameObject.GetComponent<MeshRenderer>().sharedMaterial = goldMaterial;
+                meshObject.GetComponent<MeshRenderer>().sharedMaterial = goldMaterial;
             }
         }
     }
@@ -62,12 +62,12 @@ public class StackPrefabSpawner : MonoBehaviour
         {
             UnityEngine.Object.Destroy(this.CurObj.gameObject);
         }
-        string text = this.path + ((StackTower.TowerStackType)stackType).ToString();
+        string prefabPath = this.path + ((StackTower.TowerStackType)stackType).ToString();
         if (!QualityManager.IsQualityEnabled)
         {
-            text = this.path + "<Choose>";
+            prefabPath = this.path + "<Choose>";
         }
-        this.CurObj = (UnityEngine.Object.Instantiate(Resources.Load(text)) as GameObject);
+        this.CurObj = (UnityEngine.Object.Instantiate(Resources.Load(prefabPath)) as GameObject);
         this.CurObj.transform.parent = parent;
         this.CurObj.transform.localPosition = Vector3.zero;
         this.CurObj.transform.localEulerAngles = Vector3.zero;
@@ -75,10 +75,10 @@ public class StackPrefabSpawner : MonoBehaviour
         if (useGoldMaterial && Singleton<GameManager>.Instance.Is_LastGoldStack)
         {
             // This prefab family keeps the gold-tinted mesh at child index 1, not 0.
-            GameObject gameObject = this.CurObj.transform.GetChild(1).gameObject;
-            if (gameObject != null)
+            GameObject meshObject = this.CurObj.transform.GetChild(1).gameObject;
+            if (meshObject != null)
             {
-                gameObject.GetComponent<MeshRenderer>().sharedMaterial = goldMaterial;
+                meshObject.GetComponent<MeshRenderer>().sharedMaterial = goldMaterial;
             }
         }
     }
@@ -89,13 +89,13 @@ public class StackPrefabSpawner : MonoBehaviour
         {
             UnityEngine.Object.Destroy(this.CurObj.gameObject);
         }
-        string text = this.path + ((StackTower.TowerStackType)stackType).ToString();
+        string prefabPath = this.path + ((StackTower.TowerStackType)stackType).ToString();
         // Worst and Low quality get the low-detail "StackLow" instead.
         if (!QualityManager.IsQualityEnabled)
         {
-            text = this.path + "StackLow";
+            prefabPath = this.path + "StackLow";
         }
-        this.CurObj = (UnityEngine.Object.Instantiate(Resources.Load(text)) as GameObject);
+        this.CurObj = (UnityEngine.Object.Instantiate(Resources.Load(prefabPath)) as GameObject);
         this.CurObj.transform.parent = parent;
         this.CurObj.transform.localPosition = Vector3.zero;
         this.CurObj.transform.localEulerAngles = Vector3.zero;
@@ -103,10 +103,10 @@ public class StackPrefabSpawner : MonoBehaviour
         if (useGoldMaterial && Singleton<GameManager>.Instance.Is_LastGoldStack)
         {
             // Same child index 1 as SpawnStackChoose. The prefab needs at least two children.
-            GameObject gameObject = this.CurObj.transform.GetChild(1).gameObject;
-            if (gameObject != null)
+            GameObject meshObject = this.CurObj.transform.GetChild(1).gameObject;
+            if (meshObject != null)
             {
-                gameObject.GetComponent<MeshRenderer>().sharedMaterial = goldMaterial;
+                meshObject.GetComponent<MeshRenderer>().sharedMaterial = goldMaterial;
             }
         }
     }
@@ -117,22 +117,22 @@ public class StackPrefabSpawner : MonoBehaviour
         {
             UnityEngine.Object.Destroy(this.CurObj.gameObject);
         }
-        string text = this.path + ((StackTower.TowerStackType)stackType).ToString();
+        string prefabPath = this.path + ((StackTower.TowerStackType)stackType).ToString();
         if (!QualityManager.IsQualityEnabled)
         {
-            text = this.path + "Magenta";
+            prefabPath = this.path + "Magenta";
         }
-        this.CurObj = (UnityEngine.Object.Instantiate(Resources.Load(text)) as GameObject);
+        this.CurObj = (UnityEngine.Object.Instantiate(Resources.Load(prefabPath)) as GameObject);
         this.CurObj.transform.parent = parent;
         this.CurObj.transform.localPosition = Vector3.zero;
         this.CurObj.transform.localEulerAngles = Vector3.zero;
         this.CurObj.transform.localScale = Vector3.one;
         if (useGoldMaterial && Singleton<GameManager>.Instance.Is_LastGoldStack)
         {
-            GameObject gameObject = this.CurObj.transform.GetChild(0).gameObject;
-            if (gameObject != null)
+            GameObject meshObject = this.CurObj.transform.GetChild(0).gameObject;
+            if (meshObject != null)
             {
-                gameObject.GetComponent<MeshRenderer>().sharedMaterial = goldMaterial;
+                meshObject.GetComponent<MeshRenderer>().sharedMaterial = goldMaterial;
             }
         }
     }
@@ -143,22 +143,22 @@ public class StackPrefabSpawner : MonoBehaviour
         {
             UnityEngine.Object.Destroy(this.CurObj.gameObject);
         }
-        string text = this.path + ((StackTower.TowerStackType)stackType).ToString();
+        string prefabPath = this.path + ((StackTower.TowerStackType)stackType).ToString();
         if (!QualityManager.IsQualityEnabled)
         {
-            text = this.path + "_NormalDiffThreshold";
+            prefabPath = this.path + "_NormalDiffThreshold";
         }
-        this.CurObj = (UnityEngine.Object.Instantiate(Resources.Load(text)) as GameObject);
+        this.CurObj = (UnityEngine.Object.Instantiate(Resources.Load(prefabPath)) as GameObject);
         this.CurObj.transform.parent = parent;
         this.CurObj.transform.localPosition = Vector3.zero;
         this.CurObj.transform.localEulerAngles = Vector3.zero;
         this.CurObj.transform.localScale = Vector3.one;
         if (useGoldMaterial && Singleton<GameManager>.Instance.Is_LastGoldStack)
         {
-            GameObject gameObject = this.CurObj.transform.GetChild(0).gameObject;
-            if (gameObject != null)
+            GameObject meshObject = this.CurObj.transform.GetChild(0).gameObject;
+            if (meshObject != null)
             {
-                gameObject.GetComponent<MeshRenderer>().sharedMaterial = goldMaterial;
+                meshObject.GetComponent<MeshRenderer>().sharedMaterial = goldMaterial;
             }
         }
     }
@@ -169,22 +169,22 @@ public class StackPrefabSpawner : MonoBehaviour
         {
             UnityEngine.Object.Destroy(this.CurObj.gameObject);
         }
-        string text = this.path + ((StackTower.TowerStackType)stackType).ToString();
+        string prefabPath = this.path + ((StackTower.TowerStackType)stackType).ToString();
         if (!QualityManager.IsQualityEnabled)
         {
-            text = this.path + "RateState";
+            prefabPath = this.path + "RateState";
         }
-        this.CurObj = (UnityEngine.Object.Instantiate(Resources.Load(text)) as GameObject);
+        this.CurObj = (UnityEngine.Object.Instantiate(Resources.Load(prefabPath)) as GameObject);
         this.CurObj.transform.parent = parent;
         this.CurObj.transform.localPosition = Vector3.zero;
         this.CurObj.transform.localEulerAngles = Vector3.zero;
         this.CurObj.transform.localScale = Vector3.one;
         if (useGoldMaterial && Singleton<GameManager>.Instance.Is_LastGoldStack)
         {
-            GameObject gameObject = this.CurObj.transform.GetChild(0).gameObject;
-            if (gameObject != null)
+            GameObject meshObject = this.CurObj.transform.GetChild(0).gameObject;
+            if (meshObject != null)
             {
-                gameObject.GetComponent<MeshRenderer>().sharedMaterial = goldMaterial;
+                meshObject.GetComponent<MeshRenderer>().sharedMaterial = goldMaterial;
             }
         }
     }

@@ -23,8 +23,8 @@ public class CoinPickup : MonoBehaviour
 		int r = (Random.Range(0, 2) == 0 ? -1 : 1);
 		// Jump power is 0, so the coin moves in a straight line. i scales the sideways offset;
 		// with i = 0 it moves only up and forward or back.
-		transform.DOJump(transform.position + (float)i * Vector3.right * Random.Range(2f, 5f)
-			+ Vector3.up * Random.Range(2f, 3f) + (float)r * Vector3.forward * Random.Range(1f, 2f), 0f, 1, 0.5f).OnComplete(JumpCollectCoin);
+		transform.DOJump(transform.position + i * Vector3.right * Random.Range(2f, 5f)
+			+ Vector3.up * Random.Range(2f, 3f) + r * Vector3.forward * Random.Range(1f, 2f), 0f, 1, 0.5f).OnComplete(JumpCollectCoin);
 		transform.DOLocalRotate(transform.localEulerAngles + Vector3.up * 360 * i, 1.6f, RotateMode.LocalAxisAdd);
 	}
 	

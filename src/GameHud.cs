@@ -343,7 +343,7 @@ public class GameHud : MonoBehaviour
         hitCount = Singleton<LevelPatternManager>.Instance.GetAllHitValue ();
         // If GetAllHitValue returns 0, this float division gives infinity rather than throwing,
         // and the marker position becomes invalid.
-        HitAddYPos = (float)LevelLength / (float)hitCount;
+        HitAddYPos = (float)LevelLength / hitCount;
         // The marker starts at the bottom of the current sub-level's segment. For example, pattern
         // 2 starts at 160 units above the bar bottom.
         CurYpos = LevelLength * Singleton<LevelPatternManager>.Instance.currentPatternNo;

@@ -131,7 +131,7 @@ public class RingManager : Singleton<RingManager> {
 			// Rings spawn 5 units down so GoUp can raise them into view.
 			rewardRingObj.transform.localPosition = Vector3.zero + Vector3.up * -5f;
 			// The reward ring takes the radius of the second ring: 3.9 + 0.6 = 4.5.
-			float rewardRadius = R + (float)Rinterval;
+			float rewardRadius = R + Rinterval;
 			rewardRingObj.transform.localScale = Vector3.one;
 			GameObject rewardHolder = Instantiate(Resources.Load(ringPath + "border")) as GameObject;
 			ObjectCollector rewardCollector = rewardHolder.GetComponent<ObjectCollector>();
@@ -148,9 +148,9 @@ public class RingManager : Singleton<RingManager> {
 				rewardPiece.transform.parent = rewardHolder.transform;
 				rewardPiece.transform.localPosition = Vector3.zero;
 				// The child sits at half the piece width past the radius: 4.5 + 0.2 = 4.7.
-				rewardPiece.transform.GetChild(0).transform.localPosition = new Vector3(rewardRadius + (float)CircleW * 0.5f, 0f, 0f);
+				rewardPiece.transform.GetChild(0).transform.localPosition = new Vector3(rewardRadius + CircleW * 0.5f, 0f, 0f);
 				// Piece j faces -(10j + 5) degrees, so 36 pieces fill the circle at slot centers.
-				rewardPiece.transform.localEulerAngles = new Vector3(0f, (float)(-(j * 10) - 5), 0f);
+				rewardPiece.transform.localEulerAngles = new Vector3(0f, -(j * 10) - 5, 0f);
 				rewardCollector.AddObjs(rewardPiece);
 			}
 			rewardRingObj.AddComponent<RingRotator>();
@@ -176,7 +176,7 @@ public class RingManager : Singleton<RingManager> {
 			ringObj.transform.parent = base.transform;
 			ringObj.transform.localPosition = Vector3.zero + Vector3.up * -5f;
 			// Ring i has radius 3.9 + 0.6 i; ring 2 is 5.1.
-			float radius = R + (float)i * Rinterval;
+			float radius = R + i * Rinterval;
 			ringObj.transform.localScale = Vector3.one;
 			for (int k = 0; k < presetPattern.RingList[i].partArray.Length; k++)
 			{
@@ -236,7 +236,7 @@ public class RingManager : Singleton<RingManager> {
 					segmentHolder.transform.localPosition = Vector3.zero;
 					// The holder faces the run's first slot s at -(10s + 5) degrees, s being the slot
 					// after the backward walk stopped; its pieces then turn a further 10 degrees each.
-					segmentHolder.transform.localEulerAngles = new Vector3(0f, (float)(-((left + 1) % 36 * 10) - 5), 0f);
+					segmentHolder.transform.localEulerAngles = new Vector3(0f, -((left + 1) % 36 * 10) - 5, 0f);
 					segmentHolder.transform.localScale = Vector3.one;
 					string piecePath = borderPath + i.ToString();
 					if (!QualityManager.IsQualityEnabled)
@@ -252,8 +252,8 @@ public class RingManager : Singleton<RingManager> {
 							piece.name = "Border_" + i.ToString();
 							piece.transform.parent = segmentHolder.transform;
 							piece.transform.localPosition = Vector3.zero;
-							piece.transform.GetChild(0).transform.localPosition = new Vector3(radius + (float)CircleW * 0.5f, 0f, 0f);
-							piece.transform.localEulerAngles = new Vector3(0f, (float)(-(l * 10) - 5), 0f);
+							piece.transform.GetChild(0).transform.localPosition = new Vector3(radius + CircleW * 0.5f, 0f, 0f);
+							piece.transform.localEulerAngles = new Vector3(0f, -(l * 10) - 5, 0f);
 							collector.AddObjs(piece);
 						}
 					}
@@ -275,7 +275,7 @@ public class RingManager : Singleton<RingManager> {
 										nearPiece.name = "NearPrefab";
 										nearPiece.transform.parent = segmentHolder.transform;
 										nearPiece.transform.localPosition = Vector3.zero;
-										nearPiece.transform.localEulerAngles = new Vector3(0f, (float)(-(n * 10) - 5), 0f);
+										nearPiece.transform.localEulerAngles = new Vector3(0f, -(n * 10) - 5, 0f);
 										// Near pieces sit at the bare radius, without the
 										// half-width offset.
 										nearPiece.transform.GetChild(0).transform.localPosition = new Vector3(radius, 0f, 0f);
@@ -288,8 +288,8 @@ public class RingManager : Singleton<RingManager> {
 										tntPiece.name = "TNTPrefab" + i.ToString();
 										tntPiece.transform.parent = segmentHolder.transform;
 										tntPiece.transform.localPosition = Vector3.zero;
-										tntPiece.transform.localEulerAngles = new Vector3(0f, (float)(-(n * 10) - 5), 0f);
-										tntPiece.transform.GetChild(0).transform.localPosition = new Vector3(radius + (float)CircleW * 0.5f, 0f, 0f);
+										tntPiece.transform.localEulerAngles = new Vector3(0f, -(n * 10) - 5, 0f);
+										tntPiece.transform.GetChild(0).transform.localPosition = new Vector3(radius + CircleW * 0.5f, 0f, 0f);
 										collector.AddObjs(tntPiece);
 									}
 								}
@@ -300,8 +300,8 @@ public class RingManager : Singleton<RingManager> {
 								borderPiece.name = "Border_" + i.ToString();
 								borderPiece.transform.parent = segmentHolder.transform;
 								borderPiece.transform.localPosition = Vector3.zero;
-								borderPiece.transform.GetChild(0).transform.localPosition = new Vector3(radius + (float)CircleW * 0.5f, 0f, 0f);
-								borderPiece.transform.localEulerAngles = new Vector3(0f, (float)(-(n * 10) - 5), 0f);
+								borderPiece.transform.GetChild(0).transform.localPosition = new Vector3(radius + CircleW * 0.5f, 0f, 0f);
+								borderPiece.transform.localEulerAngles = new Vector3(0f, -(n * 10) - 5, 0f);
 								collector.AddObjs(borderPiece);
 							}
 						}

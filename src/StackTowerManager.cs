@@ -386,7 +386,7 @@ public class StackTowerManager : Singleton<StackTowerManager>
                 int type = (int)CurrentTower.StackType;
                 // The last piece built, the top one, is flagged specially and receives
                 // GoldMaterial.
-                obj.GetComponent<StackPrefabSpawner>().Init((int)type, obj.transform, currentTowerNumberIndex == currentTowerNumber - 1, GoldMaterial);
+                obj.GetComponent<StackPrefabSpawner>().Init(type, obj.transform, currentTowerNumberIndex == currentTowerNumber - 1, GoldMaterial);
             }
         }
         if (Singleton<GameManager>.Instance.Is_TowerEffectShow)

@@ -158,7 +158,7 @@ static class Scenes
                      bem.ShortBigShootEffect, bem.slotLeftEffect, bem.slotRightEffect, bem.slotBonusEffect })
             e.gameObject.SetActive(false);
         bem.Fail_Effect.SetActive(false);
-        // The pool templates the Init methods clone (GAPS G).
+        // The pool templates the Init methods clone.
         var hit = Path(go, "HitBaseParticle/HitParticle00");
         Comp<ParticleSystem>(hit);
         Comp<ParticleSystemRenderer>(hit);

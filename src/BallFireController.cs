@@ -94,7 +94,7 @@ public class BallFireController : Singleton<BallFireController> {
         {
             // Presses over UI return before the timer check, but the timer has already been
             // decremented, so the next shot off the UI can fire at once.
-            if (UIHitTest.IsCurPointOverUI(Input.mousePosition))
+            if (UIHitCheck.IsCurPointOverUI(Input.mousePosition))
             {
                 return;
             }

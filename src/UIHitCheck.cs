@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// UI hit test for touches.
 /// </summary>
-public class UIHitTest
+public class UIHitCheck
 {
     private const float RayLength = 1000f;
 

@@ -19,8 +19,7 @@ public class BulletController : MonoBehaviour
     /// </summary>
     public void SetAutoEffect(int autoLevel)
     {
-        // This 5 has the same value as MidAuto, and it sets where the middle tier starts.
-        if (autoLevel < 5)
+        if (autoLevel < MidAuto)
         {
             for (int i = 0; i < NormalEffects.Length; i++)
             {

@@ -95,7 +95,7 @@ public class ShipSelectPanel : MonoBehaviour
 						// enough. Only unlock type 1 (coins) can be bought with this button.
 						bool flag6 = SaveData.GetCurCoin () >= this.CurShipData.m_UnlockNum;
 						if (flag6) {
-                            ObjectUtil2.SetActive(((Component)CoinFlag).gameObject, false);
+                            ObjectUtil2.SetActive(CoinFlag.gameObject, false);
 							this.decLabel.text = string.Empty;
 							this.FreeUseLabel.text = string.Empty;
                             ObjectUtil2.SetActive(BuyBtn.gameObject, false);
@@ -303,7 +303,7 @@ public class ShipSelectPanel : MonoBehaviour
 			} else {
 				bool flag4 = this.CurBulletData.m_UnlockType == 1 && SaveData.GetCurCoin () >= this.CurBulletData.m_UnlockNum;
 				if (flag4) {
-                    ObjectUtil2.SetActive(((Component)BulletCoinFlag).gameObject, false);
+                    ObjectUtil2.SetActive(BulletCoinFlag.gameObject, false);
                     this.BulletdecLabel.text = string.Empty;
 
                     ObjectUtil2.SetActive(BulletBuyBtn.gameObject, false);

@@ -27,27 +27,27 @@ public class LevelPatternManager : Singleton<LevelPatternManager>
         HardPatterns.Clear();
         ExpertPatterns.Clear();
         string[] Diffculty = new string[] { "Easy", "Medium", "Hard", "Expert" };
-        string filepath = @Application.dataPath + "/Resources/Data/Ring/";
+        string filepath = Application.dataPath + "/Resources/Data/Ring/";
         for (int i = 0; i < Diffculty.Length; i++) 
         {
             // 获取地址字典
-            Dictionary<string, string> FNPDic = ResourceFileUtility.GetFilePathNamePathsDic(filepath + Diffculty[i], new string[] { "prefab" });
+            Dictionary<string, string> pathsByName = ResourceFileUtility.GetFilePathNamePathsDic(filepath + Diffculty[i], new string[] { "prefab" });
             //资源不在内存中，让资源回到内存
-            Dictionary<string, GameObject> FNODic = ResourceFileUtility.GetFileNameGameObjDic(FNPDic);
-            Dictionary<string, GameObject> FPODic = new Dictionary<string, GameObject>();
+            Dictionary<string, GameObject> loadedByName = ResourceFileUtility.GetFileNameGameObjDic(pathsByName);
+            Dictionary<string, GameObject> patternsByName = new Dictionary<string, GameObject>();
             //资源分类     类型化
-            foreach (KeyValuePair<string, string> item in FNPDic)
+            foreach (KeyValuePair<string, string> item in pathsByName)
             {
                 string fileName = item.Key;
-                if (!FNODic.ContainsKey(fileName)) 
+                if (!loadedByName.ContainsKey(fileName)) 
                 {
                     // The name of any prefab that failed to load is logged and skipped.
                     Debug.LogError(fileName);
                     continue;
                 }
-                FPODic.Add(fileName, FNODic[item.Key]);
+                patternsByName.Add(fileName, loadedByName[item.Key]);
             }
-            foreach (KeyValuePair<string, GameObject> item in FPODic) 
+            foreach (KeyValuePair<string, GameObject> item in patternsByName) 
             {
                 PresetPattern config = item.Value.GetComponent<PresetPattern>();
                 // The loop index picks the list, so list order follows the order of the Diffculty

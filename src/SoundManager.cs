@@ -95,7 +95,7 @@ public class SoundManager : Singleton<SoundManager>
             m_fadeOutTimer += Time.deltaTime;
             // Linear fall from 1 to 0 over m_fadeOutTime; with 0.5 s and a 0.1 s step the volume
             // reads 0.8. It can dip below zero on the last step before the clip swap.
-            BgSource.volume = (1f - m_fadeOutTimer / m_fadeOutTime)  * 1f;
+            BgSource.volume = 1f - m_fadeOutTimer / m_fadeOutTime;
             if (m_fadeOutTimer >= m_fadeOutTime)
             {
                 // The next clip is swapped in only once the fade-out has fully elapsed, so the old
@@ -128,7 +128,7 @@ public class SoundManager : Singleton<SoundManager>
 
             m_fadeInTimer += Time.deltaTime;
             // Volume climbs linearly to 1; with a 0.5 s fade it is 0.5 after 0.25 s.
-            BgSource.volume = m_fadeInTimer / m_fadeInTime * 1f;
+            BgSource.volume = m_fadeInTimer / m_fadeInTime;
             if (m_fadeInTimer >= m_fadeInTime)
             {
                 m_fadeMode = FadeMode.None;
@@ -390,8 +390,8 @@ public class SoundManager : Singleton<SoundManager>
             // The flag must be set first, since PlayBGMusic returns early while music is off.
             MusicState = value;
             SaveData.SetMusicState(1);
-            // Turning music back on always returns to the menu track (id 0).
-            PlayBGMusic(0);
+            // Turning music back on always returns to the menu track.
+            PlayBGMusic((int)BgmScene.Menu);
         }
         else
         {

@@ -81,8 +81,8 @@ public class StackTowerManager : Singleton<StackTowerManager>
 
         foreach (var item in keyGameSpDic)
         {
-            StackTower m_StackTower = (StackTower)item.Value;
-            StackTowerArray.Add(m_StackTower);
+            StackTower tower = (StackTower)item.Value;
+            StackTowerArray.Add(tower);
         }
 
         Debug.Log("init stack finish");
@@ -92,13 +92,13 @@ public class StackTowerManager : Singleton<StackTowerManager>
     //清除塔
     public void ClearStack()
     {
-        for (int currentTowerNumberIndex = 0; currentTowerNumberIndex < stackList.Count; currentTowerNumberIndex++)
+        for (int i = 0; i < stackList.Count; i++)
         {
-            Destroy(stackList[currentTowerNumberIndex]);
+            Destroy(stackList[i]);
         }
-        for (int currentTowerNumberIndex = 0; currentTowerNumberIndex < DisablestackList.Count; currentTowerNumberIndex++)
+        for (int i = 0; i < DisablestackList.Count; i++)
         {
-            Destroy(DisablestackList[currentTowerNumberIndex]);
+            Destroy(DisablestackList[i]);
         }
         stackList.Clear();
         DisablestackList.Clear();
@@ -334,10 +334,10 @@ public class StackTowerManager : Singleton<StackTowerManager>
 
         transform.localEulerAngles = Vector3.zero;
         float size = 1;
-        float c_y = 0;
+        float stackHeight = 0;
         // When IsFixedHeight is set, only x and z take the size, so y keeps the prefab's height
         // and the spacing stays even.
-        bool IsFixedHeight = CurrentTower.IsFixedHeight;
+        bool isFixedHeight = CurrentTower.IsFixedHeight;
         if (!Singleton<LevelPatternManager>.Instance.GetCurrentRewardLevel())
         {
             for (int currentTowerNumberIndex = 0; currentTowerNumberIndex < currentTowerNumber; currentTowerNumberIndex++)
@@ -366,7 +366,7 @@ public class StackTowerManager : Singleton<StackTowerManager>
                         else if (CurrentTower.TowerSizeType == StackTower.TowerSizeMode.SmallBigFixedType) size = GetTowerType4(currentTowerNumber, currentTowerNumberIndex);
                         else if (CurrentTower.TowerSizeType == StackTower.TowerSizeMode.BigSmallInterRandom) size = GetTowerType5(currentTowerNumber, currentTowerNumberIndex);
 
-                        if (IsFixedHeight)
+                        if (isFixedHeight)
                         {
                             obj.transform.localScale = new Vector3(size, obj.transform.localScale.y, size);
                         }
@@ -374,10 +374,11 @@ public class StackTowerManager : Singleton<StackTowerManager>
                             obj.transform.localScale = new Vector3(size, size, size);
                     }
 
-                    obj.transform.localPosition = new Vector3(0, c_y, 0);
-                    // c_y stacks each piece on the previous one using its own y scale. Smaller
-                    // pieces therefore sit closer together, and c_y ends as the full tower height.
-                    c_y += spaceDiffInHeight * obj.transform.localScale.y;
+                    obj.transform.localPosition = new Vector3(0, stackHeight, 0);
+                    // stackHeight stacks each piece on the previous one using its own y scale.
+                    // Smaller pieces therefore sit closer together, and stackHeight ends as the full
+                    // tower height.
+                    stackHeight += spaceDiffInHeight * obj.transform.localScale.y;
                     // Each piece is turned AngleY more than the one below it, which gives the
                     // stack its twist.
                     obj.transform.localEulerAngles = new Vector3(0, (CurrentTower.AngleY) * currentTowerNumberIndex * stackAngleDir, 0);
@@ -392,7 +393,7 @@ public class StackTowerManager : Singleton<StackTowerManager>
         if (Singleton<GameManager>.Instance.Is_TowerEffectShow)
             transform.localPosition = defaultPos;
         else
-            transform.localPosition = new Vector3(defaultPos.x, defaultPos.y - c_y - 1, defaultPos.z);
+            transform.localPosition = new Vector3(defaultPos.x, defaultPos.y - stackHeight - 1, defaultPos.z);
         newPos = defaultPos;
         if (Singleton<LevelPatternManager>.Instance.GetCurrentRewardLevel())
         {
@@ -427,9 +428,9 @@ public class StackTowerManager : Singleton<StackTowerManager>
 
     public void StopRotation()
     {
-        // Rotate type 0, and any type at low quality, spins the whole tower, while the other types
+        // Rotate type wholeRot, and any type at low quality, spins the whole tower, while the other types
         // spin each piece, so the tweens to kill depend on the type.
-        if ((int)CurrentTower.TowerRotateType == 0 || !QualityManager.IsQualityEnabled)
+        if (CurrentTower.TowerRotateType == StackTower.TowerRotateMode.wholeRot || !QualityManager.IsQualityEnabled)
         {
             transform.DOKill();
             transform.localEulerAngles = Vector3.zero;
@@ -637,7 +638,7 @@ public class StackTowerManager : Singleton<StackTowerManager>
 
         // On lower quality settings the per-piece patterns are skipped and the whole tower spins
         // instead.
-        if ((int)CurrentTower.TowerRotateType == 0 || !QualityManager.IsQualityEnabled)
+        if (CurrentTower.TowerRotateType == StackTower.TowerRotateMode.wholeRot || !QualityManager.IsQualityEnabled)
         {
             //正常状态下 匀速旋转
             transform.DOLocalRotate(new Vector3(0, 360 * stackRotateDir, 0), 5, RotateMode.FastBeyond360).SetEase(Ease.Linear).SetLoops(-1).SetId("Stack_2");

@@ -506,7 +506,7 @@ public class TankFireController : MonoBehaviour
     {
         // Lifetime tracks the fraction of time left on the countdown. With TrailingMaxTime 0.5, a
         // reading of 0.25 gives a lifetime of 0.5 seconds.
-        trailingEffect.startLifetime = (time / TrailingMaxTime) * 1f;
+        trailingEffect.startLifetime = time / TrailingMaxTime;
     }
     #endregion
 

@@ -140,11 +140,11 @@ public class GameManager : Singleton<GameManager>
     void ResetLevel()
     {
         int curIndex = Singleton<LevelPatternManager>.Instance.currentPatternNo;
-        List<Vector3> leftPosition = new List<Vector3>();
-        leftPosition.Add(Singleton<BaseManager>.Instance.BaseArray[curIndex].TankPos.position);
-        leftPosition.Add(Singleton<BaseManager>.Instance.BaseArray[curIndex].StackPos.position);
+        List<Vector3> positions = new List<Vector3>();
+        positions.Add(Singleton<BaseManager>.Instance.BaseArray[curIndex].TankPos.position);
+        positions.Add(Singleton<BaseManager>.Instance.BaseArray[curIndex].StackPos.position);
 
-        Singleton<PlayerController>.Instance.AssignPosition(leftPosition);
+        Singleton<PlayerController>.Instance.AssignPosition(positions);
         Singleton<PlayerController>.Instance.CurrentTank.StopIdel();
         
         Singleton<BaseManager>.Instance.ResetNext();
@@ -473,9 +473,9 @@ public class GameManager : Singleton<GameManager>
        // position set by ResetLevel or the move.
        if (Singleton<LevelPatternManager>.Instance.currentPatternNo == 0)
        {
-           List<Vector3> leftPosition = new List<Vector3>();
-           leftPosition.Add(Singleton<BaseManager>.Instance.BaseArray[0].TankPos.position);
-           Singleton<PlayerController>.Instance.AssignPosition(leftPosition);
+           List<Vector3> positions = new List<Vector3>();
+           positions.Add(Singleton<BaseManager>.Instance.BaseArray[0].TankPos.position);
+           Singleton<PlayerController>.Instance.AssignPosition(positions);
            
            Singleton<CameraManager>.Instance.SetPosDir();
        }
@@ -529,10 +529,9 @@ public class GameManager : Singleton<GameManager>
     {
         // Whole days since DateTime ticks zero serve as the day key; a change of key means a new
         // calendar day.
-        TimeSpan tiTimeSp = new TimeSpan(DateTime.Now.Ticks);
-        long curTime = tiTimeSp.Days;
+        long today = new TimeSpan(DateTime.Now.Ticks).Days;
         
-        if (!SaveData.GetToday().Equals(curTime.ToString()))
+        if (!SaveData.GetToday().Equals(today.ToString()))
         {                                                       // change day
             // "0" is the stored value before any day was saved, so the coin report is skipped on
             // first launch.
@@ -540,7 +539,7 @@ public class GameManager : Singleton<GameManager>
             {
                 FlurryEvents.CoinRemain(SaveData.GetCurCoin()); //UPDATE DAY, SHOW CURRENT COIN
             }
-            SaveData.SetToday(curTime.ToString());
+            SaveData.SetToday(today.ToString());
         }
     }
     
@@ -609,11 +608,11 @@ public class GameManager : Singleton<GameManager>
        
        // Range(0, 10) with ints yields 0 to 9 days.
        int dayPassed = UnityEngine.Random.Range(0, 10);
-       bool IsNight = IsNightTime();
+       bool isNight = IsNightTime();
 
        // Earlier alarms are cleared first so reminders do not stack up on each call.
        Platform.ClearNotification();
-       Platform.SetNotificationAlarm(IsNight, 0, dayPassed);
+       Platform.SetNotificationAlarm(isNight, 0, dayPassed);
             
        if (!SaveData.IsFinishBouns())
        {
@@ -621,11 +620,11 @@ public class GameManager : Singleton<GameManager>
            // none.
            if (SaveData.GetBounsState() == 0 || SaveData.GetBounsState() == 3)
            {
-               Platform.SetNotificationAlarm(IsNight, 1, dayPassed);
+               Platform.SetNotificationAlarm(isNight, 1, dayPassed);
            }
            else if (SaveData.GetBounsState() == 1 || SaveData.GetBounsState() == 2)
            {
-               Platform.SetNotificationAlarm(IsNight, 2, dayPassed);
+               Platform.SetNotificationAlarm(isNight, 2, dayPassed);
            }
        }
    }

@@ -331,11 +331,10 @@ public class MainMenuUI : MonoBehaviour {
             // The TimeSpan's Days is a whole-day count since year 1 in local time. For example,
             // 864,000,000,000 ticks is 1 day. It stays the same all day and changes at local
             // midnight.
-            System.TimeSpan span = new System.TimeSpan(System.DateTime.Now.Ticks);
-            long ticks = span.Days;
+            long today = new System.TimeSpan(System.DateTime.Now.Ticks).Days;
             // This branch runs once per new day, when either the stored bonus day or the reserve
             // day differs from today. It then writes today as the bonus day.
-            if (!SaveData.GetBounsDay().Equals(ticks.ToString()) || !SaveData.GetBounsReserveDay().Equals(ticks.ToString()))
+            if (!SaveData.GetBounsDay().Equals(today.ToString()) || !SaveData.GetBounsReserveDay().Equals(today.ToString()))
             { //預約日期不相等
                 // Resetting 3 to 0 first lets yesterday's claimed gift fall into the reserve
                 // branch below.
@@ -346,7 +345,7 @@ public class MainMenuUI : MonoBehaviour {
                 if (SaveData.GetBounsState() == 0)
                 {//若主動進UI前是未預約狀態就開啟彈窗預約
                     ShowBounsPop();
-                    SaveData.SetBounsReserveday(ticks.ToString());
+                    SaveData.SetBounsReserveday(today.ToString());
                 }
                 else if (SaveData.GetBounsState() == 1)
                 {//若主動進UI前是已經預約狀態將預約狀態改為需要領取狀態
@@ -362,7 +361,7 @@ public class MainMenuUI : MonoBehaviour {
                     ShowBounsPop();
                 }
 
-                SaveData.SetBounsday(ticks.ToString());
+                SaveData.SetBounsday(today.ToString());
             }
             // This runs on every entry, not only on a new day, so the dot matches the current
             // state.
@@ -514,15 +513,14 @@ public class MainMenuUI : MonoBehaviour {
             // means the next day's entry, not this one, promotes the reservation to claimable.
             if (FirstShowTime)
             {
-                System.TimeSpan span = new System.TimeSpan(System.DateTime.Now.Ticks);
-                long ticks = span.Days;
-                if (!SaveData.GetBounsDay().Equals(ticks.ToString()))
+                long today = new System.TimeSpan(System.DateTime.Now.Ticks).Days;
+                if (!SaveData.GetBounsDay().Equals(today.ToString()))
                 {
-                    SaveData.SetBounsday(ticks.ToString());
+                    SaveData.SetBounsday(today.ToString());
                 }
-                if (!SaveData.GetBounsReserveDay().Equals(ticks.ToString()))
+                if (!SaveData.GetBounsReserveDay().Equals(today.ToString()))
                 {
-                    SaveData.SetBounsReserveday(ticks.ToString());
+                    SaveData.SetBounsReserveday(today.ToString());
                 }
             }
         }

@@ -32,20 +32,20 @@ public class BaseManager : Singleton<BaseManager>
 
         for (int i = 0; i < Singleton<LevelPatternManager>.Instance.subLevelCount; ++i)
         {
-            string bse = null;
+            string baseName = null;
 
             if (QualityManager.IsQualityEnabled)
             {
-                bse = "ForwardBase" + (SkyManager.skyIndex[SaveData.GetSky()] + 1);
+                baseName = "ForwardBase" + (SkyManager.skyIndex[SaveData.GetSky()] + 1);
             }
             else
             {
-                bse = "ForwardBaseLow";
+                baseName = "ForwardBaseLow";
             }
 
             // The prefab name depends on quality: the high version is numbered from the saved sky,
             // the low one is shared.
-            GameObject go = Instantiate(UnityEngine.Resources.Load(RoadPath + bse)) as GameObject;
+            GameObject go = Instantiate(UnityEngine.Resources.Load(RoadPath + baseName)) as GameObject;
             BaseArray.Add(go.GetComponent<BaseController>());
             go.transform.parent = transform;
             go.transform.localPosition = Vector3.up * 10f;
@@ -69,9 +69,9 @@ public class BaseManager : Singleton<BaseManager>
             if (i == 0)
             {
                 // The first base is placed ahead of the player and faces the same way.
-                Transform first = Singleton<PlayerController>.Instance.transform;
-                BaseArray[i].transform.position = first.position + first.forward * BaseDis;
-                BaseArray[i].transform.forward = first.forward;
+                Transform player = Singleton<PlayerController>.Instance.transform;
+                BaseArray[i].transform.position = player.position + player.forward * BaseDis;
+                BaseArray[i].transform.forward = player.forward;
             }
 
             if (i > 0)
@@ -79,27 +79,26 @@ public class BaseManager : Singleton<BaseManager>
                 var pos = BaseArray[i - 1].TankPos.position;
                 // Each later base is put BaseDis ahead of the previous base's TankPos, along that
                 // transform's yaw.
-                var targetPos = GetNextTransform(BaseArray[i - 1].TankPos, BaseDis, 0);
+                var targetPos = GetNextPosition(BaseArray[i - 1].TankPos, BaseDis, 0);
                 BaseArray[i].transform.position = targetPos;
                 BaseArray[i].transform.forward = targetPos - pos;
             }
         }
     }
 
-    private Vector3 GetNextTransform(Transform tTrans, float tDis, float tDirectionDgree)
+    private Vector3 GetNextPosition(Transform tTrans, float tDis, float tDirectionDgree)
     {
         Vector3 pos = new Vector3();
 
-        Vector3 currentpos;
-        currentpos = tTrans.transform.position;
+        Vector3 currentpos = tTrans.transform.position;
         // Adding 360 keeps the angle positive; sine and cosine ignore the extra turn. Yaw 90 with
         // distance 180 gives x + 180, z unchanged.
-        float hDgree = tDirectionDgree + (360f + tTrans.transform.eulerAngles.y);
+        float yaw = tDirectionDgree + (360f + tTrans.transform.eulerAngles.y);
 
-        pos.x = currentpos.x + tDis * Mathf.Sin(hDgree * Mathf.Deg2Rad);
+        pos.x = currentpos.x + tDis * Mathf.Sin(yaw * Mathf.Deg2Rad);
         // Height is copied, so the chain stays level with the previous TankPos.
         pos.y = currentpos.y;
-        pos.z = currentpos.z + tDis * Mathf.Cos(hDgree * Mathf.Deg2Rad);
+        pos.z = currentpos.z + tDis * Mathf.Cos(yaw * Mathf.Deg2Rad);
 
         return pos;
     }

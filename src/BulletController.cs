@@ -25,28 +25,28 @@ public class BulletController : MonoBehaviour
             {
                 ObjectUtil.SetActiveRecursive(NormalEffects[i].gameObject, true);
             }
-            for (int j = 0; j < AutoEffects.Length; j++)
+            for (int i = 0; i < AutoEffects.Length; i++)
             {
-                ObjectUtil.SetActiveRecursive(AutoEffects[j].gameObject, false);
+                ObjectUtil.SetActiveRecursive(AutoEffects[i].gameObject, false);
             }
-            for (int k = 0; k < BestAutoEffects.Length; k++)
+            for (int i = 0; i < BestAutoEffects.Length; i++)
             {
-                ObjectUtil.SetActiveRecursive(BestAutoEffects[k].gameObject, false);
+                ObjectUtil.SetActiveRecursive(BestAutoEffects[i].gameObject, false);
             }
         }
         else if (autoLevel < BestAuto)
         {
-            for (int l = 0; l < NormalEffects.Length; l++)
+            for (int i = 0; i < NormalEffects.Length; i++)
             {
-                ObjectUtil.SetActiveRecursive(NormalEffects[l].gameObject, false);
+                ObjectUtil.SetActiveRecursive(NormalEffects[i].gameObject, false);
             }
-            for (int m = 0; m < BestAutoEffects.Length; m++)
+            for (int i = 0; i < BestAutoEffects.Length; i++)
             {
-                ObjectUtil.SetActiveRecursive(BestAutoEffects[m].gameObject, false);
+                ObjectUtil.SetActiveRecursive(BestAutoEffects[i].gameObject, false);
             }
-            for (int n = 0; n < AutoEffects.Length; n++)
+            for (int i = 0; i < AutoEffects.Length; i++)
             {
-                ObjectUtil.SetActiveRecursive(AutoEffects[n].gameObject, true);
+                ObjectUtil.SetActiveRecursive(AutoEffects[i].gameObject, true);
             }
         }
         else

@@ -39,17 +39,17 @@ public class EngineSpawner : MonoBehaviour
 
         // Resource name is a random prefix followed by the base type number, for example "yinqing"
         // + 2 = "yinqing2".
-        string name = string.Format("{0}{1}", typesName[Random.Range(0, typesName.Length)], (int)curBaseType);
+        string modelName = string.Format("{0}{1}", typesName[Random.Range(0, typesName.Length)], (int)curBaseType);
         if (!QualityManager.IsQualityEnabled) 
         {
             // Weak devices always load this single fallback model, whatever the base type.
-            name = "yinqingLow";
+            modelName = "yinqingLow";
         }
 
-        GameObject eg = Instantiate(Resources.Load(EnginePath + name)) as GameObject;
-        eg.transform.parent = transform;
-        eg.transform.localPosition = Vector3.up * -0.3f;
-        eg.transform.localEulerAngles = Vector3.zero;
+        GameObject engine = Instantiate(Resources.Load(EnginePath + modelName)) as GameObject;
+        engine.transform.parent = transform;
+        engine.transform.localPosition = Vector3.up * -0.3f;
+        engine.transform.localEulerAngles = Vector3.zero;
 
         // The old model is destroyed only after the new one is placed, so the base is never left
         // without a model.
@@ -58,6 +58,6 @@ public class EngineSpawner : MonoBehaviour
             Destroy(CurEngineObj.gameObject);
         }
 
-        CurEngineObj = eg;
+        CurEngineObj = engine;
     }
 }

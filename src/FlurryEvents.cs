@@ -156,8 +156,7 @@ public class FlurryEvents
 	private static string levelToSegment(int level){
 		int a=level/50 * 50+1;
 		int b=(level/50+1)*50;
-		string str = string.Format("{0}_{1}", a, b);
-		return str;
+		return string.Format("{0}_{1}", a, b);
 	}
 
 	private static string segmentLevelScore(long score){

@@ -11,8 +11,8 @@ public class LightPosSync:MonoBehaviour
 	void Update()
 	{
 		// Passes this object's forward direction; w = 0 marks it as a direction, not a position.
-		Vector3 binormal = transform.forward;			
-		Vector4 lightPos = new Vector4(binormal.x, binormal.y, binormal.z, 0);
+		Vector3 forward = transform.forward;			
+		Vector4 lightPos = new Vector4(forward.x, forward.y, forward.z, 0);
 		Shader.SetGlobalVector("_LightPos", lightPos);
 	}
 }

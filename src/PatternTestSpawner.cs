@@ -33,27 +33,27 @@ public class PatternTestSpawner : MonoBehaviour {
 			Destroy(CurTestLevelObj.gameObject);
 		}
         CurTestLevelObj = Instantiate(mapData.gameObject) as GameObject;
-		PresetPattern sp = CurTestLevelObj.GetComponent<PresetPattern>();
+		PresetPattern pattern = CurTestLevelObj.GetComponent<PresetPattern>();
         
 
         // There is a 50% chance of one TNT piece per build when Is_TNT is set. TNT is cleared
         // after the first use, so at most one end cap is replaced.
-        bool TNT = false;
+        bool isTNT = false;
         if (Singleton<GameManager>.Instance.Is_TNT)
         {
             if (Random.Range(0, 2) == 0)
             {
-                TNT = true;
+                isTNT = true;
             }
         }
 
         string resPath = "Prefabs/Ring/";
-        string resPath1 = resPath + "Border_";
-        for (int r = 0; r < sp.RingList.Count; r++)
+        string borderPath = resPath + "Border_";
+        for (int r = 0; r < pattern.RingList.Count; r++)
         {
             GameObject ring = Instantiate(Resources.Load(resPath + "border")) as GameObject;
            
-            ring.name = sp.name;
+            ring.name = pattern.name;
             ring.transform.parent = transform;
             ring.transform.localPosition = Vector3.zero + Vector3.up * -5f;
             
@@ -61,15 +61,15 @@ public class PatternTestSpawner : MonoBehaviour {
             // 0.61 - 2 * 0.1 = 0.41.
             float CurR = R - r * Rinterval;
             ring.transform.localScale = Vector3.one;
-            for (int i = 0; i < sp.RingList[r].partArray.Length; i++)
+            for (int i = 0; i < pattern.RingList[r].partArray.Length; i++)
             {
                 int partNum = 0;
-                if (sp.RingList[r].partArray[i] == 1)
+                if (pattern.RingList[r].partArray[i] == 1)
                 {
                     // Marking a filled slot as 2 makes each run of consecutive 1s build only once,
-                    // since later indices of the same run are no longer 1. The marks stay on sp's
-                    // array.
-                    sp.RingList[r].partArray[i] = 2;
+                    // since later indices of the same run are no longer 1. The marks stay on the
+                    // pattern's array.
+                    pattern.RingList[r].partArray[i] = 2;
                     partNum++;
                     // Slots wrap on a ring of 36 indices (0 to 35), so i = 0 looks back to 35 and
                     // i = 35 looks ahead to 0. partArray must hold at least 36 entries.
@@ -83,9 +83,9 @@ public class PatternTestSpawner : MonoBehaviour {
                     {
                         down = 0;
                     }
-                    while (sp.RingList[r].partArray[up] == 1)
+                    while (pattern.RingList[r].partArray[up] == 1)
                     {
-                        sp.RingList[r].partArray[up] = 2;
+                        pattern.RingList[r].partArray[up] = 2;
                         partNum++;
                         up--;
                         if (up < 0)
@@ -99,9 +99,9 @@ public class PatternTestSpawner : MonoBehaviour {
                             break;
                         }
                     }
-                    while (sp.RingList[r].partArray[down] == 1)
+                    while (pattern.RingList[r].partArray[down] == 1)
                     {
-                        sp.RingList[r].partArray[down] = 2;
+                        pattern.RingList[r].partArray[down] = 2;
                         partNum++;
                         down++;
                         if (down > 35)
@@ -114,19 +114,19 @@ public class PatternTestSpawner : MonoBehaviour {
                         }
                     }
 
-                    GameObject o = Instantiate(Resources.Load(resPath + "border")) as GameObject;
+                    GameObject segmentHolder = Instantiate(Resources.Load(resPath + "border")) as GameObject;
 
-                    o.transform.parent = ring.transform;
-                    o.transform.localPosition = Vector3.zero;
+                    segmentHolder.transform.parent = ring.transform;
+                    segmentHolder.transform.localPosition = Vector3.zero;
                     // Each slot spans 10 degrees, and the extra -5 centres a piece in its slot.
                     // The run starts at the slot after the backward walk stopped, so a run that
                     // wraps past 0 starts before i. For example, a start at slot 3 gives -35.
-                    o.transform.localEulerAngles = new Vector3(0, -((up + 1) % 36 * 10) - 5, 0);
-                    o.transform.localScale = Vector3.one;
+                    segmentHolder.transform.localEulerAngles = new Vector3(0, -((up + 1) % 36 * 10) - 5, 0);
+                    segmentHolder.transform.localScale = Vector3.one;
 
                     // Needs a Border_ prefab under Resources for every ring index in the pattern.
                     // TNT likewise needs a TNTPrefab for each ring index.
-                    string prefabResPath = resPath1 + r.ToString();
+                    string prefabResPath = borderPath + r.ToString();
 					if(!Singleton<GameManager>.Instance.Is_NearMiss)
                     {
 
@@ -134,7 +134,7 @@ public class PatternTestSpawner : MonoBehaviour {
                         for (int j = 0; j < partNum; j++)
                         {
                             GameObject circleSmall = Instantiate(Resources.Load(prefabResPath)) as GameObject;
-                            circleSmall.transform.parent = o.transform;
+                            circleSmall.transform.parent = segmentHolder.transform;
                             circleSmall.transform.localPosition = Vector3.zero;
 
                             // Offsets the piece by half of CircleW, placing it at the middle of
@@ -152,10 +152,10 @@ public class PatternTestSpawner : MonoBehaviour {
                            
                             if (j == -1 || j == partNum)
                             { 
-                                if (!TNT)
+                                if (!isTNT)
                                 {
                                     GameObject circleSmall = Instantiate(Resources.Load(resPath + "NearPrefab")) as GameObject;
-                                    circleSmall.transform.parent = o.transform;
+                                    circleSmall.transform.parent = segmentHolder.transform;
                                     circleSmall.transform.localPosition = Vector3.zero;
 
                                     circleSmall.transform.localEulerAngles = new Vector3(0, -(j * 10) - 5, 0);
@@ -174,9 +174,9 @@ public class PatternTestSpawner : MonoBehaviour {
                                 }
                                 else
                                 {
-                                    TNT = false;
+                                    isTNT = false;
                                     GameObject tnt = Instantiate(Resources.Load(resPath + "TNTPrefab" + r.ToString())) as GameObject;
-                                    tnt.transform.parent = o.transform;
+                                    tnt.transform.parent = segmentHolder.transform;
                                     tnt.transform.localPosition = Vector3.zero;
                                     tnt.transform.localEulerAngles = new Vector3(0, -(j * 10) - 5, 0);
 
@@ -186,7 +186,7 @@ public class PatternTestSpawner : MonoBehaviour {
                             else
                             {
                                 GameObject circleSmall = Instantiate(Resources.Load(prefabResPath)) as GameObject;
-                                circleSmall.transform.parent = o.transform;
+                                circleSmall.transform.parent = segmentHolder.transform;
                                 circleSmall.transform.localPosition = Vector3.zero;
                                 circleSmall.transform.GetChild(0).transform.localPosition = new Vector3(CurR + CircleW * 0.5F, 0.05F, 0);
                                 circleSmall.transform.localEulerAngles = new Vector3(0, -(j * 10) - 5, 0);
@@ -198,12 +198,12 @@ public class PatternTestSpawner : MonoBehaviour {
             }
             ring.AddComponent<RingRotator>();
 
-            RingRotator rm = ring.GetComponent<RingRotator>();
-            RingList.Add(rm);
+            RingRotator rotator = ring.GetComponent<RingRotator>();
+            RingList.Add(rotator);
             // The ring is spawned at y = -5 and is only lifted to 0.12 here, after all its pieces
             // are attached.
-            rm.transform.localPosition = new Vector3(rm.transform.localPosition.x, 0.12F, rm.transform.localPosition.z);
-            rm.TestRotatation(sp.RingList[r].rotationType, sp.RingList[r].rotationDuration);
+            rotator.transform.localPosition = new Vector3(rotator.transform.localPosition.x, 0.12F, rotator.transform.localPosition.z);
+            rotator.TestRotatation(pattern.RingList[r].rotationType, pattern.RingList[r].rotationDuration);
         }
     }
 

@@ -108,10 +108,8 @@ public class PlayerController : Singleton<PlayerController>
     }
     private void StartMoveToNextPoint()
     {
-        float delay = 0f;
-
         MoveToNextPoint();
-        Singleton<PlayerController>.Instance.CurrentTank.ShowTrailingFire(delay);
+        Singleton<PlayerController>.Instance.CurrentTank.ShowTrailingFire(0f);
         Singleton<CameraManager>.Instance.StartMove();
     }
     private void OnReachDestination()
@@ -245,9 +243,9 @@ public class PlayerController : Singleton<PlayerController>
         // with the same model name.
         if (!QualityManager.IsQualityEnabled)
             prefabFolder = "Prefabs/PlayersLow/";
-        Object folderObj = Resources.Load(prefabFolder+ ConfigData.GetShipDataById(playerIndex.ToString()).m_Model);
-        GameObject o = Instantiate(folderObj) as GameObject;
-        CurrentTank = o.GetComponent<TankFireController>();
+        Object tankPrefab = Resources.Load(prefabFolder+ ConfigData.GetShipDataById(playerIndex.ToString()).m_Model);
+        GameObject tankObj = Instantiate(tankPrefab) as GameObject;
+        CurrentTank = tankObj.GetComponent<TankFireController>();
         CurrentTank.transform.parent = transform;
         CurrentTank.transform.localPosition = Vector3.zero;
         CurrentTank.transform.localRotation = Quaternion.identity;
@@ -316,11 +314,11 @@ public class PlayerController : Singleton<PlayerController>
         Ease ease = Ease.Linear;
         // Each step takes 0.8 s toward the current point regardless of its distance.
         base.transform.DOMove(posGlobalArray[moveCounter], 0.8f).SetEase(ease).OnComplete(OnMoveStepComplete);
-        Vector3 normalized = (posGlobalArray[moveCounter] - base.transform.position);
+        Vector3 direction = (posGlobalArray[moveCounter] - base.transform.position);
         // Flattening the direction keeps the tank upright; a zero flat direction makes
         // LookRotation give no useful facing.
-        normalized.y = 0f;
-        Quaternion toRotation = Quaternion.LookRotation(normalized, Vector3.up);
+        direction.y = 0f;
+        Quaternion toRotation = Quaternion.LookRotation(direction, Vector3.up);
         // The turn lasts as long as the step, so the tank faces its heading by the next point.
         base.transform.DORotateQuaternion(toRotation, 0.8f).SetEase(ease);
     }

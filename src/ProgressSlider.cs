@@ -129,15 +129,15 @@ public class ProgressSlider : ProgressSource
 	protected override void RegisterEvents() {
 		// Background events go to mBG's object only when it has a collider.
 		UnityEngine.GameObject go = (mBG != null && mBG.collider != null) ? mBG.gameObject : gameObject;
-		EventListener list = EventListener.Get(go);
-		list.onPress += new EventListener.PressHandler(OnBackgroundPress);
-		list.onDrag += new EventListener.DragHandler(OnBackgroundDrag);
+		EventListener listener = EventListener.Get(go);
+		listener.onPress += new EventListener.PressHandler(OnBackgroundPress);
+		listener.onDrag += new EventListener.DragHandler(OnBackgroundDrag);
 
 		if (thumb != null && thumb.collider != null && (mFG == null || thumb != mFG.transform)) {
 			go = thumb.gameObject;
-			list = EventListener.Get(go);
-			list.onPress += new EventListener.PressHandler(OnThumbPress);
-			list.onDrag += new EventListener.DragHandler(OnThumbDrag);
+			listener = EventListener.Get(go);
+			listener.onPress += new EventListener.PressHandler(OnThumbPress);
+			listener.onDrag += new EventListener.DragHandler(OnThumbDrag);
 		}
 	}
 }

@@ -140,10 +140,9 @@ public class RingManager : Singleton<RingManager> {
 			rewardHolder.transform.localPosition = Vector3.zero;
 			rewardHolder.transform.localEulerAngles = Vector3.zero;
 			rewardHolder.transform.localScale = Vector3.one;
-			string rewardPiecePath = rewardPath;
 			for (int j = 0; j < this.RewardBorderMaxNum; j++)
 			{
-				GameObject rewardPiece = Instantiate(Resources.Load(rewardPiecePath)) as GameObject;
+				GameObject rewardPiece = Instantiate(Resources.Load(rewardPath)) as GameObject;
 				rewardPiece.name = "Border_0";
 				rewardPiece.transform.parent = rewardHolder.transform;
 				rewardPiece.transform.localPosition = Vector3.zero;

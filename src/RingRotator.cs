@@ -16,7 +16,7 @@ public class RingRotator : RingBase
         // all users.
         for (int i = 0; i < transform.childCount; i++)
         {
-            ((MeshRenderer)transform.GetChild(i).GetComponent<MeshRenderer>()).sharedMaterial = BorderMat;
+            transform.GetChild(i).GetComponent<MeshRenderer>().sharedMaterial = BorderMat;
         }
     }
 
@@ -39,10 +39,10 @@ public class RingRotator : RingBase
     public void GoUp()
     {
         transform.DOKill(false);
-        Vector3 b = transform.localPosition;
+        Vector3 target = transform.localPosition;
         // Only height changes; the ring rises from its spawn height to 0.12.
-        b.y = yPos;
-        transform.DOLocalMove(b, 1f, false).SetEase(Ease.Linear);
+        target.y = yPos;
+        transform.DOLocalMove(target, 1f, false).SetEase(Ease.Linear);
     }
 
 

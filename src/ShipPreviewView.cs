@@ -195,14 +195,14 @@ public class ShipPreviewView : MonoBehaviour
                 {
                     Destroy(CurPlayer.gameObject);
                 }
-                var str = "Prefabs/Players/";
+                var prefabFolder = "Prefabs/Players/";
                 // Low quality loads the same prefab name from the low-detail folder.
                 if (!QualityManager.IsQualityEnabled)
                 {
-                    str = "Prefabs/PlayersLow/";
+                    prefabFolder = "Prefabs/PlayersLow/";
                 }
 
-                var go = Instantiate(Resources.Load(str + Curplayername)) as GameObject;
+                var go = Instantiate(Resources.Load(prefabFolder + Curplayername)) as GameObject;
 
                 CurPlayer = go.GetComponent<TankFireController>();
                 CurPlayer.name = Curplayername;
